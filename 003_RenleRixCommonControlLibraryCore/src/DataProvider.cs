@@ -95,6 +95,11 @@ namespace RenleRix.Common.ControlLibrary.Core
     { 
         String,
         Collection,
-        DataTable
+        DataTable,
+        None,
+        // 同一种数据源的别名：对象集合、DataTable
+        DataCollection = Collection,
+        EntityResource = Collection,
+        DataTableResource = DataTable
     }
 }
