@@ -48,6 +48,9 @@ namespace SCFBaseLib
 
         protected void RegistToolBarItem(WorkItem rootWorkItem, BarItem barItem)
         {
+            _rootWorkItem = rootWorkItem;
+            _toolBarItems.Add(barItem);
+            rootWorkItem.UIExtensionSites["uisite://shellform/toolbar"].Add(barItem);
         }
 
         /// <summary>

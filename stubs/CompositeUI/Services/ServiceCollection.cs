@@ -1,0 +1,26 @@
+// Stand-in for the service container of Microsoft.Practices.CompositeUI (Composite UI Application Block): one service instance per type on a WorkItem.
+using System;
+using System.Collections.Generic;
+
+namespace Microsoft.Practices.CompositeUI.Services
+{
+    public class ServiceCollection
+    {
+        private readonly Dictionary<Type, object> services = new Dictionary<Type, object>();
+
+        public TService Add<TService>(TService service)
+        {
+            services.Add(typeof(TService), service);
+            return service;
+        }
+
+        /// <summary>
+        /// Returns default(TService) when no service of that type was added.
+        /// </summary>
+        public TService Get<TService>()
+        {
+            object service;
+            return services.TryGetValue(typeof(TService), out service) ? (TService)service : default(TService);
+        }
+    }
+}

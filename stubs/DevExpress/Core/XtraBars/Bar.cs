@@ -1,0 +1,67 @@
+// Stand-in for DevExpress.XtraBars.Bar (DevExpress WinForms): a bar of its manager, shown as a ToolStrip on the manager's form.
+using System.Windows.Forms;
+
+namespace DevExpress.XtraBars
+{
+    public class Bar
+    {
+        public Bar(BarManager manager, string barName)
+        {
+            Manager = manager;
+            Strip = new ToolStrip();
+            Strip.Text = barName;
+            Strip.Name = barName;
+            OptionsBar = new BarOptions(this);
+            LinksPersistInfo = new LinksInfo(this);
+            manager.Bars.Add(this);
+        }
+
+        public BarManager Manager { get; private set; }
+
+        public string BarName
+        {
+            get { return Strip.Text; }
+        }
+
+        public bool IsMainMenu
+        {
+            get { return Manager.MainMenu == this; }
+        }
+
+        public bool Visible
+        {
+            get { return Strip.Visible; }
+            set { Strip.Visible = value; }
+        }
+
+        public BarOptions OptionsBar { get; private set; }
+
+        public LinksInfo LinksPersistInfo { get; private set; }
+
+        internal ToolStrip Strip { get; private set; }
+
+        internal void UpdateStrip()
+        {
+            Strip.GripStyle = OptionsBar.DrawDragBorder && Manager.AllowMoveBarOnToolbar ? ToolStripGripStyle.Visible : ToolStripGripStyle.Hidden;
+            Strip.AllowItemReorder = Manager.AllowCustomization;
+            Strip.Stretch = IsMainMenu;
+        }
+    }
+
+    public class BarOptions
+    {
+        private readonly Bar bar;
+        private bool drawDragBorder = true;
+
+        internal BarOptions(Bar bar)
+        {
+            this.bar = bar;
+        }
+
+        public bool DrawDragBorder
+        {
+            get { return drawDragBorder; }
+            set { drawDragBorder = value; bar.UpdateStrip(); }
+        }
+    }
+}
