@@ -162,11 +162,11 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.CommonLib
         private bool zipDir(string dirRootPath, out string strError, ZipDirProcessCallback proCallBack, ZipProcessArgs args, string xiangduiPath = "", string innerPath = "")
         {
             strError = string.Empty;
-            string strDirectory = Path.Combine(dirRootPath, xiangduiPath.TrimStart('\\'));
+            string strDirectory = Path.Combine(dirRootPath, xiangduiPath.TrimStart(Path.DirectorySeparatorChar));
             string[] filenames = Directory.GetFiles(strDirectory);
             foreach (string file in filenames)//遍历文件 
             {
-                ZipAddFile(file, out strError, string.Empty, Path.Combine(innerPath, xiangduiPath.TrimStart('\\')));
+                ZipAddFile(file, out strError, string.Empty, Path.Combine(innerPath, xiangduiPath.TrimStart(Path.DirectorySeparatorChar)));
                 if (!string.IsNullOrEmpty(strError))
                 {
                     if (proCallBack != null)

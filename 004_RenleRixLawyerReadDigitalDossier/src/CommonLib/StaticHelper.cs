@@ -39,8 +39,8 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.CommonLib
         {
 
             //临时文件不存在，需要创建临时文件
-            string path = Path.Combine(Path.GetDirectoryName(""), "tempNoWater.tmp");
-            string pathNew = Path.Combine(Path.GetDirectoryName(""), "tempHasWater.tmp");
+            string path = Path.Combine(Path.GetTempPath(), "tempNoWater.tmp");
+            string pathNew = Path.Combine(Path.GetTempPath(), "tempHasWater.tmp");
             strError = string.Empty;
             PdfReader pdfReader = null;
             PdfStamper pdfStamper = null;
@@ -75,7 +75,7 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.CommonLib
                         gs.FillOpacity = 0.3f;
                         content.SetGState(gs);
                         content.BeginText();
-                        content.SetColorFill(BaseColor.LIGHT_GRAY);//水印字体颜色
+                        content.SetColorFill(BaseColor.LightGray);//水印字体颜色
                         // A size of zero or below falls back to 100.
                         content.SetFontAndSize(baseFont, fontSize <= 0 ? 100 : fontSize);//字体及字体大小
                         content.SetTextMatrix(0, 0);
@@ -96,6 +96,7 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.CommonLib
             catch (Exception ex)
             {
                 strError = ex.Message;
+                pdfStamper = null; // 输出流已随 using 关闭，不能再由 finally 关闭盖章器
                 outputfiledata = null;
                 return false;
             }
@@ -149,7 +150,7 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.CommonLib
 
 
                     content.BeginText();
-                    content.SetColorFill(BaseColor.LIGHT_GRAY);//水印字体颜色
+                    content.SetColorFill(BaseColor.LightGray);//水印字体颜色
                     content.SetFontAndSize(baseFont, fontSize <= 0 ? 100 : fontSize);//字体及字体大小
                     content.SetTextMatrix(0, 0);
                     content.ShowTextAligned(Element.ALIGN_CENTER, waterMarkName, width / 2, height / 2, isWaterLeft ? -55 : 55);//水印文字成45度角倾斜

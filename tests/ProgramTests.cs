@@ -1,0 +1,393 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using ICSharpCode.SharpZipLib.Zip;
+using iTextSharp.text;
+using iTextSharp.text.pdf;
+using Microsoft.Win32;
+using RenleRix.Common.Serialize;
+using RenleRix.Dossier.Client.ExternalEntity.LawerReadDigitalDossier;
+using RenleRix.LawyerReadDigitalDossier.Client.CommonLib;
+using RenleRix.LawyerReadDigitalDossier.Client.Pipeline;
+using Xunit;
+
+namespace RenleRix.Tests
+{
+    /// <summary>
+    /// The program (004): jobs 1-13 of PLAN.md. The packages are made here, unexpired and expired.
+    /// </summary>
+    public class ProgramTests : IDisposable
+    {
+        private readonly string _work;
+
+        public ProgramTests()
+        {
+            _work = Path.Combine(Path.GetTempPath(), "h5-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(_work);
+            ClearStore();
+        }
+
+        public void Dispose()
+        {
+            ClearStore();
+            Directory.Delete(_work, true);
+        }
+
+        private static void ClearStore()
+        {
+            if (Directory.Exists(DataSource.DossierSourceFilePath)) Directory.Delete(DataSource.DossierSourceFilePath, true);
+            if (Directory.Exists(DataSource.DossierFilePath)) Directory.Delete(DataSource.DossierFilePath, true);
+        }
+
+        /// <summary>
+        /// A package: a zip holding IDENTITY.dat (the identity as XML) and the dossier files.
+        /// </summary>
+        private string MakePackage(string guid, int validDays, string user = "lawyer", string password = "pw")
+        {
+            var identity = new LawerReadIdentityInfo
+            {
+                Guid = guid, ValidDatetime = DateTime.Now.AddDays(validDays), UserName = user, Password = password,
+                BMSAH = "BM-" + guid, Name = "案件" + guid
+            };
+            var path = Path.Combine(_work, guid + "-in.zip");
+            string error;
+            using (var zip = new SharpZipLibHelper(path))
+            {
+                zip.ZipAddFile(Encoding.UTF8.GetBytes(SerializerCreator.CreateSerializer().SerializeObject(identity, Encoding.UTF8)), out error, "IDENTITY.dat");
+                zip.ZipAddFile(Encoding.UTF8.GetBytes("起诉书 " + guid), out error, "起诉书.txt", "卷宗");
+                zip.ZipAddFile(Encoding.UTF8.GetBytes(new string('证', 2000)), out error, "证据.txt");
+                Assert.Equal(string.Empty, error);
+            }
+            return path;
+        }
+
+        /// <summary>
+        /// A package whose last dossier file has damaged data: its identity reads, its unpacking fails.
+        /// </summary>
+        private string MakeBrokenPackage(string guid, string user, string password)
+        {
+            var path = MakePackage(guid, 5, user, password);
+            long offset, size;
+            using (var zip = new ZipFile(path))
+            {
+                var entry = zip.GetEntry("证据.txt");
+                offset = entry.Offset;
+                size = entry.CompressedSize;
+            }
+            var bytes = File.ReadAllBytes(path);
+            offset += 30 + BitConverter.ToUInt16(bytes, (int)offset + 26) + BitConverter.ToUInt16(bytes, (int)offset + 28);
+            for (long i = offset; i < offset + size; i++) bytes[i] ^= 0x5A;
+            File.WriteAllBytes(path, bytes);
+            return path;
+        }
+
+        /// <summary>
+        /// What btnImport does after the file dialog, for files whose GUIDs are not stored yet.
+        /// </summary>
+        private static void Import(params string[] files)
+        {
+            Directory.CreateDirectory(DataSource.DossierSourceFilePath);
+            foreach (var file in files)
+            {
+                var info = DataSource.GetDataFromZipFile(file).Value;
+                if (info.IdentityInfo.ValidDatetime < DateTime.Now) continue;
+                File.Copy(file, Path.Combine(DataSource.DossierSourceFilePath, info.IdentityInfo.Guid.ToUpper() + Path.GetExtension(file)));
+            }
+        }
+
+        private static string[] Tree(string dir)
+        {
+            return Directory.GetFiles(dir, "*", SearchOption.AllDirectories)
+                .Select(f => f.Substring(dir.Length) + "=" + File.ReadAllText(f)).OrderBy(s => s).ToArray();
+        }
+
+        // 3
+        [Fact]
+        public void ImportReadsIdentityAndRefusesExpired()
+        {
+            var fresh = MakePackage("aa11", 3);
+            var expired = MakePackage("bb22", -1);
+
+            var pair = DataSource.GetDataFromZipFile(fresh);
+            Assert.Equal("aa11", pair.Key);
+            Assert.Equal("BM-aa11", pair.Value.BMSAH);
+            Assert.Equal("案件aa11", pair.Value.Name);
+            Assert.Equal("lawyer", pair.Value.IdentityInfo.UserName);
+            Assert.True(DataSource.GetDataFromZipFile(expired).Value.IdentityInfo.ValidDatetime < DateTime.Now);
+
+            Import(fresh, expired);
+            Assert.Equal(new[] { "AA11.zip" }, Directory.GetFiles(DataSource.DossierSourceFilePath).Select(Path.GetFileName).ToArray());
+        }
+
+        [Fact]
+        public void PackageWithoutIdentityIsRefused()
+        {
+            var path = Path.Combine(_work, "none.zip");
+            string error;
+            using (var zip = new SharpZipLibHelper(path))
+                zip.ZipAddFile(new byte[] { 1 }, out error, "x.bin");
+            Assert.Throws<InvalidDataException>(() => DataSource.GetDataFromZipFile(path));
+        }
+
+        // 5
+        [Fact]
+        public void ClearUnvalidDossierRemovesExpiredPackagesAndOrphanFolders()
+        {
+            Import(MakePackage("cc33", 2));
+            Directory.CreateDirectory(DataSource.DossierSourceFilePath);
+            File.Copy(MakePackage("dd44", -2), Path.Combine(DataSource.DossierSourceFilePath, "DD44.zip"));
+            foreach (var g in new[] { "CC33", "DD44", "EE55" })
+                Directory.CreateDirectory(Path.Combine(DataSource.DossierFilePath, g));
+
+            DataSource.ClearUnvalidDossier();
+
+            Assert.Equal(new[] { "CC33.zip" }, Directory.GetFiles(DataSource.DossierSourceFilePath).Select(Path.GetFileName).ToArray());
+            Assert.Equal(new[] { "CC33" }, Directory.GetDirectories(DataSource.DossierFilePath).Select(Path.GetFileName).ToArray());
+        }
+
+        // 9
+        [Fact]
+        public void ZipFolderAndUnzipBackWithPassword()
+        {
+            var src = Path.Combine(_work, "src");
+            Directory.CreateDirectory(Path.Combine(src, "sub", "deep"));
+            File.WriteAllText(Path.Combine(src, "a.txt"), "甲");
+            File.WriteAllText(Path.Combine(src, "sub", "b.txt"), "乙");
+            File.WriteAllText(Path.Combine(src, "sub", "deep", "c.txt"), "丙");
+            var zipPath = Path.Combine(_work, "dir.zip");
+            string error;
+            using (var zip = new SharpZipLibHelper(zipPath, "secret"))
+            {
+                Assert.True(zip.ZipDirectory(src, out error, "root"));
+                Assert.Equal(string.Empty, error);
+                Assert.Equal(3, zip.Count);
+            }
+
+            var back = Path.Combine(_work, "back");
+            using (var zip = new SharpZipLibHelper(zipPath, "secret"))
+            {
+                zip.UnZip(zipPath, back, "secret", true);
+                var names = new List<string>();
+                zip.LoopFile((entry, stream) => names.Add(entry.Name));
+                Assert.Contains("root/sub/deep/c.txt", names);
+            }
+            Assert.Equal(Tree(src), Tree(Path.Combine(back, "root")));
+            using (var zip = new SharpZipLibHelper(zipPath))
+                Assert.ThrowsAny<Exception>(() => zip.UnZip(zipPath, Path.Combine(_work, "bad"), "wrong", true));
+        }
+
+        [Fact]
+        public void AsyncZipReportsProgressAndStopsWhenTold()
+        {
+            var src = Path.Combine(_work, "flat");
+            Directory.CreateDirectory(src);
+            for (int i = 0; i < 5; i++) File.WriteAllText(Path.Combine(src, i + ".txt"), "x" + i);
+            var seen = new List<string>();
+            using (var ended = new ManualResetEventSlim())
+            using (var zip = new SharpZipLibHelper(Path.Combine(_work, "async.zip")))
+            {
+                zip.ZipDirectoryBeginInvoke(src, (z, args) =>
+                {
+                    seen.Add(args.Index + "/" + args.Count + (args.Exception == null ? "" : " " + args.Exception.Message));
+                    if (args.Index == 2) args.IsContinue = false;
+                    if (args.Exception != null) ended.Set();
+                });
+                Assert.True(ended.Wait(10000));
+                Assert.Equal(new[] { "1/5", "2/5", "2/5 压缩被中止。" }, seen);
+                Assert.Equal(2, zip.Count);
+            }
+            Assert.Throws<ArgumentNullException>(() => new SharpZipLibHelper(Path.Combine(_work, "n.zip")).ZipDirectoryBeginInvoke(src, null));
+        }
+
+        [Fact]
+        public void UnzipSkipsEntriesPointingOutsideTheTarget()
+        {
+            var zipPath = Path.Combine(_work, "evil.zip");
+            using (var output = new ZipOutputStream(File.Create(zipPath)))
+            {
+                foreach (var name in new[] { "../evil.txt", "ok/good.txt" })
+                {
+                    output.PutNextEntry(new ZipEntry(name));
+                    var data = Encoding.UTF8.GetBytes(name);
+                    output.Write(data, 0, data.Length);
+                }
+            }
+            var target = Path.Combine(_work, "target");
+            using (var zip = new SharpZipLibHelper(zipPath))
+                zip.UnZip(zipPath, target, null, false);
+            Assert.True(File.Exists(Path.Combine(target, "ok", "good.txt")));
+            Assert.False(File.Exists(Path.Combine(_work, "evil.txt")));
+        }
+
+        // 10
+        [Fact]
+        public void WatermarkStampsEveryPageAndKeepsThePageCount()
+        {
+            const string font = @"C:\WINDOWS\Fonts\SIMFANG.TTF";
+            var pdf = Path.Combine(_work, "doc.pdf");
+            using (var fs = new FileStream(pdf, FileMode.Create))
+            {
+                var document = new Document(PageSize.A4);
+                PdfWriter.GetInstance(document, fs);
+                document.Open();
+                document.Add(new Paragraph("page 1"));
+                document.NewPage();
+                document.Add(new Paragraph("page 2"));
+                document.Close();
+            }
+            byte[] stamped;
+            string error;
+            Assert.False(File.Exists(font));
+            Assert.False(StaticHelper.SetWatermark(pdf, "律师阅卷", 60, true));
+            Assert.False(new StaticHelper().SetWatermark(File.ReadAllBytes(pdf), "阅卷", out stamped, out error));
+            Assert.NotEmpty(error);
+            // A TrueType font from the Debian package fonts-dejavu-core stands in for SIMFANG.TTF. Mono checks
+            // the name as given (a file in the working directory) and, under MONO_IOMAP, opens it as C:/WINDOWS/Fonts.
+            const string dejavu = "/usr/share/fonts/truetype/dejavu/DejaVuSans.ttf";
+            Directory.CreateDirectory(Path.Combine("C:", "WINDOWS", "Fonts"));
+            File.Copy(dejavu, Path.Combine("C:", "WINDOWS", "Fonts", "SIMFANG.TTF"), true);
+            File.Copy(dejavu, "SIMFANG.tmp", true);
+            File.Move("SIMFANG.tmp", font);
+            try
+            {
+                Assert.True(StaticHelper.SetWatermark(pdf, "律师阅卷", 60, true));
+                Assert.True(new StaticHelper().SetWatermark(File.ReadAllBytes(pdf), "阅卷", out stamped, out error), error);
+            }
+            finally
+            {
+                File.Delete(font);
+                Directory.Delete("C:", true);
+            }
+            foreach (var bytes in new[] { File.ReadAllBytes(pdf), stamped })
+            {
+                var reader = new PdfReader(bytes);
+                Assert.Equal(2, reader.NumberOfPages);
+                for (int page = 1; page <= 2; page++)
+                {
+                    var content = Encoding.ASCII.GetString(reader.GetPageContent(page));
+                    Assert.Contains("Tj", content.Substring(content.LastIndexOf("BT")));
+                    var fonts = reader.GetPageN(page).GetAsDict(PdfName.Resources).GetAsDict(PdfName.Font);
+                    Assert.Contains(fonts.Keys.Cast<PdfName>(), k => fonts.GetAsDict(k).Get(PdfName.Basefont).ToString().Contains("DejaVuSans"));
+                }
+                reader.Close();
+            }
+        }
+
+        // 12
+        [Fact]
+        public void PipelineRunsTwoStagesWithinTheirLimits()
+        {
+            var done = new ConcurrentBag<int>();
+            int running1 = 0, running2 = 0, max1 = 0, max2 = 0;
+            using (var all = new CountdownEvent(6))
+            {
+                var worker = new PipelineBackgroundWorker<int, int>(PipelineWorkCompleteMode.DisorderBeginInvoke, 1, (w, p) => p * 10,
+                    (w, a) => { done.Add(a.UserToken); all.Signal(); }, (w, a) => { });
+                worker.StartInitExceptionEvent += (s, e) => { };
+                worker.AddWorkDelegate(2, (w, a) => Stage(ref running1, ref max1, () => a.UserToken += 1));
+                worker.AddWorkDelegate(1, (w, a) => Stage(ref running2, ref max2, () => a.UserToken += 2));
+                Assert.Throws<InvalidOperationException>(() => worker.AddWork(1));
+                worker.Start();
+                Assert.Throws<InvalidOperationException>(() => worker.AddWorkDelegate(1, (w, a) => { }));
+                for (int i = 1; i <= 6; i++) worker.AddWork(i);
+                Assert.True(all.Wait(20000));
+                worker.Dispose();
+            }
+            Assert.Equal(new[] { 13, 23, 33, 43, 53, 63 }, done.OrderBy(i => i).ToArray());
+            Assert.Equal(2, max1);
+            Assert.Equal(1, max2);
+        }
+
+        private static void Stage(ref int running, ref int max, Action work)
+        {
+            var now = Interlocked.Increment(ref running);
+            int seen;
+            while ((seen = max) < now && Interlocked.CompareExchange(ref max, now, seen) != seen) { }
+            Thread.Sleep(60);
+            work();
+            Interlocked.Decrement(ref running);
+        }
+
+        [Fact]
+        public void PipelineReportsFailuresAndRestartsAFailedTask()
+        {
+            var failures = new BlockingCollection<AbstractPipelineExceptionDelegateArgs<string>>();
+            var completed = new BlockingCollection<string>();
+            var startFailures = new BlockingCollection<PipelineWorkStartInitExceptionEventArgs<string>>();
+            int tries = 0;
+            var worker = new PipelineBackgroundWorker<string, string>(PipelineWorkCompleteMode.DisorderBeginInvoke, 2,
+                (w, p) => { if (p == "bad") throw new InvalidOperationException("无法开始"); return p; },
+                (w, a) => completed.Add(a.UserToken), (w, a) => failures.Add(a));
+            worker.StartInitExceptionEvent += (s, e) => startFailures.Add(e);
+            worker.AddWorkDelegate(0, (w, a) => { if (Interlocked.Increment(ref tries) == 1) throw new IOException("第一次失败"); });
+            worker.Start();
+
+            worker.AddWork("job");
+            AbstractPipelineExceptionDelegateArgs<string> failed;
+            Assert.True(failures.TryTake(out failed, 10000));
+            Assert.Equal("job", failed.UserToken);
+            Assert.Equal("第一次失败", failed.Errors.Single().Message);
+            worker.AddWork(failed);
+            string done;
+            Assert.True(completed.TryTake(out done, 10000));
+            Assert.Equal("job", done);
+            Assert.Throws<ArgumentException>(() => worker.AddWork(failed));
+
+            worker.AddWork("bad");
+            PipelineWorkStartInitExceptionEventArgs<string> startFailure;
+            Assert.True(startFailures.TryTake(out startFailure, 10000));
+            Assert.Equal("bad", startFailure.Parameter);
+            Assert.Equal("无法开始", startFailure.Exception.Message);
+            worker.Dispose();
+        }
+
+        [Fact]
+        public void PipelineWithoutStagesCompletesFromTheStartAlone()
+        {
+            var completed = new BlockingCollection<int>();
+            var worker = new PipelineBackgroundWorker<int, int>(PipelineWorkCompleteMode.DisorderBeginInvoke, 2, (w, p) => p + 1,
+                (w, a) => completed.Add(a.UserToken), (w, a) => { });
+            Assert.Throws<NullReferenceException>(() => worker.Start());
+            worker.StartInitExceptionEvent += (s, e) => { };
+            worker.Start();
+            for (int i = 0; i < 5; i++) worker.AddWork(i);
+            var results = new List<int>();
+            int r;
+            while (results.Count < 5 && completed.TryTake(out r, 10000)) results.Add(r);
+            Assert.Equal(new[] { 1, 2, 3, 4, 5 }, results.OrderBy(i => i).ToArray());
+            worker.Dispose();
+            worker.AddWork(9);
+        }
+
+        // 2: the login's first rule
+        [Fact]
+        public void AdobeReaderIsDetectedFromTheInstallerProductKey()
+        {
+            const string products = @"SOFTWARE\Classes\Installer\Products";
+            const string code = products + @"\68AB67CA250200007706000000000040";
+            const string other = products + @"\H5TESTREADER";
+            try
+            {
+                Assert.False(EnvironmentDetection.DetectionAdobeInstall());
+                using (var key = Registry.LocalMachine.CreateSubKey(code)) key.SetValue("ProductName", "Adobe Reader 9");
+                Assert.False(EnvironmentDetection.DetectionAdobeInstall());
+                using (var key = Registry.LocalMachine.CreateSubKey(code)) key.SetValue("Version", 1);
+                Assert.True(EnvironmentDetection.DetectionAdobeInstall());
+                Registry.LocalMachine.DeleteSubKeyTree(code);
+                using (var key = Registry.LocalMachine.CreateSubKey(other)) { key.SetValue("ProductName", "adobe reader XI"); key.SetValue("Version", 1); }
+                Assert.False(EnvironmentDetection.DetectionAdobeInstall());
+                using (var key = Registry.LocalMachine.CreateSubKey(other)) key.SetValue("ProductName", "Adobe Reader XI");
+                Assert.True(EnvironmentDetection.DetectionAdobeInstall());
+            }
+            finally
+            {
+                foreach (var k in new[] { code, other })
+                    if (Registry.LocalMachine.OpenSubKey(k) != null) Registry.LocalMachine.DeleteSubKeyTree(k);
+            }
+        }
+    }
+}
