@@ -16,14 +16,18 @@ namespace SCFBaseLib
         private ProgressForm(string title, string message)
         {
             Text = title;
-            FormBorderStyle = FormBorderStyle.FixedSingle;
-            ControlBox = false;
+            FormBorderStyle = FormBorderStyle.None;
             ShowInTaskbar = false;
-            ClientSize = new Size(360, 90);
-            Label lblMessage = new Label() { Text = message, Dock = DockStyle.Fill, TextAlign = ContentAlignment.MiddleCenter };
-            ProgressBar progressBar = new ProgressBar() { Style = ProgressBarStyle.Marquee, Dock = DockStyle.Bottom, Height = 18 };
+            ClientSize = new Size(360, 110);
+            BackColor = SystemColors.ActiveCaption;
+            Padding = new Padding(1);
+            Label lblTitle = new Label() { Text = title, Dock = DockStyle.Top, Height = 22, ForeColor = SystemColors.ActiveCaptionText, TextAlign = ContentAlignment.MiddleLeft };
+            lblTitle.Font = new Font(lblTitle.Font, FontStyle.Bold);
+            Label lblMessage = new Label() { Text = message, Dock = DockStyle.Fill, TextAlign = ContentAlignment.MiddleCenter, BackColor = SystemColors.Control };
+            ProgressBar progressBar = new ProgressBar() { Style = ProgressBarStyle.Marquee, Dock = DockStyle.Bottom, Height = 18, BackColor = SystemColors.Control };
             Controls.Add(lblMessage);
             Controls.Add(progressBar);
+            Controls.Add(lblTitle);
         }
 
         /// <summary>

@@ -28,10 +28,12 @@ namespace DevExpress.XtraBars
             get { return Manager.MainMenu == this; }
         }
 
+        private bool visible = true;
+
         public bool Visible
         {
-            get { return Strip.Visible; }
-            set { Strip.Visible = value; }
+            get { return visible; }
+            set { visible = value; Strip.Visible = value; Manager.FitPanel(); }
         }
 
         public BarOptions OptionsBar { get; private set; }
@@ -44,7 +46,6 @@ namespace DevExpress.XtraBars
         {
             Strip.GripStyle = OptionsBar.DrawDragBorder && Manager.AllowMoveBarOnToolbar ? ToolStripGripStyle.Visible : ToolStripGripStyle.Hidden;
             Strip.AllowItemReorder = Manager.AllowCustomization;
-            Strip.Stretch = IsMainMenu;
         }
     }
 

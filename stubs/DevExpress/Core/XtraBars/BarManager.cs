@@ -8,8 +8,7 @@ namespace DevExpress.XtraBars
     public class BarManager : Component
     {
         private Form form;
-        private Bar mainMenu;
-        private readonly ToolStripPanel panel = new ToolStripPanel();
+        private readonly Panel panel = new Panel();
         private bool allowCustomization = true;
         private bool allowMoveBarOnToolbar = true;
 
@@ -43,11 +42,7 @@ namespace DevExpress.XtraBars
             }
         }
 
-        public Bar MainMenu
-        {
-            get { return mainMenu; }
-            set { mainMenu = value; UpdateBars(); }
-        }
+        public Bar MainMenu { get; set; }
 
         public bool AllowCustomization
         {
@@ -75,7 +70,26 @@ namespace DevExpress.XtraBars
         {
             bar.UpdateStrip();
             bar.Strip.MouseUp += (s, e) => { if (e.Button == MouseButtons.Right) ShowPopup(bar, e.Location); };
-            panel.Join(bar.Strip, panel.Rows.Length);
+            bar.Strip.Dock = DockStyle.Top;
+            bar.Strip.SizeChanged += delegate { FitPanel(); };
+            panel.Controls.Add(bar.Strip);
+            // 后加入的条排在先加入的条下面
+            bar.Strip.BringToFront();
+            FitPanel();
+        }
+
+        /// <summary>
+        /// 条所在的区域高度随显示的条变化
+        /// </summary>
+        internal void FitPanel()
+        {
+            int height = 0;
+            foreach (Bar bar in Bars)
+            {
+                if (bar.Visible)
+                    height += bar.Strip.Height;
+            }
+            panel.Height = height;
         }
 
         private void UpdateBars()
