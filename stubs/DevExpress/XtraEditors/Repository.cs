@@ -1,0 +1,277 @@
+// Stand-in for DevExpress.XtraEditors.Repository (DevExpress WinForms): the settings objects of the editors, which also carry their events.
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using DevExpress.Utils;
+using DevExpress.XtraEditors.Controls;
+using DevExpress.XtraEditors.Mask;
+
+namespace DevExpress.XtraEditors.Repository
+{
+    /// <summary>
+    /// Settings of an editor. The editor's events live here, raised with the editor as sender, so one item
+    /// can serve as the settings of an in-place editor (a TreeList column's ColumnEdit) and report its events.
+    /// </summary>
+    public class RepositoryItem : Component, ISupportInitialize
+    {
+        private readonly FormatInfo displayFormat = new FormatInfo();
+        private readonly FormatInfo editFormat = new FormatInfo();
+        private BaseEdit ownerEdit;
+        private int initCount;
+
+        public RepositoryItem()
+        {
+            AutoHeight = true;
+        }
+
+        public string Name { get; set; }
+        public bool AutoHeight { get; set; }
+        public BaseEdit OwnerEdit { get { return ownerEdit; } }
+        public FormatInfo DisplayFormat { get { return displayFormat; } }
+        public FormatInfo EditFormat { get { return editFormat; } }
+
+        public event EventHandler EditValueChanged;
+
+        /// <summary>Raised when a setting that changes the editor's look or layout changes.</summary>
+        internal event EventHandler PropertiesChanged;
+
+        internal void SetOwner(BaseEdit edit) { ownerEdit = edit; }
+
+        internal void RaiseEditValueChanged(BaseEdit sender)
+        {
+            EditValueChanged?.Invoke(sender, EventArgs.Empty);
+        }
+
+        protected void OnPropertiesChanged()
+        {
+            if (initCount == 0) PropertiesChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        public void BeginInit() { initCount++; }
+
+        public void EndInit()
+        {
+            if (initCount > 0) initCount--;
+            OnPropertiesChanged();
+        }
+
+        /// <summary>Creates an editor that works with this item as its Properties (in-place editing).</summary>
+        public BaseEdit CreateEditor()
+        {
+            BaseEdit edit = CreateEditorInstance();
+            edit.UseProperties(this);
+            return edit;
+        }
+
+        protected virtual BaseEdit CreateEditorInstance() { return new BaseEdit(); }
+    }
+
+    public class RepositoryItemTextEdit : RepositoryItem
+    {
+        private readonly MaskProperties mask = new MaskProperties();
+        private TextEditStyles textEditStyle = TextEditStyles.Standard;
+        private bool readOnly;
+
+        public MaskProperties Mask { get { return mask; } }
+
+        public new TextEdit OwnerEdit { get { return (TextEdit)base.OwnerEdit; } }
+
+        public TextEditStyles TextEditStyle
+        {
+            get { return textEditStyle; }
+            set { textEditStyle = value; OnPropertiesChanged(); }
+        }
+
+        public bool ReadOnly
+        {
+            get { return readOnly; }
+            set { readOnly = value; OnPropertiesChanged(); }
+        }
+
+        protected override BaseEdit CreateEditorInstance() { return new TextEdit(); }
+    }
+
+    public class RepositoryItemButtonEdit : RepositoryItemTextEdit
+    {
+        private readonly EditorButtonCollection buttons = new EditorButtonCollection();
+
+        public RepositoryItemButtonEdit()
+        {
+            buttons.CollectionChanged += delegate { OnPropertiesChanged(); };
+        }
+
+        public EditorButtonCollection Buttons { get { return buttons; } }
+
+        public event ButtonPressedEventHandler ButtonClick;
+
+        internal void RaiseButtonClick(BaseEdit sender, ButtonPressedEventArgs e)
+        {
+            ButtonClick?.Invoke(sender, e);
+        }
+
+        protected override BaseEdit CreateEditorInstance() { return new ButtonEdit(); }
+    }
+
+    public class RepositoryItemPopupBase : RepositoryItemButtonEdit
+    {
+        public RepositoryItemPopupBase()
+        {
+            ShowPopupShadow = true;
+            PopupSizeable = true;
+            ShowPopupCloseButton = true;
+        }
+
+        public bool ShowPopupCloseButton { get; set; }
+        public bool ShowPopupShadow { get; set; }
+        public bool PopupSizeable { get; set; }
+    }
+
+    public class RepositoryItemPopupContainerEdit : RepositoryItemPopupBase
+    {
+        private PopupContainerControl popupControl;
+
+        /// <summary>The panel shown in the popup; null leaves the editor without a popup.</summary>
+        public PopupContainerControl PopupControl
+        {
+            get { return popupControl; }
+            set { popupControl = value; OnPropertiesChanged(); }
+        }
+
+        protected override BaseEdit CreateEditorInstance() { return new PopupContainerEdit(); }
+    }
+
+    public class RepositoryItemComboBox : RepositoryItemPopupBase
+    {
+        private readonly ComboBoxItemCollection items = new ComboBoxItemCollection();
+
+        public RepositoryItemComboBox()
+        {
+            Buttons.Add(new EditorButton(ButtonPredefines.Combo));
+        }
+
+        public ComboBoxItemCollection Items { get { return items; } }
+
+        protected override BaseEdit CreateEditorInstance() { return new ComboBoxEdit(); }
+    }
+
+    public class RepositoryItemCheckedComboBoxEdit : RepositoryItemPopupBase
+    {
+        private readonly CheckedListBoxItemCollection items = new CheckedListBoxItemCollection();
+
+        public RepositoryItemCheckedComboBoxEdit()
+        {
+            Buttons.Add(new EditorButton(ButtonPredefines.Combo));
+            SeparatorChar = ',';
+        }
+
+        public CheckedListBoxItemCollection Items { get { return items; } }
+
+        /// <summary>Joins the checked values in EditValue ("a, b").</summary>
+        public char SeparatorChar { get; set; }
+
+        protected override BaseEdit CreateEditorInstance() { return new CheckedComboBoxEdit(); }
+    }
+
+    public class RepositoryItemDateEdit : RepositoryItemPopupBase
+    {
+        public RepositoryItemDateEdit()
+        {
+            Buttons.Add(new EditorButton(ButtonPredefines.Combo));
+        }
+
+        /// <summary>True shows the time part beside the calendar in the popup (the Vista style).</summary>
+        public DefaultBoolean VistaDisplayMode { get; set; }
+
+        /// <summary>True lets the user edit the time in the popup.</summary>
+        public DefaultBoolean VistaEditTime { get; set; }
+
+        protected override BaseEdit CreateEditorInstance() { return new DateEdit(); }
+    }
+
+    public class RepositoryItemSpinEdit : RepositoryItemButtonEdit
+    {
+        public RepositoryItemSpinEdit()
+        {
+            Buttons.Add(new EditorButton(ButtonPredefines.SpinUp));
+            Buttons.Add(new EditorButton(ButtonPredefines.SpinDown));
+            IsFloatValue = true;
+            Increment = 1m;
+            Mask.MaskType = MaskType.Numeric;
+        }
+
+        /// <summary>False keeps the value whole.</summary>
+        public bool IsFloatValue { get; set; }
+        public decimal Increment { get; set; }
+        public decimal MinValue { get; set; }
+        public decimal MaxValue { get; set; }
+
+        protected override BaseEdit CreateEditorInstance() { return new SpinEdit(); }
+    }
+
+    public class RepositoryItemTimeEdit : RepositoryItemButtonEdit
+    {
+        public RepositoryItemTimeEdit()
+        {
+            Buttons.Add(new EditorButton(ButtonPredefines.SpinUp));
+            Buttons.Add(new EditorButton(ButtonPredefines.SpinDown));
+            DisplayFormat.FormatType = FormatType.DateTime;
+            DisplayFormat.FormatString = "HH:mm:ss";
+            EditFormat.FormatType = FormatType.DateTime;
+            EditFormat.FormatString = "HH:mm:ss";
+        }
+
+        protected override BaseEdit CreateEditorInstance() { return new TimeEdit(); }
+    }
+
+    public class RepositoryItemCheckEdit : RepositoryItem
+    {
+        private string caption = "";
+
+        public string Caption
+        {
+            get { return caption; }
+            set { caption = value ?? ""; OnPropertiesChanged(); }
+        }
+
+        protected override BaseEdit CreateEditorInstance() { return new CheckEdit(); }
+    }
+
+    public class RepositoryItemRadioGroup : RepositoryItem
+    {
+        private readonly RadioGroupItemCollection items = new RadioGroupItemCollection();
+
+        public RepositoryItemRadioGroup()
+        {
+            items.Changed += delegate { OnPropertiesChanged(); };
+        }
+
+        public RadioGroupItemCollection Items { get { return items; } }
+
+        protected override BaseEdit CreateEditorInstance() { return new RadioGroup(); }
+    }
+
+    public class RepositoryItemPictureEdit : RepositoryItem
+    {
+        private PictureSizeMode sizeMode = PictureSizeMode.Clip;
+
+        public RepositoryItemPictureEdit()
+        {
+            ShowMenu = true;
+        }
+
+        public PictureSizeMode SizeMode
+        {
+            get { return sizeMode; }
+            set { sizeMode = value; OnPropertiesChanged(); }
+        }
+
+        /// <summary>True gives the picture a right-click menu (copy, paste, delete).</summary>
+        public bool ShowMenu { get; set; }
+
+        protected override BaseEdit CreateEditorInstance() { return new PictureEdit(); }
+    }
+
+    public class RepositoryItemCollection : List<RepositoryItem>
+    {
+    }
+}
