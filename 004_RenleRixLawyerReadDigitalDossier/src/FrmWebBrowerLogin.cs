@@ -8,8 +8,6 @@ using RenleRix.Common;
 using RenleRix.LawyerReadDigitalDossier.Client.CommonLib;
 using RenleRix.LawyerReadDigitalDossier.Client.Unzip;
 using System.IO;
-using RenleRix.Common.Model;
-using RenleRix.Common.Utility;
 
 namespace RenleRix.LawyerReadDigitalDossier.Client {
     public partial class FrmWebBrowerLogin : XtraForm {

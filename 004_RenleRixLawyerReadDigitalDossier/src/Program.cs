@@ -4,8 +4,6 @@ using RenleRix.LawyerReadDigitalDossier.Client.CommonLib;
 using System.Threading;
 using System.Globalization;
 using DevExpress.XtraEditors;
-using RenleRix.Dossier.Client.ExternalEntity.Dossier;
-using RenleRix.LawyerReadDigitalDossier.Client.ProxyService;
 using SCFBaseLib;
 namespace RenleRix.LawyerReadDigitalDossier.Client
 {
