@@ -65,13 +65,15 @@ namespace RenleRix.Tests
         {
             string seenCaption = null;
             Form seenOwner = null;
+            int ticks = 0;
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer() { Interval = 100 };
             timer.Tick += delegate
             {
-                foreach (Form f in OpenForms())
+                // Only this thread's boxes; after 5 s any box left is closed so the run never hangs.
+                foreach (Form f in OpenForms().Where(f => f.Modal && !f.InvokeRequired))
                 {
                     Button b = f.Controls.OfType<Button>().FirstOrDefault(c => c.Text == button);
-                    if (f.Modal && b != null)
+                    if (b != null)
                     {
                         timer.Stop();
                         seenCaption = f.Text;
@@ -79,6 +81,8 @@ namespace RenleRix.Tests
                         b.PerformClick();
                         return;
                     }
+                    if (++ticks > 50)
+                        f.Close();
                 }
             };
             timer.Start();

@@ -14,7 +14,13 @@ namespace DevExpress.XtraBars
         private BarItemVisibility visibility = BarItemVisibility.Always;
         private BarItemLinkAlignment alignment = BarItemLinkAlignment.Left;
 
-        public string Name { get; set; }
+        private string name;
+
+        public string Name
+        {
+            get { return name; }
+            set { name = value; links.ForEach(l => l.Name = value); }
+        }
 
         public string Caption
         {
@@ -54,7 +60,7 @@ namespace DevExpress.XtraBars
         internal ToolStripItem CreateLink()
         {
             ToolStripButton link = new ToolStripButton(caption);
-            link.Name = Name;
+            link.Name = name;
             link.Enabled = enabled;
             link.Visible = visibility == BarItemVisibility.Always;
             link.Alignment = alignment == BarItemLinkAlignment.Right ? ToolStripItemAlignment.Right : ToolStripItemAlignment.Left;
