@@ -82,6 +82,7 @@ namespace RenleRix.Common.ControlLibrary
             _treeListEx.AfterCheckNode += new NodeEventHandler(_treeListEx_AfterCheckNode);
             _treeListEx.BeforeCheckNode += new DevExpress.XtraTreeList.CheckNodeEventHandler(_treeListEx_BeforeCheckNode);
             _treeListEx.MouseClick += new MouseEventHandler(_treeListEx_MouseClick);
+            _treeListEx.MouseDoubleClick += new MouseEventHandler(_treeListEx_MouseDoubleClick);
 
             _treeListEx.CustomDrawNodeCell += new CustomDrawNodeCellEventHandler(MyTreeList_CustomDrawNodeCell);
             _treeListEx.KeyDown += new KeyEventHandler(_treeListEx_KeyDown);
