@@ -4,16 +4,24 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Reflection;
 using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using DevExpress.XtraEditors;
+using DevExpress.XtraTreeList;
+using DevExpress.XtraTreeList.Nodes;
 using ICSharpCode.SharpZipLib.Zip;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
 using Microsoft.Win32;
 using RenleRix.Common.Serialize;
 using RenleRix.Dossier.Client.ExternalEntity.LawerReadDigitalDossier;
+using RenleRix.LawyerReadDigitalDossier.Client;
 using RenleRix.LawyerReadDigitalDossier.Client.CommonLib;
 using RenleRix.LawyerReadDigitalDossier.Client.Pipeline;
 using Xunit;
+using Program = RenleRix.LawyerReadDigitalDossier.Client.Program;
 
 namespace RenleRix.Tests
 {
@@ -105,6 +113,164 @@ namespace RenleRix.Tests
                 .Select(f => f.Substring(dir.Length) + "=" + File.ReadAllText(f)).OrderBy(s => s).ToArray();
         }
 
+        /// <summary>
+        /// Answers the next modal message box with this caption from another thread (a modal box would block the test).
+        /// </summary>
+        private static Task<bool> Answer(string caption, DialogResult result)
+        {
+            return Task.Run(() =>
+            {
+                for (int i = 0; i < 400; i++)
+                {
+                    Form box = null;
+                    try { box = Application.OpenForms.Cast<Form>().ToArray().FirstOrDefault(f => f.Text == caption && f.Visible); }
+                    catch (InvalidOperationException) { }
+                    if (box != null)
+                    {
+                        box.BeginInvoke(new Action(() => box.DialogResult = result));
+                        return true;
+                    }
+                    Thread.Sleep(25);
+                }
+                return false;
+            });
+        }
+
+        private static void WaitUntil(Func<bool> done, int seconds = 20)
+        {
+            var until = DateTime.Now.AddSeconds(seconds);
+            while (!done() && DateTime.Now < until)
+            {
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+            Assert.True(done());
+        }
+
+        private static T Find<T>(Control parent) where T : Control
+        {
+            foreach (Control c in parent.Controls)
+            {
+                var found = c as T ?? Find<T>(c);
+                if (found != null) return found;
+            }
+            return null;
+        }
+
+        private static string[] Column(TreeList tree, string fieldName)
+        {
+            return tree.Nodes.Select(n => Convert.ToString(fieldName == null ? n.GetValue(0) : n.GetValue(fieldName))).ToArray();
+        }
+
+        // 1
+        [Fact]
+        public void StartOpensTheBorderlessLoginWindowAndCleansUpInTheBackground()
+        {
+            Directory.CreateDirectory(DataSource.DossierSourceFilePath);
+            var expired = Path.Combine(DataSource.DossierSourceFilePath, "FF66.zip");
+            File.Copy(MakePackage("ff66", -1), expired);
+            Form login = null;
+            string culture = null;
+            Thread main = null;
+            EventHandler idle = (s, e) =>
+            {
+                if (Thread.CurrentThread == main) culture = Thread.CurrentThread.CurrentUICulture.Name + " " + Thread.CurrentThread.CurrentCulture.Name;
+            };
+            Application.Idle += idle;
+            main = new Thread(() => typeof(Program).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null));
+            main.SetApartmentState(ApartmentState.STA);
+            main.Start();
+            for (int i = 0; i < 400 && login == null; i++)
+            {
+                Thread.Sleep(25);
+                try { login = Application.OpenForms.Cast<Form>().ToArray().OfType<FrmWebBrowerLogin>().FirstOrDefault(f => f.Visible); }
+                catch (InvalidOperationException) { }
+            }
+            Assert.NotNull(login);
+            WaitUntil(() => culture != null);
+            Application.Idle -= idle;
+            Assert.Equal("zh-CN zh-CN", culture);
+            Assert.Equal(FormBorderStyle.None, login.FormBorderStyle);
+            Assert.Equal("律师阅卷", login.Text);
+            Assert.True(File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Login", "Login.htm")));
+            login.BeginInvoke(new Action(login.Close));
+            Assert.True(main.Join(10000));
+            WaitUntil(() => !File.Exists(expired));
+        }
+
+        // 2
+        [Fact]
+        public void CaseListShowsTheLoginsCasesAndClosingItEndsTheProgram()
+        {
+            Import(MakePackage("a1", 2), MakePackage("a2", 2), MakePackage("b1", 2, "other", "pw"), MakePackage("c1", 2, "lawyer", "pw2"));
+            File.Copy(MakePackage("a3", -1), Path.Combine(DataSource.DossierSourceFilePath, "A3.zip"));
+            using (var collection = new FrmCaseCollection())
+            {
+                collection.Show("lawyer", "pw");
+                var tree = Find<TreeList>(collection);
+                Assert.Equal(new[] { "BM-a1", "BM-a2" }, Column(tree, null));
+                Assert.Equal("案件a2", tree.Nodes[1].GetValue(1));
+
+                var box = Answer("提示", DialogResult.OK);
+                collection.Show("lawyer", "wrong");
+                Assert.True(box.Result);
+                Assert.Empty(tree.Nodes);
+            }
+
+            var login = new FrmWebBrowerLogin();
+            var list = new FrmCaseCollection();
+            list.FormClosed += (FormClosedEventHandler)Delegate.CreateDelegate(typeof(FormClosedEventHandler), login, "collection_FormClosed");
+            var unzip = FrmUnzipFileWorkLst.GetInstance();
+            var timer = new System.Windows.Forms.Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                timer.Stop();
+                list.Show("lawyer", "pw");
+                list.Close();
+            };
+            timer.Start();
+            Application.Run(login);
+            timer.Dispose();
+            Assert.True(login.IsDisposed);
+            Assert.True(unzip.IsDisposed);
+            Assert.NotSame(unzip, FrmUnzipFileWorkLst.GetInstance());
+            FrmUnzipFileWorkLst.GetInstance().Dispose();
+        }
+
+        // 6, 7
+        [Fact]
+        public void ChosenCasesAreUnpackedInTheBackgroundAndABrokenOneShowsItsError()
+        {
+            Import(MakePackage("d1", 2), MakePackage("d2", 2), MakeBrokenPackage("d3", "lawyer", "pw"));
+            using (var collection = new FrmCaseCollection())
+            {
+                collection.Show("lawyer", "pw");
+                var tree = Find<TreeList>(collection);
+                Assert.Equal(3, tree.Nodes.Count);
+                foreach (TreeListNode node in tree.Nodes) node.Checked = true;
+                Find<SimpleButton>(collection).PerformClick();
+
+                var unzip = FrmUnzipFileWorkLst.GetInstance();
+                Assert.True(unzip.Visible);
+                var rows = Find<TreeList>(unzip);
+                Assert.Equal(new[] { "案件d1", "案件d2", "案件d3" }, Column(rows, "Name"));
+                WaitUntil(() => Column(rows, "UnZipType").All(t => t == "解压完成" || t == "错误"));
+                Assert.Equal(new[] { "解压完成", "解压完成", "错误" }, Column(rows, "UnZipType"));
+                Assert.Equal(new[] { "3/3", "3/3", "0/3" }, Column(rows, "PercentString"));
+                Assert.Equal(new[] { "", "" }, Column(rows, "Errmsg").Take(2));
+                Assert.NotEmpty(Column(rows, "Errmsg")[2]);
+                Assert.Equal("起诉书 d1", File.ReadAllText(Path.Combine(DataSource.DossierFilePath, "D1", "卷宗", "起诉书.txt")));
+                Assert.True(File.Exists(Path.Combine(DataSource.DossierFilePath, "D2", "证据.txt")));
+
+                unzip.Close();
+                Assert.False(unzip.Visible);
+                Assert.False(unzip.IsDisposed);
+                unzip.Dispose();
+                Assert.NotSame(unzip, FrmUnzipFileWorkLst.GetInstance());
+                FrmUnzipFileWorkLst.GetInstance().Dispose();
+            }
+        }
+
         // 3
         [Fact]
         public void ImportReadsIdentityAndRefusesExpired()
@@ -147,6 +313,16 @@ namespace RenleRix.Tests
 
             Assert.Equal(new[] { "CC33.zip" }, Directory.GetFiles(DataSource.DossierSourceFilePath).Select(Path.GetFileName).ToArray());
             Assert.Equal(new[] { "CC33" }, Directory.GetDirectories(DataSource.DossierFilePath).Select(Path.GetFileName).ToArray());
+        }
+
+        // 8
+        [Fact]
+        public void UiThreadExceptionAsksWhetherToExit()
+        {
+            var handler = typeof(Program).GetMethod("Application_ThreadException", BindingFlags.NonPublic | BindingFlags.Static);
+            var box = Answer("错误", DialogResult.No);
+            handler.Invoke(null, new object[] { null, new ThreadExceptionEventArgs(new InvalidOperationException("界面异常")) });
+            Assert.True(box.Result);
         }
 
         // 9
@@ -277,6 +453,20 @@ namespace RenleRix.Tests
             }
         }
 
+        // 11
+        [Fact]
+        public void SplashShowsOnceAndCloses()
+        {
+            StaticHelper.ShowSplashForm(null, "正在导入文件，请稍后……", "导入文件");
+            StaticHelper.ShowSplashForm(null, "第二次", "导入文件");
+            Assert.True(SCFBaseLib.ProgressForm.IsSplashFormVisible);
+            Assert.Single(Application.OpenForms.Cast<Form>().Where(f => f is SCFBaseLib.ProgressForm));
+            Assert.Equal("导入文件", Application.OpenForms.Cast<Form>().OfType<SCFBaseLib.ProgressForm>().Single().Text);
+            StaticHelper.CloseSplashForm();
+            Assert.False(SCFBaseLib.ProgressForm.IsSplashFormVisible);
+            StaticHelper.CloseSplashForm();
+        }
+
         // 12
         [Fact]
         public void PipelineRunsTwoStagesWithinTheirLimits()
@@ -387,6 +577,34 @@ namespace RenleRix.Tests
             {
                 foreach (var k in new[] { code, other })
                     if (Registry.LocalMachine.OpenSubKey(k) != null) Registry.LocalMachine.DeleteSubKeyTree(k);
+            }
+        }
+
+        // 13
+        [Fact]
+        public void TreeListNodeLoopExtendFindsLastDescendantAndPreviousNode()
+        {
+            using (var tree = new TreeList())
+            {
+                tree.Columns.Add();
+                var root1 = tree.AppendNode(new object[] { "1" }, null);
+                var c1 = tree.AppendNode(new object[] { "1.1" }, root1);
+                var g1 = tree.AppendNode(new object[] { "1.1.1" }, c1);
+                var g2 = tree.AppendNode(new object[] { "1.1.2" }, c1);
+                var c2 = tree.AppendNode(new object[] { "1.2" }, root1);
+                var root2 = tree.AppendNode(new object[] { "2" }, null);
+
+                Assert.Same(c2, root1.ChildLastNode());
+                Assert.Same(g2, c1.ChildLastNode());
+                Assert.Same(root2, root2.ChildLastNode());
+                Assert.Null(((TreeListNode)null).ChildLastNode());
+
+                Assert.Null(root1.CurrentLevelBeforeNode());
+                Assert.Same(root1, root2.CurrentLevelBeforeNode());
+                Assert.Same(c1, c2.CurrentLevelBeforeNode());
+                Assert.Same(g1, g2.CurrentLevelBeforeNode());
+                Assert.Null(g1.CurrentLevelBeforeNode());
+                Assert.Null(((TreeListNode)null).CurrentLevelBeforeNode());
             }
         }
     }
