@@ -28,6 +28,7 @@ namespace RenleRix.Tests
     /// <summary>
     /// The program (004): jobs 1-13 of PLAN.md. The packages are made here, unexpired and expired.
     /// </summary>
+    [Collection("WinForms")]
     public class ProgramTests : IDisposable
     {
         private readonly string _work;
@@ -114,25 +115,45 @@ namespace RenleRix.Tests
         }
 
         /// <summary>
-        /// Answers the next modal message box with this caption from another thread (a modal box would block the test).
+        /// Answers from another thread the modal dialogs the code opens (one would block the test): picks the files
+        /// in the file dialog, answers the question captioned question, then closes the box captioned caption with
+        /// result and gives its text (null if none came).
         /// </summary>
-        private static Task<bool> Answer(string caption, DialogResult result)
+        private static Task<string> Answer(string caption, DialogResult result, string[] files = null, string question = null, DialogResult answer = DialogResult.None)
         {
             return Task.Run(() =>
             {
                 for (int i = 0; i < 400; i++)
                 {
-                    Form box = null;
-                    try { box = Application.OpenForms.Cast<Form>().ToArray().FirstOrDefault(f => f.Text == caption && f.Visible); }
+                    Form[] forms = new Form[0];
+                    try { forms = Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToArray(); }
                     catch (InvalidOperationException) { }
-                    if (box != null)
+                    foreach (var box in forms)
                     {
-                        box.BeginInvoke(new Action(() => box.DialogResult = result));
-                        return true;
+                        var open = box.Controls.OfType<Button>().FirstOrDefault(b => b.Text == "Open");
+                        if (files != null && open != null)
+                        {
+                            var names = string.Join(" ", files.Select(f => "\"" + f + "\""));
+                            box.BeginInvoke(new Action(() =>
+                            {
+                                box.Controls.OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = names;
+                                open.PerformClick();
+                            }));
+                            files = null;
+                        }
+                        else if (box.Text == question || box.Text == caption)
+                        {
+                            var text = box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+                            var reply = box.Text == question ? answer : result;
+                            box.BeginInvoke(new Action(() => box.DialogResult = reply));
+                            if (box.Text == caption) return text == null ? box.Text : (string)text.GetValue(box);
+                            question = null;
+                            Thread.Sleep(200);
+                        }
                     }
                     Thread.Sleep(25);
                 }
-                return false;
+                return null;
             });
         }
 
@@ -213,7 +234,7 @@ namespace RenleRix.Tests
 
                 var box = Answer("提示", DialogResult.OK);
                 collection.Show("lawyer", "wrong");
-                Assert.True(box.Result);
+                Assert.Equal("没有可阅读的案件。", box.Result);
                 Assert.Empty(tree.Nodes);
             }
 
@@ -273,20 +294,46 @@ namespace RenleRix.Tests
 
         // 3
         [Fact]
-        public void ImportReadsIdentityAndRefusesExpired()
+        public void ImportStoresUnexpiredPackagesByGuidAndAsksBeforeOverwriting()
         {
             var fresh = MakePackage("aa11", 3);
             var expired = MakePackage("bb22", -1);
-
             var pair = DataSource.GetDataFromZipFile(fresh);
             Assert.Equal("aa11", pair.Key);
             Assert.Equal("BM-aa11", pair.Value.BMSAH);
             Assert.Equal("案件aa11", pair.Value.Name);
             Assert.Equal("lawyer", pair.Value.IdentityInfo.UserName);
-            Assert.True(DataSource.GetDataFromZipFile(expired).Value.IdentityInfo.ValidDatetime < DateTime.Now);
+            Assert.Equal("pw", pair.Value.IdentityInfo.Password);
 
-            Import(fresh, expired);
-            Assert.Equal(new[] { "AA11.zip" }, Directory.GetFiles(DataSource.DossierSourceFilePath).Select(Path.GetFileName).ToArray());
+            var stored = Path.Combine(DataSource.DossierSourceFilePath, "AA11.zip");
+            var unpacked = Path.Combine(DataSource.DossierFilePath, "AA11");
+            var import = typeof(FrmWebBrowerLogin).GetMethod("btnInput_Click", BindingFlags.NonPublic | BindingFlags.Instance);
+            using (var login = new FrmWebBrowerLogin())
+            {
+                var box = Answer("提示", DialogResult.OK, new[] { fresh, expired });
+                import.Invoke(login, new object[] { null, null });
+                Assert.Equal("成功导入【1】条数据。" + Environment.NewLine + "【1】个超期数据未导入。", box.Result);
+                Assert.Equal(new[] { "AA11.zip" }, Directory.GetFiles(DataSource.DossierSourceFilePath).Select(Path.GetFileName).ToArray());
+
+                Directory.CreateDirectory(unpacked);
+                box = Answer("提示", DialogResult.OK, new[] { fresh, MakePackage("cc33", 3) }, "操作提示", DialogResult.No);
+                import.Invoke(login, new object[] { null, null });
+                Assert.Equal("成功导入【1】条数据。", box.Result);
+                Assert.True(File.Exists(Path.Combine(DataSource.DossierSourceFilePath, "CC33.zip")));
+                Assert.True(Directory.Exists(unpacked));
+
+                File.Delete(fresh);
+                fresh = MakePackage("aa11", 9);
+                box = Answer("提示", DialogResult.OK, new[] { fresh, expired }, "操作提示", DialogResult.Yes);
+                import.Invoke(login, new object[] { null, null });
+                Assert.Equal("成功导入【1】条数据。" + Environment.NewLine + "【1】个超期数据未导入。", box.Result);
+                Assert.False(Directory.Exists(unpacked));
+                Assert.True(DataSource.GetDataFromZipFile(stored).Value.IdentityInfo.ValidDatetime > DateTime.Now.AddDays(8));
+
+                box = Answer("提示", DialogResult.OK, new[] { expired });
+                import.Invoke(login, new object[] { null, null });
+                Assert.Equal("未导入任何数据。" + Environment.NewLine + "【1】个超期数据未导入。", box.Result);
+            }
         }
 
         [Fact]
@@ -322,7 +369,7 @@ namespace RenleRix.Tests
             var handler = typeof(Program).GetMethod("Application_ThreadException", BindingFlags.NonPublic | BindingFlags.Static);
             var box = Answer("错误", DialogResult.No);
             handler.Invoke(null, new object[] { null, new ThreadExceptionEventArgs(new InvalidOperationException("界面异常")) });
-            Assert.True(box.Result);
+            Assert.StartsWith("系统出现无法处理的线程异常，是否退出？" + Environment.NewLine + "界面异常", box.Result);
         }
 
         // 9
