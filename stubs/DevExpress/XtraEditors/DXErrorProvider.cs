@@ -17,7 +17,21 @@ namespace DevExpress.XtraEditors.DXErrorProvider
         /// <summary>Shows the error icon beside the control with the text as its tooltip; empty text removes it.</summary>
         public void SetError(Control control, string errorText)
         {
+            Control parent = control.Parent;
+            bool inside = control is BaseEdit && parent != null && control.Right + 18 > parent.ClientSize.Width;
+            if (inside)
+            {
+                // No room beside the editor: the icon goes inside it, before its buttons.
+                ButtonEdit buttonEdit = control as ButtonEdit;
+                provider.SetIconPadding(control, -(18 + (buttonEdit == null ? 0 : buttonEdit.Width - buttonEdit.ViewInfo.TextBounds.Right)));
+            }
             provider.SetError(control, errorText ?? "");
+            if (inside)
+            {
+                // Where the icon is a child control (Mono), it is put in front of the editor.
+                foreach (Control c in parent.Controls)
+                    if (c.GetType().DeclaringType == typeof(ErrorProvider)) c.BringToFront();
+            }
             if (!controls.Contains(control)) controls.Add(control);
         }
 

@@ -43,7 +43,7 @@ namespace DevExpress.XtraEditors.Controls
 
     public class CheckedListBoxItemCollection : Collection<CheckedListBoxItem>
     {
-        public void Add(object value) { Add(new CheckedListBoxItem(value)); }
+        public void Add(object value) { base.Add(value as CheckedListBoxItem ?? new CheckedListBoxItem(value)); }
 
         public void AddRange(object[] values)
         {
@@ -104,6 +104,7 @@ namespace DevExpress.XtraEditors
                 };
             }
             FillList();
+            list.Width = Width;
             return Properties.Items.Count > 0 ? list : null;
         }
 
@@ -177,7 +178,7 @@ namespace DevExpress.XtraEditors
             }
             list.Items.Clear();
             foreach (CheckedListBoxItem item in Properties.Items) list.Items.Add(item.ToString(), item.CheckState == CheckState.Checked);
-            panel.Height = Math.Min(Math.Max(Properties.Items.Count, 1), 8) * list.ItemHeight + 34;
+            panel.Size = new Size(Width, Math.Min(Math.Max(Properties.Items.Count, 1), 8) * list.ItemHeight + 34);
             return Properties.Items.Count > 0 ? panel : null;
         }
 
@@ -195,7 +196,7 @@ namespace DevExpress.XtraEditors
     public class DateEdit : PopupBaseEdit
     {
         private Panel panel;
-        private MonthCalendar calendar;
+        private DevExpress.XtraScheduler.DateNavigator calendar;
         private DateTimePicker timePicker;
 
         public DateEdit()
@@ -238,8 +239,7 @@ namespace DevExpress.XtraEditors
             {
                 panel = new Panel();
                 panel.BorderStyle = BorderStyle.FixedSingle;
-                calendar = new MonthCalendar();
-                calendar.MaxSelectionCount = 1;
+                calendar = new DevExpress.XtraScheduler.DateNavigator();
                 calendar.Location = new Point(0, 0);
                 calendar.DateSelected += delegate { ClosePopup(); };
                 timePicker = new DateTimePicker();
@@ -250,7 +250,7 @@ namespace DevExpress.XtraEditors
             }
             bool withTime = Properties.VistaDisplayMode == DefaultBoolean.True && Properties.VistaEditTime == DefaultBoolean.True;
             DateTime d = DateTime == DateTime.MinValue ? System.DateTime.Today : DateTime;
-            calendar.SetDate(d.Date);
+            calendar.DateTime = d.Date;
             timePicker.Value = d;
             timePicker.Visible = withTime;
             timePicker.SetBounds(2, calendar.Bottom + 2, calendar.Width - 4, timePicker.Height);
@@ -261,7 +261,7 @@ namespace DevExpress.XtraEditors
         /// <summary>The day picked in the calendar (with the time, when it is edited) becomes the value.</summary>
         protected override void AcceptPopupValue()
         {
-            DateTime d = calendar.SelectionStart.Date;
+            DateTime d = calendar.DateTime;
             if (timePicker.Visible) d = d + timePicker.Value.TimeOfDay;
             EditValue = d;
         }

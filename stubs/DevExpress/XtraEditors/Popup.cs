@@ -115,7 +115,17 @@ namespace DevExpress.XtraEditors
             popupForm.Location = p;
             Form owner = FindForm();
             if (owner != null && owner != popupForm.Owner) popupForm.Owner = owner;
+            bool hadFocus = ContainsFocus;
+            int selStart = SelectionStart, selLength = SelectionLength;
             popupForm.Show();
+            if (hadFocus && owner != null)
+            {
+                // The editor keeps the typing (and the caret) while its popup shows.
+                owner.Activate();
+                Focus();
+                SelectionStart = selStart;
+                SelectionLength = selLength;
+            }
             if (!filtering) { Application.AddMessageFilter(this); filtering = true; }
             OnPopupShown();
         }

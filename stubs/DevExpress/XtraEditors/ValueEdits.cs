@@ -16,6 +16,7 @@ namespace DevExpress.XtraEditors
         public CheckEdit()
         {
             EditValue = false;
+            SetStyle(ControlStyles.SupportsTransparentBackColor, true);
             BackColor = Color.Transparent;
         }
 
