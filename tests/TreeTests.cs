@@ -17,6 +17,7 @@ namespace RenleRix.Tests
     /// <summary>
     /// 树控件（jobs 38-42）：在窗体上通过控件本身操作，点击与按键走TreeList的鼠标和键盘处理
     /// </summary>
+    [Collection("WinForms")]
     public class TreeTests
     {
         private static readonly string[,] Codes =
