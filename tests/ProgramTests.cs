@@ -216,6 +216,9 @@ namespace RenleRix.Tests
             Assert.True(File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Login", "Login.htm")));
             login.BeginInvoke(new Action(login.Close));
             Assert.True(main.Join(10000));
+            // Main's question box must not answer the UI exceptions of later tests
+            Application.ThreadException -= (ThreadExceptionEventHandler)Delegate.CreateDelegate(typeof(ThreadExceptionEventHandler),
+                typeof(Program).GetMethod("Application_ThreadException", BindingFlags.NonPublic | BindingFlags.Static));
             WaitUntil(() => !File.Exists(expired));
         }
 
