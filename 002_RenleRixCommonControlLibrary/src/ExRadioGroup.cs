@@ -127,7 +127,7 @@ namespace RenleRix.Common.ControlLibrary
             // ProviderData.
             if (DataProvider.ProviderData != null)
             {
-                if (ProviderData.EnumDataType == DataSourceType.Str)
+                if (ProviderData.EnumDataType == DataSourceType.String)
                 {
                     // The text is split on commas and each part becomes both the value and the
                     // caption. For example, "A,,B" gives the three items "A", "" and "B".
@@ -137,7 +137,7 @@ namespace RenleRix.Common.ControlLibrary
                 {
                     DataBingdByCollection(dataSource);
                 }
-                else if (ProviderData.EnumDataType == DataSourceType.Table)
+                else if (ProviderData.EnumDataType == DataSourceType.DataTable)
                 {
                     DataBingdByDataTable(dataSource as DataTable);
                 }
