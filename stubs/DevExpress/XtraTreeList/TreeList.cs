@@ -607,7 +607,8 @@ namespace DevExpress.XtraTreeList
             }
             if (editor == null || editorColumn != column || editor.Properties != column.ColumnEdit)
             {
-                if (editor != null) BeginInvoke((Action)editor.Dispose);
+                if (editor != null && IsHandleCreated) BeginInvoke((Action)editor.Dispose);
+                else if (editor != null) editor.Dispose();
                 editor = column.ColumnEdit.CreateEditor();
                 editorColumn = column;
                 editorNode = null;
