@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using RenleRix.Common.ControlLibrary;
 using RenleRix.Common.ControlLibrary.Core;
 
-namespace RenleRix.Example
+namespace Example
 {
     /// <summary>
     /// 树控件示例：两级案由编码（表和对象列表两种数据）
@@ -57,7 +57,9 @@ namespace RenleRix.Example
         /// </summary>
         public static Control CreatePanel()
         {
-            TableLayoutPanel panel = new TableLayoutPanel { ColumnCount = 2, RowCount = 1, Size = new Size(780, 360) };
+            GroupBox box = new GroupBox { Text = "ControlLibrary 树控件", Width = 800, Height = 380 };
+            TableLayoutPanel panel = new TableLayoutPanel { ColumnCount = 2, RowCount = 1, Dock = DockStyle.Fill };
+            box.Controls.Add(panel);
             panel.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 50));
             panel.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 50));
 
@@ -93,7 +95,7 @@ namespace RenleRix.Example
             right.Controls.Add(new Label { Text = "ucCheakCodeList", AutoSize = true });
             right.Controls.Add(list);
             panel.Controls.Add(right, 1, 0);
-            return panel;
+            return box;
         }
     }
 }
