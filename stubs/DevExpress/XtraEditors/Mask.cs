@@ -48,11 +48,11 @@ namespace DevExpress.Data.Mask
 {
     /// <summary>
     /// Tests text against a RegEx edit mask: whole matches, and prefixes that a few more characters
-    /// (from the mask's own literal characters and digits) can still complete.
+    /// (the mask's own literal characters and some digits) can still complete.
     /// </summary>
     public static class RegExMaskManager
     {
-        private const int Depth = 4;
+        private const int Depth = 6;
 
         public static bool IsMatch(string mask, string text)
         {
@@ -81,7 +81,8 @@ namespace DevExpress.Data.Mask
         private static string Alphabet(string mask)
         {
             string a = "";
-            if (mask.Contains("\\d") || mask.Contains("0-9") || mask.IndexOfAny("0123456789".ToCharArray()) >= 0) a += "0123456789";
+            // A few digits stand for all: enough to satisfy digit classes such as [1-9], [012], [123] or \d.
+            if (mask.Contains("\\d") || mask.IndexOfAny("0123456789".ToCharArray()) >= 0) a += "01239";
             foreach (char c in mask)
                 if (!char.IsLetterOrDigit(c) && "\\()[]{}?*+|^$,".IndexOf(c) < 0 && a.IndexOf(c) < 0) a += c;
             if (mask.Contains("\\w") || mask.Contains("a-z")) a += "a";
