@@ -22,7 +22,7 @@ namespace Example
 
         public static Control CreatePanel()
         {
-            GroupBox box = new GroupBox() { Text = "ControlLibrary 编辑控件", Width = 660, Height = 400 };
+            GroupBox box = new GroupBox() { Text = "ControlLibrary 编辑控件", Width = 690, Height = 330 };
             Panel table = new Panel() { Dock = DockStyle.Fill, AutoScroll = true };
             box.Controls.Add(table);
             List<IControl> controls = new List<IControl>();
@@ -60,7 +60,7 @@ namespace Example
             spin.Validators.Add(new ExpressionValidator() { Expression = @"[1-9]\d*(\.\d+)?", Message = "须为正数" });
             Add(table, controls, "ExSpinEdit", spin);
 
-            ExRadioGroup radio = new ExRadioGroup() { Width = 200 };
+            ExRadioGroup radio = new ExRadioGroup() { Width = 190 };
             DataTable table1 = new DataTable();
             table1.Columns.Add("Name", typeof(string));
             table1.Columns.Add("Code", typeof(string));

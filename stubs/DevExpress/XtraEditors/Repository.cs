@@ -112,15 +112,11 @@ namespace DevExpress.XtraEditors.Repository
         protected override BaseEdit CreateEditorInstance() { return new ButtonEdit(); }
     }
 
+    /// <summary>
+    /// The popup window here is plain: no close button, shadow or size grip, so these settings stay false.
+    /// </summary>
     public class RepositoryItemPopupBase : RepositoryItemButtonEdit
     {
-        public RepositoryItemPopupBase()
-        {
-            ShowPopupShadow = true;
-            PopupSizeable = true;
-            ShowPopupCloseButton = true;
-        }
-
         public bool ShowPopupCloseButton { get; set; }
         public bool ShowPopupShadow { get; set; }
         public bool PopupSizeable { get; set; }
