@@ -141,7 +141,7 @@ namespace DevExpress.XtraEditors
         protected void ClosePopup(PopupCloseMode mode)
         {
             if (!IsPopupOpen) return;
-            if (mode == PopupCloseMode.Normal) AcceptPopupValue();
+            if (mode != PopupCloseMode.Cancel) AcceptPopupValue();
             popupForm.Hide();
             if (filtering) { Application.RemoveMessageFilter(this); filtering = false; }
             if (popupForm.Content != null) popupForm.Content.Visible = false;
@@ -151,8 +151,8 @@ namespace DevExpress.XtraEditors
         /// <summary>Takes the choice made in the popup as the value.</summary>
         protected virtual void AcceptPopupValue() { }
 
-        /// <summary>The user pressed the mouse outside the popup: it closes.</summary>
-        protected virtual void OnMouseDownClosePopup() { CancelPopup(); }
+        /// <summary>The user pressed the mouse outside the popup: it closes, taking what was chosen in it.</summary>
+        protected virtual void OnMouseDownClosePopup() { ClosePopup(PopupCloseMode.Immediate); }
 
         /// <summary>Watches mouse presses while the popup is open: one outside the popup and the editor is a press outside.</summary>
         bool IMessageFilter.PreFilterMessage(ref Message m)
