@@ -420,7 +420,7 @@ namespace RenleRix.Tests
 
         // 34
         [Fact]
-        public void ExPictureEditHoldsTheImage()
+        public void ExPictureEditHoldsTheImageAndItsMenuDeletesIt()
         {
             ExPictureEdit picture = new ExPictureEdit();
             picture.Validators.Add(new NotNullValidator());
@@ -432,10 +432,20 @@ namespace RenleRix.Tests
                     picture.DataProvider.Value = bitmap;
                     Assert.Same(bitmap, picture.Image);
                     Assert.Empty(picture.ValidateAll(false));
-                    picture.Refresh();
-                    picture.Image = null;
+
+                    Call(picture, "OnMouseUp", new MouseEventArgs(MouseButtons.Right, 1, 5, 5, 0));
+                    ContextMenuStrip menu = Field<ContextMenuStrip>(picture, "menu");
+                    Assert.True(menu.Visible);
+                    menu.Items.Cast<ToolStripItem>().Single(i => i.Text == "删除").PerformClick();
+                    menu.Close();
                 }
                 Assert.Null(picture.DataProvider.Value);
+                Assert.Single(picture.ValidateAll(false));
+
+                // 关掉菜单后右键不再弹出
+                picture.Properties.ShowMenu = false;
+                Call(picture, "OnMouseUp", new MouseEventArgs(MouseButtons.Right, 1, 5, 5, 0));
+                Assert.False(Field<ContextMenuStrip>(picture, "menu").Visible);
             });
         }
 
