@@ -29,7 +29,7 @@ namespace Example
         public ShellForm()
         {
             Text = "SCFBaseLib 示例";
-            Size = new Size(900, 600);
+            Size = new Size(1000, 700);
             StartPosition = FormStartPosition.CenterScreen;
             navigatePanel.Controls.Add(new Label() { Text = "导航", Dock = DockStyle.Top });
             Controls.Add(navigatePanel);
@@ -84,7 +84,7 @@ namespace Example
             // 其他示例面板：view.AddPanel(...);
             view.RegistToolBar(rootWorkItem, text => globalEventService.UpdateStatusText(StatuCmdEnum.Message, text));
             view.Closed += delegate { workspace.Close(view); };
-            workspace.Show(view, new XtraWindowSmartPartInfo() { Title = "示例视图", Width = 720, Height = 460, StartPosition = FormStartPosition.CenterParent });
+            workspace.Show(view, new XtraWindowSmartPartInfo() { Title = "示例视图", Width = 900, Height = 560, StartPosition = FormStartPosition.CenterParent });
         }
     }
 }
