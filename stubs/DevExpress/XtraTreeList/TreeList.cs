@@ -417,8 +417,8 @@ namespace DevExpress.XtraTreeList
         {
             TreeListNode node = info.Node;
             bool focused = node == focusedNode;
-            Color rowBack = focused ? Pick(Appearance.FocusedRow.BackColor, SystemColors.Highlight) : BackColor;
-            Color fore = focused && Appearance.FocusedRow.BackColor.IsEmpty ? SystemColors.HighlightText : ForeColor;
+            Color rowBack = focused ? Pick(Appearance.FocusedRow.BackColor, ControlPaint.Light(SystemColors.Highlight)) : BackColor;
+            Color fore = focused ? Pick(Appearance.FocusedRow.ForeColor, ForeColor) : ForeColor;
             Fill(g, info.Bounds, rowBack, focused ? Appearance.FocusedRow.BackColor2 : Color.Empty);
             if (OptionsView.ShowIndicator)
             {
