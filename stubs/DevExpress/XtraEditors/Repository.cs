@@ -19,12 +19,9 @@ namespace DevExpress.XtraEditors.Repository
         private BaseEdit ownerEdit;
         private int initCount;
 
-        public RepositoryItem()
-        {
-            AutoHeight = true;
-        }
-
         public string Name { get; set; }
+
+        /// <summary>The editors here keep the height they are given, as the callers ask with false.</summary>
         public bool AutoHeight { get; set; }
         public BaseEdit OwnerEdit { get { return ownerEdit; } }
         public FormatInfo DisplayFormat { get { return displayFormat; } }
