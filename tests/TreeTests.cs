@@ -315,6 +315,10 @@ namespace RenleRix.Tests
                 Assert.Equal("0101", combo.Code(tl.Nodes[0].Nodes[0]).Code);
                 Assert.Null(combo.Code(null));
                 Assert.Throws<InvalidOperationException>(() => combo.DataSourceIn("'99'"));
+
+                combo.DataSource = Table();
+                combo.DataSourceIns("100,199|300,399");
+                Assert.Equal(new[] { "盗窃罪", "诈骗罪", "行政处罚" }, tl.Nodes.Select(n => n.GetDisplayText(0)).ToArray());
             });
         }
 

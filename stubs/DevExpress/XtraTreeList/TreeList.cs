@@ -401,7 +401,8 @@ namespace DevExpress.XtraTreeList
                     RowInfo layout = GetRowInfo(new TreeListNode(-1, this, null), topIndex);
                     foreach (KeyValuePair<TreeListColumn, Rectangle> cell in layout.Cells)
                     {
-                        Rectangle r = new Rectangle(cell.Value.X, 0, cell.Value.Width, HeaderHeight);
+                        int x = cell.Key == layout.Cells[0].Key ? 0 : cell.Value.X;
+                        Rectangle r = new Rectangle(x, 0, cell.Value.Right - x, HeaderHeight);
                         ControlPaint.DrawBorder3D(g, r, Border3DStyle.RaisedInner);
                         TextRenderer.DrawText(g, cell.Key.Caption, Font, r, ForeColor, TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis);
                     }
