@@ -420,12 +420,20 @@ namespace RenleRix.Tests
                 Assert.Equal("诈骗罪", edit.GetCoventText(edit.Text, false));
                 Assert.Equal("诈骗罪（合同）,婚姻家庭纠纷", edit.GetCoventText("诈骗罪,婚姻家庭纠纷", true));
                 Assert.Equal(new[] { "诈骗罪（合同）", "婚姻家庭纠纷" }, edit.GetValueCodeList().Select(c => c.Content).ToArray());
+
+                TreeList side = Field<TreeList>(edit.Side, "treeCodeList");
+                Click(side, side.Nodes[1]);
+                Press(RowEditor(edit.Side), "↑");
+                Assert.Equal("婚姻家庭纠纷,诈骗罪（合同）", edit.Text);
+                Press(RowEditor(edit.Side), "删除");
+                Assert.False(Node(tl, "婚姻家庭纠纷").Checked);
+                Assert.Equal("诈骗罪（合同）", edit.Text);
             });
         }
 
         private static ButtonEdit RowEditor(ucCheakCodeList list)
         {
-            return Field<TreeList>(list, "treeCodeList").Controls.OfType<ButtonEdit>().Single(e => e.Visible);
+            return Field<TreeList>(list, "treeCodeList").Controls.OfType<ButtonEdit>().Single();
         }
 
         private static void Press(ButtonEdit editor, string caption)
