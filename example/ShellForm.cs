@@ -81,7 +81,7 @@ namespace Example
         {
             base.OnShown(e);
             ExampleView view = new ExampleView();
-            // 其他示例面板：view.AddPanel(...);
+            view.AddPanel(Editors.CreatePanel());
             view.RegistToolBar(rootWorkItem, text => globalEventService.UpdateStatusText(StatuCmdEnum.Message, text));
             view.Closed += delegate { workspace.Close(view); };
             workspace.Show(view, new XtraWindowSmartPartInfo() { Title = "示例视图", Width = 900, Height = 560, StartPosition = FormStartPosition.CenterParent });
