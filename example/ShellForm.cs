@@ -82,6 +82,7 @@ namespace Example
             base.OnShown(e);
             ExampleView view = new ExampleView();
             view.AddPanel(Editors.CreatePanel());
+            view.AddPanel(Trees.CreatePanel());
             view.RegistToolBar(rootWorkItem, text => globalEventService.UpdateStatusText(StatuCmdEnum.Message, text));
             view.Closed += delegate { workspace.Close(view); };
             workspace.Show(view, new XtraWindowSmartPartInfo() { Title = "示例视图", Width = 900, Height = 560, StartPosition = FormStartPosition.CenterParent });
