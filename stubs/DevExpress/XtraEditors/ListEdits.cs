@@ -29,15 +29,14 @@ namespace DevExpress.XtraEditors.Controls
 
     public class CheckedListBoxItem
     {
-        public CheckedListBoxItem(object value) { Value = value; }
+        internal CheckedListBoxItem(object value) { Value = value; }
 
-        public object Value { get; set; }
-        public string Description { get; set; }
-        public CheckState CheckState { get; set; }
+        public object Value { get; private set; }
+        public CheckState CheckState { get; internal set; }
 
         public override string ToString()
         {
-            return Description ?? (Value == null ? "" : Value.ToString());
+            return Value == null ? "" : Value.ToString();
         }
     }
 
@@ -64,7 +63,7 @@ namespace DevExpress.XtraEditors
             Properties.Items.Changed += delegate { if (IsPopupOpen) FillList(); };
         }
 
-        protected override RepositoryItem CreateRepositoryItem() { return new RepositoryItemComboBox(); }
+        internal override RepositoryItem CreateRepositoryItem() { return new RepositoryItemComboBox(); }
 
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public new RepositoryItemComboBox Properties { get { return (RepositoryItemComboBox)base.Properties; } }
@@ -76,22 +75,15 @@ namespace DevExpress.XtraEditors
             set { EditValue = value >= 0 && value < Properties.Items.Count ? Properties.Items[value] : null; }
         }
 
-        [Browsable(false)]
-        public object SelectedItem
-        {
-            get { int i = SelectedIndex; return i < 0 ? null : Properties.Items[i]; }
-            set { EditValue = value; }
-        }
-
         /// <summary>Typed text that is an item's text selects that item; other text stays the value.</summary>
-        protected override object ParseEditText(string text)
+        internal override object ParseEditText(string text)
         {
             foreach (object item in Properties.Items)
                 if (item != null && item.ToString() == text) return item;
             return text;
         }
 
-        protected override Control GetPopupContent()
+        internal override Control GetPopupContent()
         {
             if (list == null)
             {
@@ -118,7 +110,7 @@ namespace DevExpress.XtraEditors
             list.SelectedIndex = SelectedIndex;
         }
 
-        protected override void AcceptPopupValue()
+        internal override void AcceptPopupValue()
         {
             if (list.SelectedIndex >= 0 && list.SelectedIndex < Properties.Items.Count) SelectedIndex = list.SelectedIndex;
         }
@@ -139,26 +131,27 @@ namespace DevExpress.XtraEditors
     /// <summary>A popup editor with a checked list; the checked values joined by ", " are the value.</summary>
     public class CheckedComboBoxEdit : PopupBaseEdit
     {
+        private const char Separator = ',';
         private Panel panel;
         private CheckedListBox list;
 
-        protected override RepositoryItem CreateRepositoryItem() { return new RepositoryItemCheckedComboBoxEdit(); }
+        internal override RepositoryItem CreateRepositoryItem() { return new RepositoryItemCheckedComboBoxEdit(); }
 
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public new RepositoryItemCheckedComboBoxEdit Properties { get { return (RepositoryItemCheckedComboBoxEdit)base.Properties; } }
 
         /// <summary>Sets the items' checks from the value's text.</summary>
-        protected override void OnEditValueChanged()
+        internal override void OnEditValueChanged()
         {
             List<string> values = new List<string>();
-            foreach (string s in (EditValue == null ? "" : EditValue.ToString()).Split(Properties.SeparatorChar))
+            foreach (string s in (EditValue == null ? "" : EditValue.ToString()).Split(Separator))
                 if (s.Trim().Length > 0) values.Add(s.Trim());
             foreach (CheckedListBoxItem item in Properties.Items)
                 item.CheckState = item.Value != null && values.Contains(item.Value.ToString()) ? CheckState.Checked : CheckState.Unchecked;
             base.OnEditValueChanged();
         }
 
-        protected override Control GetPopupContent()
+        internal override Control GetPopupContent()
         {
             if (panel == null)
             {
@@ -183,12 +176,12 @@ namespace DevExpress.XtraEditors
         }
 
         /// <summary>The checks made in the list become the value.</summary>
-        protected override void AcceptPopupValue()
+        internal override void AcceptPopupValue()
         {
             List<string> values = new List<string>();
             for (int i = 0; i < Properties.Items.Count && i < list.Items.Count; i++)
                 if (list.GetItemChecked(i) && Properties.Items[i].Value != null) values.Add(Properties.Items[i].Value.ToString());
-            EditValue = string.Join(Properties.SeparatorChar + " ", values.ToArray());
+            EditValue = string.Join(Separator + " ", values.ToArray());
         }
     }
 
@@ -205,7 +198,7 @@ namespace DevExpress.XtraEditors
             Properties.DisplayFormat.FormatString = "d";
         }
 
-        protected override RepositoryItem CreateRepositoryItem() { return new RepositoryItemDateEdit(); }
+        internal override RepositoryItem CreateRepositoryItem() { return new RepositoryItemDateEdit(); }
 
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public new RepositoryItemDateEdit Properties { get { return (RepositoryItemDateEdit)base.Properties; } }
@@ -223,17 +216,17 @@ namespace DevExpress.XtraEditors
             set { EditValue = value; }
         }
 
-        protected override bool ParsesWhileTyping { get { return false; } }
+        internal override bool ParsesWhileTyping { get { return false; } }
 
         /// <summary>Text that is no date leaves the value as it was.</summary>
-        protected override object ParseEditText(string text)
+        internal override object ParseEditText(string text)
         {
             if (string.IsNullOrEmpty(text)) return null;
             DateTime d;
             return System.DateTime.TryParse(text, out d) ? (object)d : EditValue;
         }
 
-        protected override Control GetPopupContent()
+        internal override Control GetPopupContent()
         {
             if (panel == null)
             {
@@ -259,11 +252,18 @@ namespace DevExpress.XtraEditors
         }
 
         /// <summary>The day picked in the calendar (with the time, when it is edited) becomes the value.</summary>
-        protected override void AcceptPopupValue()
+        internal override void AcceptPopupValue()
         {
             DateTime d = calendar.DateTime;
             if (timePicker.Visible) d = d + timePicker.Value.TimeOfDay;
             EditValue = d;
+        }
+
+        protected override void OnKeyDown(KeyEventArgs e)
+        {
+            // While the calendar is open, the arrows, PageUp, PageDown and Enter work in it; the typing stays in the editor.
+            if (IsPopupOpen && !e.Alt && calendar.Navigate(e.KeyCode)) { e.Handled = true; return; }
+            base.OnKeyDown(e);
         }
     }
 }

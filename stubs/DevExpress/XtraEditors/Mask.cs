@@ -48,18 +48,19 @@ namespace DevExpress.Data.Mask
 {
     /// <summary>
     /// Tests text against a RegEx edit mask: whole matches, and prefixes that a few more characters
-    /// (the mask's own literal characters and some digits) can still complete.
+    /// (the mask's own literal characters and some digits) can still complete. (This namespace, whose
+    /// parent ExCodeEdit imports, holds it.)
     /// </summary>
     public static class RegExMaskManager
     {
         private const int Depth = 6;
 
-        public static bool IsMatch(string mask, string text)
+        internal static bool IsMatch(string mask, string text)
         {
             return Regex.IsMatch(text, "^(?:" + mask + ")$");
         }
 
-        public static bool IsPrefix(string mask, string text)
+        internal static bool IsPrefix(string mask, string text)
         {
             Regex re = new Regex("^(?:" + mask + ")$");
             if (re.IsMatch(text)) return true;

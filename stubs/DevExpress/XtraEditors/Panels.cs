@@ -43,32 +43,22 @@ namespace DevExpress.XtraEditors
     {
     }
 
-    public enum SplitFixedPanel { None, Panel1, Panel2 }
+    public enum SplitFixedPanel { None }
 
-    public enum SplitCollapsePanel { None, Panel1, Panel2 }
+    public enum SplitCollapsePanel { None }
 
-    /// <summary>Two panels beside each other with a movable splitter; a double click on the splitter collapses CollapsePanel.</summary>
+    /// <summary>
+    /// Two panels beside each other with a movable splitter. Callers ask for None only: no panel keeps
+    /// its size when the container resizes, and no panel collapses.
+    /// </summary>
     public class SplitContainerControl : SplitContainer
     {
-        private SplitCollapsePanel collapsePanel;
-
         public new SplitFixedPanel FixedPanel
         {
             get { return (SplitFixedPanel)(int)base.FixedPanel; }
             set { base.FixedPanel = (FixedPanel)(int)value; }
         }
 
-        public SplitCollapsePanel CollapsePanel
-        {
-            get { return collapsePanel; }
-            set { collapsePanel = value; }
-        }
-
-        protected override void OnDoubleClick(EventArgs e)
-        {
-            base.OnDoubleClick(e);
-            if (collapsePanel == SplitCollapsePanel.Panel1) Panel1Collapsed = !Panel1Collapsed;
-            else if (collapsePanel == SplitCollapsePanel.Panel2) Panel2Collapsed = !Panel2Collapsed;
-        }
+        public SplitCollapsePanel CollapsePanel { get; set; }
     }
 }

@@ -15,7 +15,7 @@ namespace DevExpress.XtraEditors
         private readonly PopupBaseEdit owner;
         private Control content;
 
-        public PopupBaseForm(PopupBaseEdit owner)
+        internal PopupBaseForm(PopupBaseEdit owner)
         {
             this.owner = owner;
             FormBorderStyle = FormBorderStyle.None;
@@ -67,7 +67,7 @@ namespace DevExpress.XtraEditors
         protected override void OnKeyDown(KeyEventArgs e)
         {
             base.OnKeyDown(e);
-            if (!e.Handled && e.KeyCode == Keys.Escape) owner.CancelPopup();
+            if (!e.Handled && e.KeyCode == Keys.Escape) owner.ClosePopup(false);
         }
 
         internal bool PreFilterMouseDown(Control target)
@@ -76,16 +76,11 @@ namespace DevExpress.XtraEditors
         }
     }
 
-    /// <summary>A button editor with a popup: the first Combo/DropDown button, F4 and Alt+Down open and close it.</summary>
+    /// <summary>A button editor with a popup: the first Combo button, F4 and Alt+Down open and close it.</summary>
     public class PopupBaseEdit : ButtonEdit, IMessageFilter
     {
         private PopupBaseForm popupForm;
         private bool filtering;
-
-        protected override RepositoryItem CreateRepositoryItem() { return new RepositoryItemPopupBase(); }
-
-        [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
-        public new RepositoryItemPopupBase Properties { get { return (RepositoryItemPopupBase)base.Properties; } }
 
         /// <summary>The popup window, created when the popup first opens.</summary>
         protected PopupBaseForm PopupForm { get { return popupForm; } }
@@ -96,7 +91,7 @@ namespace DevExpress.XtraEditors
         public event ClosedEventHandler Closed;
 
         /// <summary>The control shown in the popup; null means there is nothing to show.</summary>
-        protected virtual Control GetPopupContent() { return null; }
+        internal virtual Control GetPopupContent() { return null; }
 
         public virtual void ShowPopup()
         {
@@ -127,32 +122,27 @@ namespace DevExpress.XtraEditors
                 SelectionLength = selLength;
             }
             if (!filtering) { Application.AddMessageFilter(this); filtering = true; }
-            OnPopupShown();
         }
 
-        protected virtual void OnPopupShown() { }
-
         /// <summary>Closes the popup, taking what was chosen in it.</summary>
-        public virtual void ClosePopup() { ClosePopup(PopupCloseMode.Normal); }
+        public virtual void ClosePopup() { ClosePopup(true); }
 
-        /// <summary>Closes the popup without taking a choice.</summary>
-        public virtual void CancelPopup() { ClosePopup(PopupCloseMode.Cancel); }
-
-        protected void ClosePopup(PopupCloseMode mode)
+        /// <summary>Closes the popup, taking the choice made in it (accept) or not (Escape).</summary>
+        internal void ClosePopup(bool accept)
         {
             if (!IsPopupOpen) return;
-            if (mode != PopupCloseMode.Cancel) AcceptPopupValue();
+            if (accept) AcceptPopupValue();
             popupForm.Hide();
             if (filtering) { Application.RemoveMessageFilter(this); filtering = false; }
             if (popupForm.Content != null) popupForm.Content.Visible = false;
-            Closed?.Invoke(this, new ClosedEventArgs(mode));
+            Closed?.Invoke(this, new ClosedEventArgs());
         }
 
         /// <summary>Takes the choice made in the popup as the value.</summary>
-        protected virtual void AcceptPopupValue() { }
+        internal virtual void AcceptPopupValue() { }
 
         /// <summary>The user pressed the mouse outside the popup: it closes, taking what was chosen in it.</summary>
-        protected virtual void OnMouseDownClosePopup() { ClosePopup(PopupCloseMode.Immediate); }
+        protected virtual void OnMouseDownClosePopup() { ClosePopup(true); }
 
         /// <summary>Watches mouse presses while the popup is open: one outside the popup and the editor is a press outside.</summary>
         bool IMessageFilter.PreFilterMessage(ref Message m)
@@ -168,8 +158,7 @@ namespace DevExpress.XtraEditors
 
         protected override void OnPressButton(EditorButtonObjectInfoArgs buttonInfo)
         {
-            if (Properties.Buttons.Count > 0 && buttonInfo.Button == Properties.Buttons[0]
-                && (buttonInfo.Button.Kind == ButtonPredefines.Combo || buttonInfo.Button.Kind == ButtonPredefines.DropDown))
+            if (Properties.Buttons.Count > 0 && buttonInfo.Button == Properties.Buttons[0] && buttonInfo.Button.Kind == ButtonPredefines.Combo)
             {
                 if (IsPopupOpen) ClosePopup(); else ShowPopup();
             }
@@ -185,7 +174,7 @@ namespace DevExpress.XtraEditors
             }
             else if (e.KeyCode == Keys.Escape && IsPopupOpen)
             {
-                CancelPopup();
+                ClosePopup(false);
                 e.Handled = true;
             }
             base.OnKeyDown(e);
@@ -206,17 +195,17 @@ namespace DevExpress.XtraEditors
     /// <summary>A popup editor showing Properties.PopupControl.</summary>
     public class PopupContainerEdit : PopupBaseEdit
     {
-        protected override RepositoryItem CreateRepositoryItem() { return new RepositoryItemPopupContainerEdit(); }
+        internal override RepositoryItem CreateRepositoryItem() { return new RepositoryItemPopupContainerEdit(); }
 
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public new RepositoryItemPopupContainerEdit Properties { get { return (RepositoryItemPopupContainerEdit)base.Properties; } }
 
-        protected override Control GetPopupContent() { return Properties.PopupControl; }
+        internal override Control GetPopupContent() { return Properties.PopupControl; }
 
-        protected override void OnPropertiesChanged()
+        internal override void OnPropertiesChanged()
         {
             // A popup control taken away while open closes the popup.
-            if (PopupForm != null && PopupForm.Visible && PopupForm.Content != Properties.PopupControl) CancelPopup();
+            if (PopupForm != null && PopupForm.Visible && PopupForm.Content != Properties.PopupControl) ClosePopup(false);
             base.OnPropertiesChanged();
         }
     }

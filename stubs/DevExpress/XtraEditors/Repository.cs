@@ -16,14 +16,13 @@ namespace DevExpress.XtraEditors.Repository
     {
         private readonly FormatInfo displayFormat = new FormatInfo();
         private readonly FormatInfo editFormat = new FormatInfo();
-        private BaseEdit ownerEdit;
+        internal BaseEdit ownerEdit;
         private int initCount;
 
         public string Name { get; set; }
 
         /// <summary>The editors here keep the height they are given, as the callers ask with false.</summary>
         public bool AutoHeight { get; set; }
-        public BaseEdit OwnerEdit { get { return ownerEdit; } }
         public FormatInfo DisplayFormat { get { return displayFormat; } }
         public FormatInfo EditFormat { get { return editFormat; } }
 
@@ -39,7 +38,7 @@ namespace DevExpress.XtraEditors.Repository
             EditValueChanged?.Invoke(sender, EventArgs.Empty);
         }
 
-        protected void OnPropertiesChanged()
+        internal void OnPropertiesChanged()
         {
             if (initCount == 0) PropertiesChanged?.Invoke(this, EventArgs.Empty);
         }
@@ -60,32 +59,19 @@ namespace DevExpress.XtraEditors.Repository
             return edit;
         }
 
-        protected virtual BaseEdit CreateEditorInstance() { return new BaseEdit(); }
+        internal virtual BaseEdit CreateEditorInstance() { return new BaseEdit(); }
     }
 
     public class RepositoryItemTextEdit : RepositoryItem
     {
         private readonly MaskProperties mask = new MaskProperties();
-        private TextEditStyles textEditStyle = TextEditStyles.Standard;
-        private bool readOnly;
 
         public MaskProperties Mask { get { return mask; } }
 
-        public new TextEdit OwnerEdit { get { return (TextEdit)base.OwnerEdit; } }
+        public TextEdit OwnerEdit { get { return (TextEdit)ownerEdit; } }
 
-        public TextEditStyles TextEditStyle
-        {
-            get { return textEditStyle; }
-            set { textEditStyle = value; OnPropertiesChanged(); }
-        }
-
-        public bool ReadOnly
-        {
-            get { return readOnly; }
-            set { readOnly = value; OnPropertiesChanged(); }
-        }
-
-        protected override BaseEdit CreateEditorInstance() { return new TextEdit(); }
+        /// <summary>Standard, the one style callers ask for: the text is typed in the editor.</summary>
+        public TextEditStyles TextEditStyle { get; set; }
     }
 
     public class RepositoryItemButtonEdit : RepositoryItemTextEdit
@@ -106,7 +92,7 @@ namespace DevExpress.XtraEditors.Repository
             ButtonClick?.Invoke(sender, e);
         }
 
-        protected override BaseEdit CreateEditorInstance() { return new ButtonEdit(); }
+        internal override BaseEdit CreateEditorInstance() { return new ButtonEdit(); }
     }
 
     /// <summary>
@@ -129,45 +115,35 @@ namespace DevExpress.XtraEditors.Repository
             get { return popupControl; }
             set { popupControl = value; OnPropertiesChanged(); }
         }
-
-        protected override BaseEdit CreateEditorInstance() { return new PopupContainerEdit(); }
     }
 
     public class RepositoryItemComboBox : RepositoryItemPopupBase
     {
         private readonly ComboBoxItemCollection items = new ComboBoxItemCollection();
 
-        public RepositoryItemComboBox()
+        internal RepositoryItemComboBox()
         {
             Buttons.Add(new EditorButton(ButtonPredefines.Combo));
         }
 
         public ComboBoxItemCollection Items { get { return items; } }
-
-        protected override BaseEdit CreateEditorInstance() { return new ComboBoxEdit(); }
     }
 
     public class RepositoryItemCheckedComboBoxEdit : RepositoryItemPopupBase
     {
         private readonly CheckedListBoxItemCollection items = new CheckedListBoxItemCollection();
 
-        public RepositoryItemCheckedComboBoxEdit()
+        internal RepositoryItemCheckedComboBoxEdit()
         {
             Buttons.Add(new EditorButton(ButtonPredefines.Combo));
-            SeparatorChar = ',';
         }
 
         public CheckedListBoxItemCollection Items { get { return items; } }
-
-        /// <summary>Joins the checked values in EditValue ("a, b").</summary>
-        public char SeparatorChar { get; set; }
-
-        protected override BaseEdit CreateEditorInstance() { return new CheckedComboBoxEdit(); }
     }
 
     public class RepositoryItemDateEdit : RepositoryItemPopupBase
     {
-        public RepositoryItemDateEdit()
+        internal RepositoryItemDateEdit()
         {
             Buttons.Add(new EditorButton(ButtonPredefines.Combo));
         }
@@ -177,77 +153,39 @@ namespace DevExpress.XtraEditors.Repository
 
         /// <summary>True lets the user edit the time in the popup.</summary>
         public DefaultBoolean VistaEditTime { get; set; }
-
-        protected override BaseEdit CreateEditorInstance() { return new DateEdit(); }
     }
 
     public class RepositoryItemSpinEdit : RepositoryItemButtonEdit
     {
-        public RepositoryItemSpinEdit()
+        internal RepositoryItemSpinEdit()
         {
             Buttons.Add(new EditorButton(ButtonPredefines.SpinUp));
             Buttons.Add(new EditorButton(ButtonPredefines.SpinDown));
             IsFloatValue = true;
-            Increment = 1m;
             Mask.MaskType = MaskType.Numeric;
         }
 
         /// <summary>False keeps the value whole.</summary>
         public bool IsFloatValue { get; set; }
-        public decimal Increment { get; set; }
-        public decimal MinValue { get; set; }
-        public decimal MaxValue { get; set; }
-
-        protected override BaseEdit CreateEditorInstance() { return new SpinEdit(); }
-    }
-
-    public class RepositoryItemTimeEdit : RepositoryItemButtonEdit
-    {
-        public RepositoryItemTimeEdit()
-        {
-            Buttons.Add(new EditorButton(ButtonPredefines.SpinUp));
-            Buttons.Add(new EditorButton(ButtonPredefines.SpinDown));
-            DisplayFormat.FormatType = FormatType.DateTime;
-            DisplayFormat.FormatString = "HH:mm:ss";
-            EditFormat.FormatType = FormatType.DateTime;
-            EditFormat.FormatString = "HH:mm:ss";
-        }
-
-        protected override BaseEdit CreateEditorInstance() { return new TimeEdit(); }
-    }
-
-    public class RepositoryItemCheckEdit : RepositoryItem
-    {
-        private string caption = "";
-
-        public string Caption
-        {
-            get { return caption; }
-            set { caption = value ?? ""; OnPropertiesChanged(); }
-        }
-
-        protected override BaseEdit CreateEditorInstance() { return new CheckEdit(); }
     }
 
     public class RepositoryItemRadioGroup : RepositoryItem
     {
         private readonly RadioGroupItemCollection items = new RadioGroupItemCollection();
 
-        public RepositoryItemRadioGroup()
+        internal RepositoryItemRadioGroup()
         {
             items.Changed += delegate { OnPropertiesChanged(); };
         }
 
         public RadioGroupItemCollection Items { get { return items; } }
-
-        protected override BaseEdit CreateEditorInstance() { return new RadioGroup(); }
     }
 
     public class RepositoryItemPictureEdit : RepositoryItem
     {
         private PictureSizeMode sizeMode = PictureSizeMode.Clip;
 
-        public RepositoryItemPictureEdit()
+        internal RepositoryItemPictureEdit()
         {
             ShowMenu = true;
         }
@@ -260,8 +198,6 @@ namespace DevExpress.XtraEditors.Repository
 
         /// <summary>True gives the picture a right-click menu (copy, paste, delete).</summary>
         public bool ShowMenu { get; set; }
-
-        protected override BaseEdit CreateEditorInstance() { return new PictureEdit(); }
     }
 
     public class RepositoryItemCollection : List<RepositoryItem>

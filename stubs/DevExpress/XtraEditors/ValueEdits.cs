@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Globalization;
 using System.Windows.Forms;
+using DevExpress.Utils;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Drawing;
 using DevExpress.XtraEditors.Repository;
@@ -20,38 +21,24 @@ namespace DevExpress.XtraEditors
             BackColor = Color.Transparent;
         }
 
-        protected override RepositoryItem CreateRepositoryItem() { return new RepositoryItemCheckEdit(); }
-
-        [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
-        public new RepositoryItemCheckEdit Properties { get { return (RepositoryItemCheckEdit)base.Properties; } }
-
-        public override string Text
-        {
-            get { return Properties.Caption; }
-            set { Properties.Caption = value; }
-        }
-
         public bool Checked
         {
             get { return EditValue is bool && (bool)EditValue; }
             set { EditValue = value; }
         }
 
-        public CheckState CheckState
-        {
-            get { return Checked ? CheckState.Checked : CheckState.Unchecked; }
-            set { Checked = value != CheckState.Unchecked; }
-        }
-
         public event EventHandler CheckedChanged;
 
-        protected override void OnEditValueChanged()
+        internal override void OnEditValueChanged()
         {
             base.OnEditValueChanged();
             CheckedChanged?.Invoke(this, EventArgs.Empty);
         }
 
-        protected override void UpdateDisplayText() { Invalidate(); }
+        /// <summary>The caption stays the Text; a change of the value only redraws the box.</summary>
+        internal override void UpdateDisplayText() { Invalidate(); }
+
+        protected override void OnTextChanged(EventArgs e) { base.OnTextChanged(e); Invalidate(); }
 
         protected override void OnClick(EventArgs e)
         {
@@ -81,15 +68,14 @@ namespace DevExpress.XtraEditors
     /// <summary>A row of radio buttons, one per item; EditValue is the chosen item's Value.</summary>
     public class RadioGroup : BaseEdit
     {
-        protected override RepositoryItem CreateRepositoryItem() { return new RepositoryItemRadioGroup(); }
+        internal override RepositoryItem CreateRepositoryItem() { return new RepositoryItemRadioGroup(); }
 
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public new RepositoryItemRadioGroup Properties { get { return (RepositoryItemRadioGroup)base.Properties; } }
 
         protected override Size DefaultSize { get { return new Size(200, 25); } }
 
-        [Browsable(false)]
-        public int SelectedIndex
+        private int SelectedIndex
         {
             get
             {
@@ -98,14 +84,6 @@ namespace DevExpress.XtraEditors
                 return -1;
             }
             set { EditValue = value >= 0 && value < Properties.Items.Count ? Properties.Items[value].Value : null; }
-        }
-
-        public event EventHandler SelectedIndexChanged;
-
-        protected override void OnEditValueChanged()
-        {
-            base.OnEditValueChanged();
-            SelectedIndexChanged?.Invoke(this, EventArgs.Empty);
         }
 
         private Rectangle ItemBounds(int i)
@@ -164,7 +142,7 @@ namespace DevExpress.XtraEditors
             menu.Items.Add("删除", null, delegate { Image = null; });
         }
 
-        protected override RepositoryItem CreateRepositoryItem() { return new RepositoryItemPictureEdit(); }
+        internal override RepositoryItem CreateRepositoryItem() { return new RepositoryItemPictureEdit(); }
 
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public new RepositoryItemPictureEdit Properties { get { return (RepositoryItemPictureEdit)base.Properties; } }
@@ -178,7 +156,7 @@ namespace DevExpress.XtraEditors
             set { EditValue = value; }
         }
 
-        protected override void UpdateDisplayText() { Invalidate(); }
+        internal override void UpdateDisplayText() { Invalidate(); }
 
         protected override void OnMouseUp(MouseEventArgs e)
         {
@@ -192,24 +170,12 @@ namespace DevExpress.XtraEditors
             Image img = Image;
             if (img == null) return;
             Rectangle area = Rectangle.Inflate(ClientRectangle, -1, -1);
-            Rectangle r;
-            float fit = Math.Min((float)area.Width / img.Width, (float)area.Height / img.Height);
-            switch (Properties.SizeMode)
-            {
-                case PictureSizeMode.Stretch: r = area; break;
-                case PictureSizeMode.Zoom: r = Fit(area, img.Size, fit); break;
-                case PictureSizeMode.Squeeze: r = Fit(area, img.Size, Math.Min(1f, fit)); break;
-                default: r = new Rectangle(area.X + (area.Width - img.Width) / 2, area.Y + (area.Height - img.Height) / 2, img.Width, img.Height); break;
-            }
+            // Clip shows the image at its own size, Squeeze shrinks a larger one to fit; both centred.
+            float scale = Properties.SizeMode == PictureSizeMode.Squeeze ? Math.Min(1f, Math.Min((float)area.Width / img.Width, (float)area.Height / img.Height)) : 1f;
+            int w = (int)(img.Width * scale), h = (int)(img.Height * scale);
             e.Graphics.SetClip(area);
-            e.Graphics.DrawImage(img, r);
+            e.Graphics.DrawImage(img, new Rectangle(area.X + (area.Width - w) / 2, area.Y + (area.Height - h) / 2, w, h));
             e.Graphics.ResetClip();
-        }
-
-        private static Rectangle Fit(Rectangle area, Size size, float scale)
-        {
-            int w = (int)(size.Width * scale), h = (int)(size.Height * scale);
-            return new Rectangle(area.X + (area.Width - w) / 2, area.Y + (area.Height - h) / 2, w, h);
         }
     }
 
@@ -221,7 +187,7 @@ namespace DevExpress.XtraEditors
             EditValue = 0m;
         }
 
-        protected override RepositoryItem CreateRepositoryItem() { return new RepositoryItemSpinEdit(); }
+        internal override RepositoryItem CreateRepositoryItem() { return new RepositoryItemSpinEdit(); }
 
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public new RepositoryItemSpinEdit Properties { get { return (RepositoryItemSpinEdit)base.Properties; } }
@@ -234,13 +200,11 @@ namespace DevExpress.XtraEditors
 
         private decimal Limit(decimal v)
         {
-            if (!Properties.IsFloatValue) v = Math.Round(v);
-            if (Properties.MinValue != 0m || Properties.MaxValue != 0m) v = Math.Max(Properties.MinValue, Math.Min(Properties.MaxValue, v));
-            return v;
+            return Properties.IsFloatValue ? v : Math.Round(v);
         }
 
         /// <summary>Text that is no number leaves the value as it was.</summary>
-        protected override object ParseEditText(string text)
+        internal override object ParseEditText(string text)
         {
             decimal d;
             return decimal.TryParse(text, NumberStyles.Number, CultureInfo.CurrentCulture, out d) ? (object)Limit(d) : EditValue;
@@ -248,15 +212,15 @@ namespace DevExpress.XtraEditors
 
         protected override void OnPressButton(EditorButtonObjectInfoArgs buttonInfo)
         {
-            if (buttonInfo.Button.Kind == ButtonPredefines.SpinUp) Value += Properties.Increment;
-            else if (buttonInfo.Button.Kind == ButtonPredefines.SpinDown) Value -= Properties.Increment;
+            if (buttonInfo.Button.Kind == ButtonPredefines.SpinUp) Value += 1m;
+            else if (buttonInfo.Button.Kind == ButtonPredefines.SpinDown) Value -= 1m;
             base.OnPressButton(buttonInfo);
         }
 
         protected override void OnKeyDown(KeyEventArgs e)
         {
-            if (e.KeyCode == Keys.Up) { Value += Properties.Increment; e.Handled = true; }
-            else if (e.KeyCode == Keys.Down) { Value -= Properties.Increment; e.Handled = true; }
+            if (e.KeyCode == Keys.Up) { Value += 1m; e.Handled = true; }
+            else if (e.KeyCode == Keys.Down) { Value -= 1m; e.Handled = true; }
             base.OnKeyDown(e);
         }
     }
@@ -264,22 +228,26 @@ namespace DevExpress.XtraEditors
     /// <summary>A time editor ("HH:mm:ss"); spin buttons and Up/Down change the part at the caret. EditValue is a DateTime.</summary>
     public class TimeEdit : ButtonEdit
     {
-        protected override RepositoryItem CreateRepositoryItem() { return new RepositoryItemTimeEdit(); }
+        public TimeEdit()
+        {
+            Properties.Buttons.Add(new EditorButton(ButtonPredefines.SpinUp));
+            Properties.Buttons.Add(new EditorButton(ButtonPredefines.SpinDown));
+            Properties.DisplayFormat.FormatType = FormatType.DateTime;
+            Properties.DisplayFormat.FormatString = "HH:mm:ss";
+            Properties.EditFormat.FormatType = FormatType.DateTime;
+            Properties.EditFormat.FormatString = "HH:mm:ss";
+        }
 
-        [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
-        public new RepositoryItemTimeEdit Properties { get { return (RepositoryItemTimeEdit)base.Properties; } }
-
-        [Browsable(false)]
-        public DateTime Time
+        private DateTime Time
         {
             get { return EditValue is DateTime ? (DateTime)EditValue : DateTime.Today; }
             set { EditValue = value; }
         }
 
-        protected override bool ParsesWhileTyping { get { return false; } }
+        internal override bool ParsesWhileTyping { get { return false; } }
 
         /// <summary>Text that is no time leaves the value as it was.</summary>
-        protected override object ParseEditText(string text)
+        internal override object ParseEditText(string text)
         {
             if (string.IsNullOrEmpty(text)) return null;
             DateTime d;

@@ -8,29 +8,25 @@ namespace DevExpress.Utils.Menu
 {
     public class DXMenuItem
     {
-        public DXMenuItem() : this("") { }
-
-        public DXMenuItem(string caption) : this(caption, null, null) { }
+        internal DXMenuItem() : this("", null, null) { }
 
         public DXMenuItem(string caption, EventHandler click, Image image)
         {
             Caption = caption;
             Image = image;
             Visible = true;
-            Enabled = true;
-            if (click != null) Click += click;
+            this.click = click;
         }
 
-        public string Caption { get; set; }
-        public Image Image { get; set; }
-        public bool Visible { get; set; }
-        public bool Enabled { get; set; }
-        public object Tag { get; set; }
-        public event EventHandler Click;
+        private readonly EventHandler click;
 
-        public void GenerateClick()
+        internal string Caption { get; private set; }
+        public Image Image { get; private set; }
+        public bool Visible { get; set; }
+
+        internal void GenerateClick()
         {
-            Click?.Invoke(this, EventArgs.Empty);
+            click?.Invoke(this, EventArgs.Empty);
         }
     }
 
@@ -42,26 +38,24 @@ namespace DevExpress.Utils.Menu
     {
         private readonly DXMenuItemCollection items = new DXMenuItemCollection();
 
-        public DXSubMenuItem() { }
-
-        public DXSubMenuItem(string caption) : base(caption) { }
+        internal DXSubMenuItem() { }
 
         public DXMenuItemCollection Items { get { return items; } }
     }
 
     public class DXPopupMenu : DXSubMenuItem
     {
-        /// <summary>Puts the visible items into a WinForms context menu; clicking one runs the item's Click.</summary>
-        public void FillStrip(ContextMenuStrip strip)
+        internal DXPopupMenu() { }
+
+        /// <summary>Puts the visible items into a WinForms context menu; clicking one runs the item's handler.</summary>
+        internal void FillStrip(ContextMenuStrip strip)
         {
             strip.Items.Clear();
             foreach (DXMenuItem item in Items)
             {
                 if (!item.Visible) continue;
                 DXMenuItem it = item;
-                ToolStripMenuItem mi = new ToolStripMenuItem(it.Caption, it.Image, delegate { it.GenerateClick(); });
-                mi.Enabled = it.Enabled;
-                strip.Items.Add(mi);
+                strip.Items.Add(new ToolStripMenuItem(it.Caption, it.Image, delegate { it.GenerateClick(); }));
             }
         }
     }

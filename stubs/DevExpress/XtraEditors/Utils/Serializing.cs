@@ -3,7 +3,7 @@ using System;
 
 namespace DevExpress.Utils.Serializing
 {
-    /// <summary>Marks a property whose value is kept when a control's layout is saved.</summary>
+    /// <summary>Marks a property whose value is kept when a control's layout is saved (the namespace, which ExFileUpload imports, holds it).</summary>
     [AttributeUsage(AttributeTargets.Property)]
     public class XtraSerializableProperty : Attribute
     {

@@ -4,7 +4,7 @@ using System.Drawing;
 
 namespace DevExpress.Utils
 {
-    public enum FormatType { None, Numeric, DateTime, Custom }
+    public enum FormatType { None, DateTime }
 
     /// <summary>How an editor turns its value into text: FormatString applied to formattable values.</summary>
     public class FormatInfo
@@ -12,7 +12,7 @@ namespace DevExpress.Utils
         public FormatType FormatType { get; set; }
         public string FormatString { get; set; }
 
-        public string GetDisplayText(object value)
+        internal string GetDisplayText(object value)
         {
             if (value == null || value is DBNull) return "";
             IFormattable f = value as IFormattable;
@@ -22,17 +22,16 @@ namespace DevExpress.Utils
         }
     }
 
-    /// <summary>Colours and font of an element; unset colours are Color.Empty, unset font null.</summary>
+    /// <summary>Fore colour and font of an element; unset colour is Color.Empty, unset font null.</summary>
     public class AppearanceObject
     {
         public Font Font { get; set; }
         public Color ForeColor { get; set; }
-        public Color BackColor { get; set; }
-        public Color BackColor2 { get; set; }
     }
 }
 
 namespace DevExpress.Utils.Drawing
 {
-    public enum ObjectState { Normal, Hot, Pressed, Disabled }
+    /// <summary>The drawn state of an editor button (this namespace, which callers import, holds it).</summary>
+    public enum ObjectState { Normal, Pressed, Disabled }
 }
