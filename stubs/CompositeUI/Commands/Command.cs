@@ -16,12 +16,9 @@ namespace Microsoft.Practices.CompositeUI.Commands
         private CommandStatus status = CommandStatus.Enabled;
         private readonly List<CommandAdapter> adapters = new List<CommandAdapter>();
 
-        public Command(string name)
+        internal Command()
         {
-            Name = name;
         }
-
-        public string Name { get; private set; }
 
         public CommandStatus Status
         {
@@ -55,12 +52,6 @@ namespace Microsoft.Practices.CompositeUI.Commands
             adapters.Add(adapter);
             adapter.BindCommand(this);
         }
-
-        public void RemoveCommandAdapter(CommandAdapter adapter)
-        {
-            if (adapters.Remove(adapter))
-                adapter.UnbindCommand(this);
-        }
     }
 
     public class CommandCollection
@@ -77,7 +68,7 @@ namespace Microsoft.Practices.CompositeUI.Commands
                 Command command;
                 if (!commands.TryGetValue(name, out command))
                 {
-                    command = new Command(name);
+                    command = new Command();
                     commands.Add(name, command);
                 }
                 return command;

@@ -15,11 +15,6 @@ namespace Microsoft.Practices.CompositeUI.Commands
             OnCommandChanged(command);
         }
 
-        internal void UnbindCommand(Command command)
-        {
-            commands.Remove(command);
-        }
-
         internal void CommandChanged(Command command)
         {
             OnCommandChanged(command);
@@ -35,7 +30,7 @@ namespace Microsoft.Practices.CompositeUI.Commands
         /// <summary>
         /// Executes every command the adapter is bound to.
         /// </summary>
-        protected virtual void FireCommand()
+        internal void FireCommand()
         {
             foreach (Command command in commands.ToArray())
                 command.Execute();
@@ -66,7 +61,7 @@ namespace Microsoft.Practices.CompositeUI.Commands
         /// <summary>
         /// Subscribes to the named event of the invoker; throws ArgumentException if it has no such event.
         /// </summary>
-        public void AddInvoker(TInvoker invoker, string eventName)
+        private void AddInvoker(TInvoker invoker, string eventName)
         {
             EventInfo eventInfo = invoker.GetType().GetEvent(eventName);
             if (eventInfo == null)

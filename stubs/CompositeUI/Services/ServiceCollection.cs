@@ -13,14 +13,5 @@ namespace Microsoft.Practices.CompositeUI.Services
             services.Add(typeof(TService), service);
             return service;
         }
-
-        /// <summary>
-        /// Returns default(TService) when no service of that type was added.
-        /// </summary>
-        public TService Get<TService>()
-        {
-            object service;
-            return services.TryGetValue(typeof(TService), out service) ? (TService)service : default(TService);
-        }
     }
 }

@@ -63,7 +63,6 @@ namespace DevExpress.XtraTreeList
 
         public event CheckNodeEventHandler BeforeCheckNode;
         public event NodeEventHandler AfterCheckNode;
-        public event FocusedNodeChangedEventHandler FocusedNodeChanged;
         public event CustomDrawNodeCellEventHandler CustomDrawNodeCell;
 
         #region 数据
@@ -163,7 +162,6 @@ namespace DevExpress.XtraTreeList
         public TreeListNode FocusedNode
         {
             get { return focusedNode; }
-            set { SetFocus(value); }
         }
 
         public void SetFocusedNode(TreeListNode node)
@@ -172,7 +170,7 @@ namespace DevExpress.XtraTreeList
         }
 
         /// <summary>
-        /// 焦点移到节点：展开其上级并滚动到可见，触发FocusedNodeChanged
+        /// 焦点移到节点：展开其上级并滚动到可见
         /// </summary>
         private void SetFocus(TreeListNode node)
         {
@@ -182,21 +180,18 @@ namespace DevExpress.XtraTreeList
                 MakeRowVisible(node);
             }
             if (node == focusedNode) return;
-            TreeListNode old = focusedNode;
             focusedNode = node;
             OnNodesChanged();
-            if (FocusedNodeChanged != null) FocusedNodeChanged(this, new FocusedNodeChangedEventArgs(old, node));
         }
 
         /// <summary>
-        /// 用户勾选：BeforeCheckNode可改状态或取消，递归勾选时子节点随之、父节点按子节点计算，然后AfterCheckNode
+        /// 用户勾选：BeforeCheckNode可改状态，递归勾选时子节点随之、父节点按子节点计算，然后AfterCheckNode
         /// </summary>
         private void UserToggleCheck(TreeListNode node)
         {
             CheckState prev = node.CheckState;
             CheckNodeEventArgs e = new CheckNodeEventArgs(node, prev, prev == CheckState.Checked ? CheckState.Unchecked : CheckState.Checked);
             if (BeforeCheckNode != null) BeforeCheckNode(this, e);
-            if (!e.CanCheck) return;
             node.CheckState = e.State;
             if (OptionsBehavior.AllowRecursiveNodeChecking && node.CheckState != CheckState.Indeterminate)
             {
@@ -229,9 +224,6 @@ namespace DevExpress.XtraTreeList
         #endregion
 
         #region 布局
-
-        void ISupportInitialize.BeginInit() { BeginInit(); }
-        void ISupportInitialize.EndInit() { EndInit(); }
 
         public void BeginInit() { initCount++; }
 
@@ -360,26 +352,22 @@ namespace DevExpress.XtraTreeList
 
         public TreeListHitInfo CalcHitInfo(Point pt)
         {
-            if (pt.Y < HeaderHeight)
-            {
-                return new TreeListHitInfo(HitInfoType.Column, null, null);
-            }
             int index = topIndex + (pt.Y - HeaderHeight) / RowHeight;
             List<TreeListNode> list = Rows;
-            if (pt.Y < 0 || index >= list.Count)
+            if (pt.Y < HeaderHeight || index >= list.Count)
             {
-                return new TreeListHitInfo(HitInfoType.Empty, null, null);
+                return new TreeListHitInfo(HitInfoType.None, null);
             }
             RowInfo info = GetRowInfo(list[index], index);
             TreeListNode node = info.Node;
-            if (pt.X < info.Bounds.X) return new TreeListHitInfo(HitInfoType.RowIndicator, node, null);
-            if (info.ButtonBounds.Contains(pt)) return new TreeListHitInfo(HitInfoType.Button, node, null);
-            if (info.CheckBounds.Contains(pt)) return new TreeListHitInfo(HitInfoType.NodeCheckBox, node, null);
+            if (pt.X < info.Bounds.X) return new TreeListHitInfo(HitInfoType.None, node);
+            if (info.ButtonBounds.Contains(pt)) return new TreeListHitInfo(HitInfoType.Button, node);
+            if (info.CheckBounds.Contains(pt)) return new TreeListHitInfo(HitInfoType.NodeCheckBox, node);
             foreach (KeyValuePair<TreeListColumn, Rectangle> cell in info.Cells)
             {
-                if (cell.Value.Contains(pt)) return new TreeListHitInfo(HitInfoType.Cell, node, cell.Key);
+                if (cell.Value.Contains(pt)) return new TreeListHitInfo(HitInfoType.Cell, node);
             }
-            return new TreeListHitInfo(HitInfoType.RowIndent, node, null);
+            return new TreeListHitInfo(HitInfoType.None, node);
         }
 
         #endregion
@@ -419,7 +407,6 @@ namespace DevExpress.XtraTreeList
             TreeListNode node = info.Node;
             bool focused = node == focusedNode;
             Color rowBack = focused ? Pick(Appearance.FocusedRow.BackColor, ControlPaint.Light(SystemColors.Highlight)) : BackColor;
-            Color fore = focused ? Pick(Appearance.FocusedRow.ForeColor, ForeColor) : ForeColor;
             Fill(g, info.Bounds, rowBack, focused ? Appearance.FocusedRow.BackColor2 : Color.Empty);
             if (OptionsView.ShowIndicator)
             {
@@ -460,11 +447,11 @@ namespace DevExpress.XtraTreeList
                 {
                     Fill(g, cell.Value, Appearance.FocusedCell.BackColor, Appearance.FocusedCell.BackColor2);
                 }
-                CustomDrawNodeCellEventArgs args = new CustomDrawNodeCellEventArgs(g, cell.Value, node, cell.Key, node.GetValue(cell.Key), node.GetDisplayText(cell.Key));
+                CustomDrawNodeCellEventArgs args = new CustomDrawNodeCellEventArgs(g, cell.Value, node, node.GetValue(cell.Key), node.GetDisplayText(cell.Key));
                 if (CustomDrawNodeCell != null) CustomDrawNodeCell(this, args);
                 if (!args.Handled)
                 {
-                    TextRenderer.DrawText(g, args.CellText, Font, cell.Value, fore,
+                    TextRenderer.DrawText(g, args.CellText, Font, cell.Value, ForeColor,
                         TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix);
                 }
             }
@@ -640,7 +627,7 @@ namespace DevExpress.XtraTreeList.ViewInfo
     /// <summary>
     /// 一行的布局：行、展开按钮、复选框和各单元格的位置
     /// </summary>
-    public class RowInfo
+    internal class RowInfo
     {
         public RowInfo(TreeListNode node, Rectangle bounds)
         {

@@ -23,8 +23,7 @@ namespace DevExpress.XtraTreeList.Columns
         public int MinWidth { get; set; }
         public RepositoryItem ColumnEdit { get; set; }
         public TreeListOptionsColumn OptionsColumn { get; private set; }
-        public TreeList TreeList { get; internal set; }
-        public int AbsoluteIndex { get { return TreeList == null ? -1 : TreeList.Columns.IndexOf(this); } }
+        internal TreeList TreeList;
 
         public int Width
         {
@@ -65,7 +64,7 @@ namespace DevExpress.XtraTreeList.Columns
 
     public class TreeListOptionsColumn
     {
-        public TreeListOptionsColumn() { AllowEdit = true; }
+        internal TreeListOptionsColumn() { AllowEdit = true; }
         public bool AllowEdit { get; set; }
         public bool ReadOnly { get; set; }
     }
@@ -88,16 +87,6 @@ namespace DevExpress.XtraTreeList.Columns
             foreach (TreeListColumn col in columns) Add(col);
         }
 
-        public TreeListColumn this[string fieldName]
-        {
-            get
-            {
-                foreach (TreeListColumn col in this) if (col.FieldName == fieldName) return col;
-                foreach (TreeListColumn col in this) if (col.Name == fieldName) return col;
-                return null;
-            }
-        }
-
         /// <summary>
         /// 按列对象、序号或字段名找列
         /// </summary>
@@ -107,27 +96,14 @@ namespace DevExpress.XtraTreeList.Columns
             if (col != null) return col;
             if (column is int) return (int)column >= 0 && (int)column < Count ? this[(int)column] : null;
             string name = column as string;
-            return name != null ? this[name] : null;
+            foreach (TreeListColumn c in this) if (name != null && c.FieldName == name) return c;
+            return null;
         }
 
         protected override void InsertItem(int index, TreeListColumn item)
         {
             item.TreeList = treeList;
             base.InsertItem(index, item);
-            treeList.OnNodesChanged();
-        }
-
-        protected override void SetItem(int index, TreeListColumn item)
-        {
-            item.TreeList = treeList;
-            base.SetItem(index, item);
-            treeList.OnNodesChanged();
-        }
-
-        protected override void RemoveItem(int index)
-        {
-            this[index].TreeList = null;
-            base.RemoveItem(index);
             treeList.OnNodesChanged();
         }
 

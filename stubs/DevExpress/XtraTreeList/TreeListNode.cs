@@ -45,7 +45,7 @@ namespace DevExpress.XtraTreeList.Nodes
             }
         }
 
-        public int Level
+        internal int Level
         {
             get
             {
@@ -121,7 +121,6 @@ namespace DevExpress.XtraTreeList.Nodes
         public object this[object column]
         {
             get { return GetValue(column); }
-            set { SetValue(column, value); }
         }
 
         public string GetDisplayText(object column)
@@ -169,8 +168,8 @@ namespace DevExpress.XtraTreeList.Nodes
             ParentNode = parentNode;
         }
 
-        public TreeList TreeList { get; private set; }
-        public TreeListNode ParentNode { get; private set; }
+        internal readonly TreeList TreeList;
+        internal readonly TreeListNode ParentNode;
         public int Count { get { return list.Count; } }
         public TreeListNode this[int index] { get { return list[index]; } }
         public TreeListNode FirstNode { get { return list.Count > 0 ? list[0] : null; } }

@@ -2,43 +2,33 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using DevExpress.XtraTreeList.Columns;
 using DevExpress.XtraTreeList.Nodes;
 
 namespace DevExpress.XtraTreeList
 {
     public delegate void NodeEventHandler(object sender, NodeEventArgs e);
     public delegate void CheckNodeEventHandler(object sender, CheckNodeEventArgs e);
-    public delegate void FocusedNodeChangedEventHandler(object sender, FocusedNodeChangedEventArgs e);
     public delegate void CustomDrawNodeCellEventHandler(object sender, CustomDrawNodeCellEventArgs e);
 
     public class NodeEventArgs : EventArgs
     {
-        public NodeEventArgs(TreeListNode node) { Node = node; }
+        internal NodeEventArgs(TreeListNode node) { Node = node; }
         public TreeListNode Node { get; private set; }
     }
 
     /// <summary>
-    /// 勾选前：State为将要设置的状态，可改；CanCheck为false时不改变
+    /// 勾选前：State为将要设置的状态，可改
     /// </summary>
     public class CheckNodeEventArgs : NodeEventArgs
     {
-        public CheckNodeEventArgs(TreeListNode node, CheckState prevState, CheckState state) : base(node)
+        internal CheckNodeEventArgs(TreeListNode node, CheckState prevState, CheckState state) : base(node)
         {
             PrevState = prevState;
             State = state;
-            CanCheck = true;
         }
 
         public CheckState PrevState { get; private set; }
         public CheckState State { get; set; }
-        public bool CanCheck { get; set; }
-    }
-
-    public class FocusedNodeChangedEventArgs : NodeEventArgs
-    {
-        public FocusedNodeChangedEventArgs(TreeListNode oldNode, TreeListNode node) : base(node) { OldNode = oldNode; }
-        public TreeListNode OldNode { get; private set; }
     }
 
     /// <summary>
@@ -46,12 +36,11 @@ namespace DevExpress.XtraTreeList
     /// </summary>
     public class CustomDrawNodeCellEventArgs : EventArgs
     {
-        public CustomDrawNodeCellEventArgs(Graphics graphics, Rectangle bounds, TreeListNode node, TreeListColumn column, object cellValue, string cellText)
+        internal CustomDrawNodeCellEventArgs(Graphics graphics, Rectangle bounds, TreeListNode node, object cellValue, string cellText)
         {
             Graphics = graphics;
             Bounds = bounds;
             Node = node;
-            Column = column;
             CellValue = cellValue;
             CellText = cellText;
         }
@@ -59,19 +48,17 @@ namespace DevExpress.XtraTreeList
         public Graphics Graphics { get; private set; }
         public Rectangle Bounds { get; private set; }
         public TreeListNode Node { get; private set; }
-        public TreeListColumn Column { get; private set; }
         public object CellValue { get; private set; }
         public string CellText { get; set; }
         public bool Handled { get; set; }
     }
 
+    /// <summary>
+    /// None：表头、空白、行号或缩进处（后两者仍带所在节点）
+    /// </summary>
     public enum HitInfoType
     {
         None,
-        Empty,
-        Column,
-        RowIndicator,
-        RowIndent,
         Button,
         NodeCheckBox,
         Cell
@@ -79,16 +66,14 @@ namespace DevExpress.XtraTreeList
 
     public class TreeListHitInfo
     {
-        internal TreeListHitInfo(HitInfoType type, TreeListNode node, TreeListColumn column)
+        internal TreeListHitInfo(HitInfoType type, TreeListNode node)
         {
             HitInfoType = type;
             Node = node;
-            Column = column;
         }
 
         public HitInfoType HitInfoType { get; private set; }
         public TreeListNode Node { get; private set; }
-        public TreeListColumn Column { get; private set; }
     }
 
     /// <summary>
@@ -135,11 +120,11 @@ namespace DevExpress.XtraTreeList
     }
 
     /// <summary>
-    /// 焦点行与焦点单元格的颜色（Empty时用系统选中色）
+    /// 焦点行与焦点单元格的背景色（Empty时用浅的系统选中色）
     /// </summary>
     public class TreeListAppearance
     {
-        public TreeListAppearance()
+        internal TreeListAppearance()
         {
             FocusedCell = new TreeListAppearanceObject();
             FocusedRow = new TreeListAppearanceObject();
@@ -153,6 +138,5 @@ namespace DevExpress.XtraTreeList
     {
         public Color BackColor { get; set; }
         public Color BackColor2 { get; set; }
-        public Color ForeColor { get; set; }
     }
 }

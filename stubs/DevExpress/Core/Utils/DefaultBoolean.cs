@@ -1,10 +1,10 @@
-// Stand-in for DevExpress.Utils.DefaultBoolean (DevExpress WinForms): a three-state boolean option.
+// Stand-in for DevExpress.Utils.DefaultBoolean (DevExpress WinForms): an option set to True or left at Default.
 namespace DevExpress.Utils
 {
     public enum DefaultBoolean
     {
-        True,
-        False,
-        Default
+        // 未设置的选项为Default
+        Default,
+        True
     }
 }

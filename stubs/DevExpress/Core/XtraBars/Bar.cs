@@ -18,11 +18,6 @@ namespace DevExpress.XtraBars
 
         public BarManager Manager { get; private set; }
 
-        public string BarName
-        {
-            get { return Strip.Text; }
-        }
-
         public bool IsMainMenu
         {
             get { return Manager.MainMenu == this; }
@@ -30,7 +25,7 @@ namespace DevExpress.XtraBars
 
         private bool visible = true;
 
-        public bool Visible
+        internal bool Visible
         {
             get { return visible; }
             set { visible = value; Strip.Visible = value; Manager.FitPanel(); }

@@ -106,7 +106,7 @@ namespace DevExpress.XtraBars
                 foreach (Bar b in Bars)
                 {
                     Bar target = b;
-                    ToolStripMenuItem mi = new ToolStripMenuItem(b.BarName) { Checked = b.Visible };
+                    ToolStripMenuItem mi = new ToolStripMenuItem(b.Strip.Text) { Checked = b.Visible };
                     mi.Click += delegate { target.Visible = !target.Visible; };
                     menu.Items.Add(mi);
                 }

@@ -40,17 +40,5 @@ namespace DevExpress.XtraBars
             info.Link.Dispose();
             base.RemoveItem(index);
         }
-
-        protected override void SetItem(int index, LinkPersistInfo info)
-        {
-            RemoveItem(index);
-            InsertItem(index, info);
-        }
-
-        protected override void ClearItems()
-        {
-            while (Count > 0)
-                RemoveItem(Count - 1);
-        }
     }
 }

@@ -5,14 +5,12 @@ namespace DevExpress.XtraTab
 {
     public enum ClosePageButtonShowMode
     {
-        Default,
         InActiveTabPageHeaderAndOnMouseHover
     }
 
     [Flags]
     public enum TabButtons
     {
-        None = 0,
         Close = 1,
         DropDown = 2,
         Next = 4
@@ -20,7 +18,6 @@ namespace DevExpress.XtraTab
 
     public enum TabButtonShowMode
     {
-        Default,
         Always
     }
 }

@@ -13,9 +13,9 @@ namespace DevExpress.XtraBars.Alerter
             Text = text;
         }
 
-        public string Caption { get; set; }
+        public string Caption { get; private set; }
 
-        public string Text { get; set; }
+        public string Text { get; private set; }
     }
 
     public class AlertControl : Component
