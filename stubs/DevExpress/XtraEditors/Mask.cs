@@ -30,6 +30,12 @@ namespace DevExpress.XtraEditors.Mask
                     foreach (char c in text)
                         if (!char.IsDigit(c) && c != '-' && c != '.' && c != ',') return false;
                     return true;
+                case MaskType.DateTime:
+                    // Digits, the usual date separators and the signs that the mask's date format writes (AM/PM designators too).
+                    string signs = "-/.: " + new DateTime(2000, 1, 1, 1, 1, 1).ToString(editMask) + new DateTime(2000, 12, 31, 23, 59, 59).ToString(editMask);
+                    foreach (char c in text)
+                        if (!char.IsDigit(c) && signs.IndexOf(c) < 0) return false;
+                    return true;
             }
             return true;
         }
@@ -39,6 +45,8 @@ namespace DevExpress.XtraEditors.Mask
         {
             if (string.IsNullOrEmpty(text)) return true;
             if (MaskType == MaskType.RegEx) return DevExpress.Data.Mask.RegExMaskManager.IsMatch(editMask, text);
+            DateTime d;
+            if (MaskType == MaskType.DateTime) return DateTime.TryParse(text, out d);
             return AcceptsPartial(text);
         }
     }
