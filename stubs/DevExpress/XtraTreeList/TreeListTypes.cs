@@ -83,7 +83,7 @@ namespace DevExpress.XtraTreeList
     {
         internal TreeList TreeList;
 
-        protected void Set(ref bool field, bool value)
+        internal void Set(ref bool field, bool value)
         {
             if (field == value) return;
             field = value;
