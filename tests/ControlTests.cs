@@ -58,7 +58,7 @@ namespace RenleRix.Tests
             }
         }
 
-        private static object Call(object target, string method, params object[] args)
+        internal static object Call(object target, string method, params object[] args)
         {
             for (Type t = target.GetType(); t != null; t = t.BaseType)
             {

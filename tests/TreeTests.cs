@@ -11,6 +11,7 @@ using DevExpress.XtraTreeList.Nodes;
 using RenleRix.Common.ControlLibrary;
 using RenleRix.Common.ControlLibrary.Core;
 using Xunit;
+using static RenleRix.Tests.ControlTests;
 
 namespace RenleRix.Tests
 {
@@ -63,17 +64,6 @@ namespace RenleRix.Tests
                 try { test(); }
                 finally { form.Close(); }
             }
-        }
-
-        private static object Call(object target, string method, params object[] args)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                MethodInfo m = t.GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly)
-                    .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
-                if (m != null) return m.Invoke(target, args);
-            }
-            throw new MissingMethodException(method);
         }
 
         private static T Field<T>(object target, string name)

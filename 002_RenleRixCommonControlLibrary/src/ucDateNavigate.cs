@@ -8,17 +8,15 @@ namespace RenleRix.Common.ControlLibrary
     using DevExpress.XtraScheduler;
 
     /// <summary>
-    /// 日历选择面板：点选日期、“今天”或“清除”后设置 DateTime 并引发 OnDateClosePopupEvent。
+    /// 日历选择面板：点选日期或“清除”后设置 DateTime 并引发 OnDateClosePopupEvent。
     /// 清除后 DateTime 为 DateTime.MinValue。
     /// </summary>
     public class ucDateNavigate : XtraUserControl
     {
         private DateNavigator dateNavigator1;
         private PanelControl panelControl1;
-        private SimpleButton btnToday;
         private SimpleButton btnClear;
         private DateTime _dateTime;
-        private IContainer components = null;
 
         /// <summary>
         /// 选定日期后关闭下拉
@@ -30,7 +28,6 @@ namespace RenleRix.Common.ControlLibrary
             this.InitializeComponent();
             this._dateTime = DateTime.MinValue;
             this.dateNavigator1.DateSelected += new DateRangeEventHandler(dateNavigator1_DateSelected);
-            this.btnToday.Click += new EventHandler(btnToday_Click);
             this.btnClear.Click += new EventHandler(btnClear_Click);
         }
 
@@ -75,11 +72,6 @@ namespace RenleRix.Common.ControlLibrary
             this.SelectDate(e.Start.Date);
         }
 
-        private void btnToday_Click(object sender, EventArgs e)
-        {
-            this.SelectDate(System.DateTime.Today);
-        }
-
         private void btnClear_Click(object sender, EventArgs e)
         {
             this.SelectDate(DateTime.MinValue);
@@ -94,20 +86,10 @@ namespace RenleRix.Common.ControlLibrary
             }
         }
 
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing && (this.components != null))
-            {
-                this.components.Dispose();
-            }
-            base.Dispose(disposing);
-        }
-
         private void InitializeComponent()
         {
             this.dateNavigator1 = new DateNavigator();
             this.panelControl1 = new PanelControl();
-            this.btnToday = new SimpleButton();
             this.btnClear = new SimpleButton();
             this.panelControl1.SuspendLayout();
             this.SuspendLayout();
@@ -117,11 +99,7 @@ namespace RenleRix.Common.ControlLibrary
             this.panelControl1.BorderStyle = BorderStyle.None;
             this.panelControl1.Size = new Size(200, 26);
             this.panelControl1.Controls.Add(this.btnClear);
-            this.panelControl1.Controls.Add(this.btnToday);
-            this.btnToday.Location = new Point(2, 2);
-            this.btnToday.Size = new Size(60, 22);
-            this.btnToday.Text = "今天";
-            this.btnClear.Location = new Point(66, 2);
+            this.btnClear.Location = new Point(2, 2);
             this.btnClear.Size = new Size(60, 22);
             this.btnClear.Text = "清除";
             this.Controls.Add(this.dateNavigator1);

@@ -13,7 +13,6 @@ namespace RenleRix.Common.ControlLibrary
         private LabelControl labelControl1;
         public TextEdit ucTxtSecrch;
         public CheckEdit ucCheckEdit;
-        private IContainer components = null;
 
         public ucLabelEidt()
         {
@@ -34,20 +33,6 @@ namespace RenleRix.Common.ControlLibrary
             {
                 this.ucCheckEdit.Visible = value;
             }
-        }
-
-        public void SetLabelText(string text)
-        {
-            this.labelControl1.Text = text;
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing && (this.components != null))
-            {
-                this.components.Dispose();
-            }
-            base.Dispose(disposing);
         }
 
         private void InitializeComponent()
