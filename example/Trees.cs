@@ -77,7 +77,7 @@ namespace Example
             code.ProviderData = TableProvider();
             code.ProviderData.EnumDataType = DataSourceType.DataTableResource;
             code.DataSource = CodeTable();
-            ExCodeListEdit codes = new ExCodeListEdit { Name = "exCodeListEdit", Width = 220 };
+            ExCodeListEdit codes = new ExCodeListEdit { Name = "exCodeListEdit", Width = 380 };
             codes.ProviderData = ListProvider();
             codes.ProviderData.EnumDataType = DataSourceType.EntityResource;
             codes.DataSource = CodeList();

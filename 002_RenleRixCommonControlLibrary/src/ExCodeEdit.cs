@@ -40,9 +40,6 @@ namespace RenleRix.Common.ControlLibrary
             this._ucBtnEdit.TxtButton.ButtonClick += new DevExpress.XtraEditors.Controls.ButtonPressedEventHandler(TxtButton_ButtonClick);
        
             this.TreeListEx.DoubleClick += new EventHandler(TreeListEx_DoubleClick);
-            // The edit panel is added to the popup but starts hidden; this constructor never makes
-            // it visible.
-            this._ucBtnEdit.Visible = false;
         }
 
         private void TreeListEx_DoubleClick(object sender, EventArgs e)

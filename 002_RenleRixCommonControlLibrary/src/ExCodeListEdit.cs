@@ -40,15 +40,13 @@ namespace RenleRix.Common.ControlLibrary
             _ucCheakCodeList = new ucCheakCodeList();
            
             exTreeList.Dock = DockStyle.Fill;
-            // The split container is filled here but never added to the popup; only the tree is
-            // placed there.
             splitCtr.Panel1.Controls.Add(exTreeList);
             splitCtr.Panel2.Controls.Add(_ucCheakCodeList);
 
-            // Clearing first drops whatever the base class put in the popup, so the tree is its
-            // only child.
+            // Clearing first drops whatever the base class put in the popup, so the split
+            // container (the tree beside the side list) is its only child.
             this.popupContainerControl.Controls.Clear();
-            this.popupContainerControl.Controls.Add(exTreeList);
+            this.popupContainerControl.Controls.Add(splitCtr);
             _ucCheakCodeList.EditNewValueChangedEvent += new EditNewValueChanged(_ucCheakCodeList_EditNewValueChangedEvent);
             _ucCheakCodeList.DelAYCodeEvent += new DelAYCodeChanged(_ucCheakCodeList_DelAYCodeEvent);
             _ucCheakCodeList.CloseBasePopup += new RenleRix.Common.ControlLibrary.ClosePopup(_ucCheakCodeList_CloseBasePopup);
