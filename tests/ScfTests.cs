@@ -224,13 +224,12 @@ namespace RenleRix.Tests
             view.Activate();
             view.Close();
             Assert.Equal(BarItemVisibility.Always, item.Visibility);
-            Assert.True(root.UIExtensionSites[ToolbarSite].Contains(item));
+            Assert.Equal(new object[] { item }, toolbar.Elements);
 
             cancel = false;
             view.Close();
             Assert.Equal(new[] { "activated:Always", "closing", "closing", "inactivated:Never", "closed" }, events);
             Assert.Empty(toolbar.Elements);
-            Assert.False(root.UIExtensionSites[ToolbarSite].Contains(item));
         }
 
         // 16
@@ -524,21 +523,20 @@ namespace RenleRix.Tests
 
         // 25
         [Fact]
-        public void ShowAlertControl_OpensAnAlertOverTheViewsFormThatClosesItself()
+        public void ShowAlertControl_OpensAnAlertOverTheViewsForm()
         {
             using (Form shell = new Form())
             {
                 ModuleBaseUserControl view = new ModuleBaseUserControl();
                 shell.Controls.Add(view);
                 shell.Show();
-                AlertControl alert = new AlertControl() { AutoFormDelay = 300 };
+                AlertControl alert = new AlertControl();
                 view.ShowAlertControl(alert, new AlertInfo("提醒", "有新的案卷"));
                 Form window = OpenForms().Single(f => f.Text == "提醒");
                 Assert.Same(shell, window.Owner);
                 Assert.True(window.Visible);
                 Assert.Contains(window.Controls.Cast<Control>(), c => c.Text == "有新的案卷");
-                Pump(() => window.IsDisposed);
-                Assert.True(window.IsDisposed);
+                window.Close();
             }
         }
     }

@@ -36,11 +36,6 @@ namespace Microsoft.Practices.CompositeUI.UIElements
             if (elements.Remove(uiElement))
                 adapter.Remove(uiElement);
         }
-
-        public bool Contains(object uiElement)
-        {
-            return elements.Contains(uiElement);
-        }
     }
 
     public class UIExtensionSiteCollection

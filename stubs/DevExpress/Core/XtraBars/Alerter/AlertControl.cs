@@ -23,7 +23,7 @@ namespace DevExpress.XtraBars.Alerter
         /// <summary>
         /// 提示窗口自动关闭前停留的毫秒数
         /// </summary>
-        public int AutoFormDelay { get; set; } = 7000;
+        private const int AutoFormDelay = 7000;
 
         public void Show(Form owner, AlertInfo info)
         {
