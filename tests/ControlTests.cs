@@ -569,7 +569,7 @@ namespace RenleRix.Tests
             ExTextEdit edit = new ExTextEdit();
             edit.Validators.Add(new NotNullValidator());
             edit.Validators.Add(new ExpressionValidator { Expression = "x+" });
-            edit.Validators.Add(new LengthValidator());
+            edit.Validators.Add(new LengthValidator { MaxLength = 2 });
             edit.Validators.Add(null);
             DXErrorProvider provider = null;
             OnForm(edit, () =>
@@ -592,6 +592,9 @@ namespace RenleRix.Tests
                 edit.Text = "xx";
                 op.ValidateAll(edit, edit, true, ref provider);
                 Assert.Equal("", provider.GetError(edit));
+                edit.Text = "xxx";
+                Assert.Single(op.ValidateAll(edit, edit, true, ref provider));
+                Assert.Equal("内容长度过长，不能超过2个字符\r\n", provider.GetError(edit));
                 edit.Validators = null;
                 Assert.Empty(op.ValidateAll(edit, edit, true, ref provider));
             });

@@ -407,7 +407,7 @@ namespace RenleRix.Tests
                 Assert.Equal("诈骗罪（合同）,婚姻家庭纠纷", edit.Text);
                 Assert.True(Node(tl, "诈骗罪").Checked && !Node(tl, "行政处罚").Checked);
                 Assert.Equal(new[] { "诈骗罪", "婚姻家庭纠纷" }, edit.Side.OldCodes.Select(c => c.Content).ToArray());
-                Assert.Equal("诈骗罪", edit.GetCoventText(edit.Text, false));
+                Assert.Equal("诈骗罪,婚姻家庭纠纷", edit.GetCoventText(edit.Text, false));
                 Assert.Equal("诈骗罪（合同）,婚姻家庭纠纷", edit.GetCoventText("诈骗罪,婚姻家庭纠纷", true));
                 Assert.Equal(new[] { "诈骗罪（合同）", "婚姻家庭纠纷" }, edit.GetValueCodeList().Select(c => c.Content).ToArray());
 

@@ -93,8 +93,8 @@ namespace RenleRix.Common.ControlLibrary
 
         protected override void BackDelText()
         {
-            // Texts that match original wording are dropped, so for a non-empty result only the
-            // remaining items are deleted. An empty result clears the side list entirely.
+            // The text is mapped back to original wording, so only the codes no longer in it are
+            // deleted. An empty result clears the side list entirely.
             string coventText = GetCoventText(this.Text,false);
             if (!string.IsNullOrEmpty(coventText))
             {
@@ -111,7 +111,7 @@ namespace RenleRix.Common.ControlLibrary
 
         /// <summary>
         /// With isGetNewText, original wording is swapped for the checked code's current content
-        /// unless that code has an edit entry. Otherwise original-wording tokens are removed and
+        /// unless that code has an edit entry. Otherwise original-wording tokens are kept and
         /// other matches are mapped back to original wording. The tokens are matched on exact text,
         /// and when several codes share that text the first one is used.
         /// </summary>
@@ -155,6 +155,7 @@ namespace RenleRix.Common.ControlLibrary
                         List<AYCode> linqOld = _ucCheakCodeList.OldCodes.Cast<AYCode>().Where(ayCode => ayCode.Content == txt).ToList();
                         if (linqOld.Count > 0)
                         {
+                            linqStrs.Add(txt);
                             continue;
                         }
                         else

@@ -141,9 +141,7 @@ namespace RenleRix.Common.ControlLibrary
                             else
                             {
                                 this.DelFile();
-                                // Reached only when dxErrorProvider is already set, for example
-                                // after ValidateAll created it; otherwise this throws and the
-                                // empty catch swallows it.
+                                if (this.dxErrorProvider == null) { this.dxErrorProvider = new DevExpress.XtraEditors.DXErrorProvider.DXErrorProvider(); }
                                 this.dxErrorProvider.SetError(this, "文件不能超过" + LimitLength + "MB,请重新选择文件");
                                 this.dxErrorProvider.SetIconAlignment(this, ErrorIconAlignment.BottomRight);
 

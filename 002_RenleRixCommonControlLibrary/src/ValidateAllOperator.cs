@@ -32,12 +32,6 @@ namespace RenleRix.Common.ControlLibrary
                     continue;
                 }
 
-                // Length rules are skipped here and never reach the error text or the icon.
-                if (itemValidator is LengthValidator)
-                {
-                    continue;
-                }
-
                 // Every rule gets the same value object, built once before the loop from
                 // DataProvider.Value.
                 var vr = itemValidator.Validate(objValidateInfo);
