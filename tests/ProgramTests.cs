@@ -409,9 +409,12 @@ namespace RenleRix.Tests
         [Fact]
         public void AsyncZipReportsProgressAndStopsWhenTold()
         {
-            var src = Path.Combine(_work, "flat");
-            Directory.CreateDirectory(src);
-            for (int i = 0; i < 5; i++) File.WriteAllText(Path.Combine(src, i + ".txt"), "x" + i);
+            var src = Path.Combine(_work, "tree");
+            foreach (var sub in new[] { "a", "b" })
+            {
+                Directory.CreateDirectory(Path.Combine(src, sub));
+                for (int i = 0; i < 2; i++) File.WriteAllText(Path.Combine(src, sub, i + ".txt"), sub + i);
+            }
             var seen = new List<string>();
             using (var ended = new ManualResetEventSlim())
             using (var zip = new SharpZipLibHelper(Path.Combine(_work, "async.zip")))
@@ -419,12 +422,13 @@ namespace RenleRix.Tests
                 zip.ZipDirectoryBeginInvoke(src, (z, args) =>
                 {
                     seen.Add(args.Index + "/" + args.Count + (args.Exception == null ? "" : " " + args.Exception.Message));
-                    if (args.Index == 2) args.IsContinue = false;
+                    if (args.Index == 1) args.IsContinue = false;
                     if (args.Exception != null) ended.Set();
                 });
                 Assert.True(ended.Wait(10000));
-                Assert.Equal(new[] { "1/5", "2/5", "2/5 压缩被中止。" }, seen);
-                Assert.Equal(2, zip.Count);
+                Thread.Sleep(300); // a cancel in one subfolder also stops the folders after it
+                Assert.Equal(new[] { "1/4", "1/4 压缩被中止。" }, seen);
+                Assert.Equal(1, zip.Count);
             }
             Assert.Throws<ArgumentNullException>(() => new SharpZipLibHelper(Path.Combine(_work, "n.zip")).ZipDirectoryBeginInvoke(src, null));
         }
@@ -583,6 +587,8 @@ namespace RenleRix.Tests
             Assert.Equal("bad", startFailure.Parameter);
             Assert.Equal("无法开始", startFailure.Exception.Message);
             worker.Dispose();
+            Assert.Throws<ArgumentOutOfRangeException>(() => new PipelineBackgroundWorker<string, string>(PipelineWorkCompleteMode.DisorderBeginInvoke, 0,
+                (w, p) => p, (w, a) => { }, (w, a) => { }));
         }
 
         [Fact]

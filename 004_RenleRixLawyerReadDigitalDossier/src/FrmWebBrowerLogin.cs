@@ -105,7 +105,7 @@ namespace RenleRix.LawyerReadDigitalDossier.Client {
                             dateCount ++;
                             continue;
                         } else isSuccess ++;
-                        StaticHelper.ShowSplashForm(this, "正在导入" + Path.GetFileName(fdialog.FileName) + "文件，请稍后……", "导入文件");
+                        StaticHelper.ShowSplashForm(this, "正在导入" + Path.GetFileName(i.FileName) + "文件，请稍后……", "导入文件");
                         // The target name is the GUID plus the source extension, e.g. a selected
                         // "case.zip" with GUID "AB12" is stored as "AB12.zip".
                         File.Copy(i.FileName, Path.Combine(DataSource.DossierSourceFilePath, i.Guid + Path.GetExtension(i.FileName)));

@@ -203,9 +203,9 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.CommonLib
                 // example "C:\d" and "C:\d\sub" give "\sub", which is trimmed of its backslash
                 // above.
                 string x = directory.Split(new string[] { dirRootPath }, StringSplitOptions.RemoveEmptyEntries).FirstOrDefault();
-                // The result of the recursive call is discarded, so a failure or cancel inside a
-                // subfolder does not stop the remaining sibling folders.
-                zipDir(dirRootPath, out strError, proCallBack, args, x, innerPath);
+                // A failure or cancel inside a subfolder stops the whole walk.
+                if (!zipDir(dirRootPath, out strError, proCallBack, args, x, innerPath))
+                    return false;
             }
 
             return true;

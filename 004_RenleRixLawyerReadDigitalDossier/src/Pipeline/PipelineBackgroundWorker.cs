@@ -233,7 +233,7 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.Pipeline {
                                         PipelineWorkDelegate<T, TParameter> completeCallback, PipelineWorkExceptionDelegate<T, TParameter> exceptionDelegate, 
                                         params KeyValueItem<int, PipelineWorkDelegate<T, TParameter>>[] works) {
 
-            if(startInitLimit < 0)
+            if(startInitLimit < 1)
                 throw new ArgumentOutOfRangeException("startInitLimit", "开始任务线程控制不能小于1。（默认为1）");
 
             // The works are copied into a list so later AddWorkDelegate calls do not touch the
