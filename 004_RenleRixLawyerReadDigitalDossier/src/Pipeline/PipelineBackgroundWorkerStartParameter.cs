@@ -1,13 +1,12 @@
 using System;
-using System.Collections.Generic;
 
 namespace RenleRix.LawyerReadDigitalDossier.Client.Pipeline
 {
     /// <summary>
     /// 【类名】PipelineBackgroundWorkerStartParameter
-    /// 【功能】管线工作线程开始参数：没有后续管线时单独运行开始任务，同时最多运行 Limit 个，每完成一个再开始下一个
+    /// 【功能】管线工作线程开始参数：没有后续管线时单独运行开始任务，同时最多运行 Limit 个，每完成一个再开始下一个；加入与完成回调沿用开始等待参数
     /// </summary>
-    class PipelineBackgroundWorkerStartParameter<T, TParameter> : AbstractPipelineBackgroundWorkerStartParameter<T, TParameter>
+    class PipelineBackgroundWorkerStartParameter<T, TParameter> : PipelineBackgroundWorkerStartWaitParameter<T, TParameter>
     {
         public PipelineBackgroundWorkerStartParameter(PipelineWorkLinkedList<T, TParameter> popelineWorkLinkedList,
             int limit, Func<PipelineBackgroundWorker<T, TParameter>, TParameter, T> workStartDelegate) :
@@ -29,24 +28,6 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.Pipeline
                     _workList.Add(tempParameter);
                 }
             }
-        }
-
-        public override void AddParameter(TParameter parameter)
-        {
-            base.AddParameter(parameter);
-            StartWork();
-        }
-
-        public override void AddParameterRange(IEnumerable<TParameter> parameters)
-        {
-            base.AddParameterRange(parameters);
-            StartWork();
-        }
-
-        protected override void OneWorkCallback(IAsyncResult ar)
-        {
-            base.OneWorkCallback(ar);
-            StartWork();
         }
     }
 }
