@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
@@ -53,7 +53,7 @@ namespace RenleRix.Tests
         }
 
         /// <summary>
-        /// A package: a zip holding IDENTITY.dat (the identity as XML) and the dossier files.
+        /// A package: a zip holding IDENTITY.dat (the identity as XML, in clear) and the dossier files, encrypted with the password.
         /// </summary>
         private string MakePackage(string guid, int validDays, string user = "lawyer", string password = "pw")
         {
@@ -65,8 +65,9 @@ namespace RenleRix.Tests
             var path = Path.Combine(_work, guid + "-in.zip");
             string error;
             using (var zip = new SharpZipLibHelper(path))
-            {
                 zip.ZipAddFile(Encoding.UTF8.GetBytes(SerializerCreator.CreateSerializer().SerializeObject(identity, Encoding.UTF8)), out error, "IDENTITY.dat");
+            using (var zip = new SharpZipLibHelper(path, password))
+            {
                 zip.ZipAddFile(Encoding.UTF8.GetBytes("起诉书 " + guid), out error, "起诉书.txt", "卷宗");
                 zip.ZipAddFile(Encoding.UTF8.GetBytes(new string('证', 2000)), out error, "证据.txt");
                 Assert.Equal(string.Empty, error);
@@ -340,13 +341,18 @@ namespace RenleRix.Tests
         }
 
         [Fact]
-        public void PackageWithoutIdentityIsRefused()
+        public void PackageWithoutIdentityOrNotAZipIsRefusedAndLeftAsItWas()
         {
             var path = Path.Combine(_work, "none.zip");
             string error;
             using (var zip = new SharpZipLibHelper(path))
                 zip.ZipAddFile(new byte[] { 1 }, out error, "x.bin");
             Assert.Throws<InvalidDataException>(() => DataSource.GetDataFromZipFile(path));
+            // a damaged file picked for import fails in the zip library and stays as it was
+            var damaged = Path.Combine(_work, "bad.zip");
+            File.WriteAllText(damaged, "not a zip, 20 bytes.");
+            Assert.ThrowsAny<Exception>(() => DataSource.GetDataFromZipFile(damaged));
+            Assert.Equal("not a zip, 20 bytes.", File.ReadAllText(damaged));
         }
 
         // 5

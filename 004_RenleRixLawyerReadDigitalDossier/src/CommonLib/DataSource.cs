@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using ICSharpCode.SharpZipLib.Zip;
 using RenleRix.Common;
 using RenleRix.Common.Serialize;
 using RenleRix.Dossier.Client.ExternalEntity.LawerReadDigitalDossier;
@@ -38,15 +39,18 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.CommonLib
         }
 
         /// <summary>
-        /// 读取数据包中的身份文件，Key 为数据包 GUID，Value 为据此填写的解压任务
+        /// 以只读方式读取数据包中未加密的身份文件，Key 为数据包 GUID，Value 为据此填写的解压任务
         /// </summary>
         public static KeyValueItem<string, UnZipWorkInfo> GetDataFromZipFile(string path)
         {
             string text;
-            using (var zip = new SharpZipLibHelper(path))
+            using (var zip = new ZipFile(path))
             using (var ms = new MemoryStream())
             {
-                zip.FindFile(ms, e => e.Name == ZipFileYWPasswordExchangeHelper.PASSWORDFILE);
+                var entry = zip.GetEntry(ZipFileYWPasswordExchangeHelper.PASSWORDFILE);
+                if (entry != null)
+                    using (var stream = zip.GetInputStream(entry))
+                        stream.CopyTo(ms);
                 if (ms.Length == 0)
                     throw new InvalidDataException(string.Format("数据包【{0}】缺少身份文件{1}。", path, ZipFileYWPasswordExchangeHelper.PASSWORDFILE));
                 text = Encoding.UTF8.GetString(ms.ToArray());
