@@ -57,7 +57,7 @@ namespace Example
         /// </summary>
         public static Control CreatePanel()
         {
-            GroupBox box = new GroupBox { Text = "ControlLibrary 树控件", Width = 800, Height = 380 };
+            GroupBox box = new GroupBox { Text = "ControlLibrary 树控件", Width = 860, Height = 380 };
             TableLayoutPanel panel = new TableLayoutPanel { ColumnCount = 2, RowCount = 1, Dock = DockStyle.Fill };
             box.Controls.Add(panel);
             panel.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 50));
@@ -77,7 +77,8 @@ namespace Example
             code.ProviderData = TableProvider();
             code.ProviderData.EnumDataType = DataSourceType.DataTableResource;
             code.DataSource = CodeTable();
-            ExCodeListEdit codes = new ExCodeListEdit { Name = "exCodeListEdit", Width = 380 };
+            // 下拉框与编辑框同宽，这个宽度下右边的案由列表（行按钮与关闭）才完整
+            ExCodeListEdit codes = new ExCodeListEdit { Name = "exCodeListEdit", Width = 416 };
             codes.ProviderData = ListProvider();
             codes.ProviderData.EnumDataType = DataSourceType.EntityResource;
             codes.DataSource = CodeList();
@@ -85,6 +86,7 @@ namespace Example
             list.AddAYCode(new AYCode { Code = "0101", Content = "盗窃罪" });
             list.AddAYCode(new AYCode { Code = "0201", Content = "合同纠纷" });
             list.AddAYCode(new AYCode { Code = "0203", Content = "劳动争议" });
+            list.DelAYCodeEvent += list.DelAYCode;
 
             right.Controls.Add(new Label { Text = "ExTreeListComboBoxEdit 单选", AutoSize = true });
             right.Controls.Add(combo);

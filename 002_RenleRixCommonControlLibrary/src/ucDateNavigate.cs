@@ -97,10 +97,10 @@ namespace RenleRix.Common.ControlLibrary
             this.dateNavigator1.Name = "dateNavigator1";
             this.panelControl1.Dock = DockStyle.Bottom;
             this.panelControl1.BorderStyle = BorderStyle.None;
-            this.panelControl1.Size = new Size(200, 26);
+            this.panelControl1.Size = new Size(200, 28);
             this.panelControl1.Controls.Add(this.btnClear);
             this.btnClear.Location = new Point(2, 2);
-            this.btnClear.Size = new Size(60, 22);
+            this.btnClear.Size = new Size(60, 24);
             this.btnClear.Text = "清除";
             this.Controls.Add(this.dateNavigator1);
             this.Controls.Add(this.panelControl1);
