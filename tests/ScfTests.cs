@@ -501,6 +501,7 @@ namespace RenleRix.Tests
         {
             WorkItem root = new WorkItem();
             Assert.False(LoadBackgroundService.RegistBackgroundService(root, "RenleRix.Tests.NoSuchService, RenleRix.Tests"));
+            Assert.False(LoadBackgroundService.RegistBackgroundService(root, "RenleRix.Tests.NoSuchService"));
             Assert.False(LoadBackgroundService.RegistBackgroundService(root, Qualified(typeof(BgThrowsOnStart))));
             Assert.False(LoadBackgroundService.UnRegistBackgroundService<BgThrowsOnStart>());
         }

@@ -34,7 +34,7 @@ namespace SCFBaseLib.Services
             //判断当前的后台服务是否配置成功
             if (tType == null)
             {
-                InternalLogService.InternalLog.Error(string.Format("后台服务“{0}”加载失败：程序集“{1}”中不包含类型“{2}”！", serviceType, serviceType.Split(',')[1].Trim(), serviceType.Split(',')[0].Trim()));
+                InternalLogService.InternalLog.Error(string.Format("后台服务“{0}”加载失败：程序集“{1}”中不包含类型“{2}”！", serviceType, serviceType.Contains(",") ? serviceType.Split(',')[1].Trim() : string.Empty, serviceType.Split(',')[0].Trim()));
                 return false;
             }
 

@@ -52,7 +52,7 @@ namespace SCFBaseLib.Services
             {
                 Assembly assembly = Assembly.GetAssembly(tType);
                 //根据反射技术，实现对象
-                ILocalService localService = (ILocalService)assembly.CreateInstance(serviceType.Substring(0, serviceType.IndexOf(",")).Trim());
+                ILocalService localService = (ILocalService)assembly.CreateInstance(tType.FullName);
 
                 localService.MyWorkItem = workItem;
                 InternalLogService.InternalLog.Debug(string.Format("本地服务“{0}”{1}！", serviceType, localService == null ? "加载失败" : "加载成功"));
