@@ -44,6 +44,7 @@ namespace RenleRix.Tests
         {
             ClearStore();
             Directory.Delete(_work, true);
+            if (Directory.Exists(Path.GetFileName(_work))) Directory.Delete(Path.GetFileName(_work), true);
         }
 
         private static void ClearStore()
@@ -385,11 +386,13 @@ namespace RenleRix.Tests
         [Fact]
         public void ZipFolderAndUnzipBackWithPassword()
         {
-            var src = Path.Combine(_work, "src");
-            Directory.CreateDirectory(Path.Combine(src, "sub", "deep"));
+            // a relative root, whose name recurs in a subfolder's name
+            var src = Path.GetFileName(_work);
+            var sub = "sub" + src;
+            Directory.CreateDirectory(Path.Combine(src, sub, "deep"));
             File.WriteAllText(Path.Combine(src, "a.txt"), "甲");
-            File.WriteAllText(Path.Combine(src, "sub", "b.txt"), "乙");
-            File.WriteAllText(Path.Combine(src, "sub", "deep", "c.txt"), "丙");
+            File.WriteAllText(Path.Combine(src, sub, "b.txt"), "乙");
+            File.WriteAllText(Path.Combine(src, sub, "deep", "c.txt"), "丙");
             var zipPath = Path.Combine(_work, "dir.zip");
             string error;
             using (var zip = new SharpZipLibHelper(zipPath, "secret"))
@@ -405,7 +408,13 @@ namespace RenleRix.Tests
                 zip.UnZip(zipPath, back, "secret", true);
                 var names = new List<string>();
                 zip.LoopFile((entry, stream) => names.Add(entry.Name));
-                Assert.Contains("root/sub/deep/c.txt", names);
+                Assert.Contains("root/" + sub + "/deep/c.txt", names);
+                // the helper stays usable after a scan
+                var found = new MemoryStream();
+                zip.FindFile(found, entry => entry.Name == "root/" + sub + "/b.txt");
+                Assert.Equal("乙", Encoding.UTF8.GetString(found.ToArray()));
+                Assert.True(zip.ZipAddFile(new byte[] { 1 }, out error, "d.bin"));
+                Assert.Equal(4, zip.Count);
             }
             Assert.Equal(Tree(src), Tree(Path.Combine(back, "root")));
             using (var zip = new SharpZipLibHelper(zipPath))
@@ -437,6 +446,15 @@ namespace RenleRix.Tests
                 Assert.Equal(1, zip.Count);
             }
             Assert.Throws<ArgumentNullException>(() => new SharpZipLibHelper(Path.Combine(_work, "n.zip")).ZipDirectoryBeginInvoke(src, null));
+            var missing = new BlockingCollection<ZipProcessArgs>();
+            using (var zip = new SharpZipLibHelper(Path.Combine(_work, "missing.zip")))
+            {
+                zip.ZipDirectoryBeginInvoke(Path.Combine(_work, "none"), (z, args) => missing.Add(args));
+                ZipProcessArgs failed;
+                Assert.True(missing.TryTake(out failed, 10000));
+                Assert.IsType<DirectoryNotFoundException>(failed.Exception);
+                Assert.False(failed.IsContinue);
+            }
         }
 
         [Fact]
@@ -491,6 +509,7 @@ namespace RenleRix.Tests
             try
             {
                 Assert.True(StaticHelper.SetWatermark(pdf, "律师阅卷", 60, true));
+                new FileStream(pdf, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose(); // no handle left open
                 Assert.True(new StaticHelper().SetWatermark(File.ReadAllBytes(pdf), "阅卷", out stamped, out error), error);
             }
             finally
@@ -543,8 +562,14 @@ namespace RenleRix.Tests
                 Assert.Throws<InvalidOperationException>(() => worker.AddWork(1));
                 worker.Start();
                 Assert.Throws<InvalidOperationException>(() => worker.AddWorkDelegate(1, (w, a) => { }));
+                // a second handler of the first stage's completion
+                var list = typeof(PipelineBackgroundWorker<int, int>).GetProperty("PopelineWorkLinkedList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(worker);
+                var first = ((System.Collections.IList)list.GetType().GetProperty("PopelineWorkLinkedListItemCollection").GetValue(list))[0];
+                int firstDone = 0;
+                first.GetType().GetEvent("OneWorkComplete").AddEventHandler(first, new EventHandler((s, e) => Interlocked.Increment(ref firstDone)));
                 for (int i = 1; i <= 6; i++) worker.AddWork(i);
                 Assert.True(all.Wait(20000));
+                WaitUntil(() => firstDone == 6);
                 worker.Dispose();
             }
             Assert.Equal(new[] { 13, 23, 33, 43, 53, 63 }, done.OrderBy(i => i).ToArray());

@@ -152,7 +152,13 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.CommonLib
                 var args = new ZipProcessArgs() { Count = filenames.Length, Exception = null, FileName = string.Empty, Index = 0, IsContinue = true };
                 this.zipDir(dirRootPath, out strError, proCallBack, args, string.Empty, innerPath);
             };
-            act.BeginInvoke(null, null);
+            // Ending the call hands an exception thrown before or outside the walk, such as a
+            // missing folder, to the callback.
+            act.BeginInvoke(ar =>
+            {
+                try { act.EndInvoke(ar); }
+                catch (Exception e) { proCallBack(this, new ZipProcessArgs() { Exception = e, FileName = string.Empty, IsContinue = false }); }
+            }, null);
         }
 
         /// <summary>
@@ -199,10 +205,10 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.CommonLib
             string[] directories = Directory.GetDirectories(strDirectory); //获得文件夹数组 
             foreach (string directory in directories)//遍历所有的文件夹 
             {
-                // Removing dirRootPath from the full subfolder path leaves the relative part, for
-                // example "C:\d" and "C:\d\sub" give "\sub", which is trimmed of its backslash
-                // above.
-                string x = directory.Split(new string[] { dirRootPath }, StringSplitOptions.RemoveEmptyEntries).FirstOrDefault();
+                // Cutting dirRootPath from the front of the full subfolder path leaves the relative
+                // part, for example "C:\d" and "C:\d\sub" give "\sub", which is trimmed of its
+                // backslash above.
+                string x = directory.Substring(dirRootPath.Length);
                 // A failure or cancel inside a subfolder stops the whole walk.
                 if (!zipDir(dirRootPath, out strError, proCallBack, args, x, innerPath))
                     return false;
@@ -288,9 +294,9 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.CommonLib
         {
             // Rewinds the shared stream so every scan starts from the first entry.
             this.zipFileStream.Seek(0, SeekOrigin.Begin);
-            // Disposing the ZipInputStream also closes zipFileStream, so after one LoopFile or
-            // FindFile the helper cannot be used again.
-            using (ZipInputStream s = new ZipInputStream(this.zipFileStream))
+            // The ZipInputStream does not own zipFileStream, so disposing it leaves the helper
+            // usable for further reads and adds.
+            using (ZipInputStream s = new ZipInputStream(this.zipFileStream) { IsStreamOwner = false })
             {
                 s.Password = this._password;
                 ZipEntry theEntry;
@@ -303,11 +309,13 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.CommonLib
 
         public void SaveToStream(Stream output, ZipEntry entity, ZipInputStream inputStream)
         {
-            // Reads the whole current entry into memory at once, sized from the stream's reported
-            // length, in a single Read call.
+            // Reads the whole current entry into memory, sized from the stream's reported length;
+            // Read may return fewer bytes than asked, so it is called until the entry is read.
             byte[] bs = new byte[inputStream.Length];
-            inputStream.Read(bs, 0, bs.Length);
-            output.Write(bs, 0, bs.Length);
+            int read = 0, size;
+            while (read < bs.Length && (size = inputStream.Read(bs, read, bs.Length - read)) > 0)
+                read += size;
+            output.Write(bs, 0, read);
         }
 
         /// <summary>
@@ -317,7 +325,7 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.CommonLib
         public void FindFile(Stream output, Predicate<ZipEntry> predicate)
         {
             this.zipFileStream.Seek(0, SeekOrigin.Begin);
-            using (ZipInputStream s = new ZipInputStream(this.zipFileStream))
+            using (ZipInputStream s = new ZipInputStream(this.zipFileStream) { IsStreamOwner = false })
             {
                 s.Password = _password;
                 ZipEntry theEntry;
@@ -325,9 +333,7 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.CommonLib
                 {
                     if (predicate(theEntry))
                     {
-                        byte[] bs = new byte[s.Length];
-                        s.Read(bs, 0, bs.Length);
-                        output.Write(bs, 0, bs.Length);
+                        SaveToStream(output, theEntry, s);
                     }
                 }
             }

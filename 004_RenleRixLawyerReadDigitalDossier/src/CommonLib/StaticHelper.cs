@@ -129,11 +129,13 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.CommonLib
             string outfile = Path.Combine(Path.GetDirectoryName(inputfilepath), Guid.NewGuid().ToString());
             PdfReader pdfReader = null;
             PdfStamper pdfStamper = null;
+            FileStream outStream = null;
             try
             {
                 pdfReader = new PdfReader(inputfilepath);
-                // This stream is closed when the stamper is closed in the finally block.
-                pdfStamper = new PdfStamper(pdfReader, new FileStream(outfile, FileMode.Create));
+                // The stamper leaves this stream open, so the finally block closes it after the
+                // stamper, also when the stamper could not be created.
+                pdfStamper = new PdfStamper(pdfReader, outStream = new FileStream(outfile, FileMode.Create));
                 int pageCount = pdfReader.NumberOfPages + 1;
                 Rectangle pageSize = pdfReader.GetPageSize(1);//第一页 pdf大小
                 float width = pageSize.Width;//宽
@@ -167,6 +169,8 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.CommonLib
             {
                 if (pdfStamper != null)
                     pdfStamper.Close();
+                if (outStream != null)
+                    outStream.Close();
                 if (pdfReader != null)
                     pdfReader.Close();
             }

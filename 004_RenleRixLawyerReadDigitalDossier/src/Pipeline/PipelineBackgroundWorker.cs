@@ -263,11 +263,13 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.Pipeline {
         /// <param name="work">工作节点</param>
         /// <param name="args">流水线持有参数</param>
         internal void NotificationException(PipelineWorkLinkedListItem<T, TParameter> work, AbstractPipelineExceptionDelegateArgs<T> args) {
-            if(this._exceptionDelegate != null) {
+            // Read once, as Dispose may clear the field on another thread meanwhile.
+            var exceptionDelegate = this._exceptionDelegate;
+            if(exceptionDelegate != null) {
                 // BeginInvoke runs the handler on a thread-pool thread and returns at once, so the
                 // handler must marshal to the UI thread itself. With no handler bound, the
                 // notification is dropped.
-                this._exceptionDelegate.BeginInvoke(this, args, null, null);
+                exceptionDelegate.BeginInvoke(this, args, null, null);
             }
         }
 
@@ -280,10 +282,11 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.Pipeline {
         /// <param name="work">工作节点</param>
         /// <param name="args">流水线持有参数</param>
         internal void NotificationSuccess(PipelineWorkLinkedListItem<T, TParameter> work, AbstractPipelineExceptionDelegateArgs<T> args) {
-            if(this._completeCallback != null) {
+            var completeCallback = this._completeCallback;
+            if(completeCallback != null) {
                 // Success is reported asynchronously, the same way as failure. A restarted task
                 // with no stages also completes through here.
-                this._completeCallback.BeginInvoke(this, args, null, null);
+                completeCallback.BeginInvoke(this, args, null, null);
             }
         }
 
@@ -294,10 +297,11 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.Pipeline {
         /// <param name="parameter">选项参数</param>
         /// <param name="ex">异常对象</param>
         internal void NotificationStartException(PipelineBackgroundWorkerStartParameter<T, TParameter> work, TParameter parameter, Exception ex) {
-            if(this._startInitExceptionEventHandler != null) {
+            var startInitExceptionEventHandler = this._startInitExceptionEventHandler;
+            if(startInitExceptionEventHandler != null) {
                 // The input parameter is passed along with the exception, so the handler knows
                 // which item failed to start.
-                this._startInitExceptionEventHandler.BeginInvoke(this, new PipelineWorkStartInitExceptionEventArgs<TParameter>(parameter, ex), null, null);
+                startInitExceptionEventHandler.BeginInvoke(this, new PipelineWorkStartInitExceptionEventArgs<TParameter>(parameter, ex), null, null);
             }
         }
 

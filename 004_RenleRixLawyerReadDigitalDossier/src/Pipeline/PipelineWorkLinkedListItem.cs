@@ -272,10 +272,13 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.Pipeline
                         (PopelineWorkLinkedList.ExceptionWork).BeginInvoke(this, parameter, e, null, null);
                 }
             }
-            // OneWorkComplete is raised with BeginInvoke, which works only while a single handler
-            // is attached.
-            if (OneWorkComplete != null)
-                OneWorkComplete.BeginInvoke(this, EventArgs.Empty, null, null);
+            // OneWorkComplete is raised with BeginInvoke, which takes a single handler, so each
+            // attached handler is begun on its own. The event is read once, as Dispose may detach
+            // its handler on another thread meanwhile.
+            EventHandler oneWorkComplete = OneWorkComplete;
+            if (oneWorkComplete != null)
+                foreach (EventHandler handler in oneWorkComplete.GetInvocationList())
+                    handler.BeginInvoke(this, EventArgs.Empty, null, null);
             // Each finished item frees a slot, so the next waiting items are started here.
             StartWorkByLimit();
         }
