@@ -94,8 +94,6 @@ namespace Example
             Add(table, controls, "ExPictureEdit", picture);
 
             ExFileUploadPicture uploadPicture = new ExFileUploadPicture() { Size = new Size(150, 90) };
-            // 选图按钮（Close 类）在 Right（清除）按钮之前
-            uploadPicture.ButtonEditEx.Properties.Buttons.Insert(0, new EditorButton(ButtonPredefines.Close));
             uploadPicture.Validators.Add(new NotNullValidator());
             Add(table, controls, "ExFileUploadPicture", uploadPicture);
 

@@ -295,6 +295,14 @@ namespace RenleRix.Tests
                 combo.Text = "";
                 Press(combo, 0);
                 Assert.Equal(3, combo.Properties.Items.Count);
+
+                // 列表项直接加入、尚未留底时，删光文字不丢列表
+                combo.DataSource = null;
+                combo.Properties.Items.AddRange(new object[] { "甲", "乙" });
+                combo.Text = "甲";
+                Call(combo, "OnKeyPress", new KeyPressEventArgs('\b'));
+                combo.Text = "";
+                Assert.Equal(new object[] { "甲", "乙" }, combo.Properties.Items.ToArray());
             });
         }
 
@@ -315,6 +323,9 @@ namespace RenleRix.Tests
             combo.Value = "1";
             Assert.Equal(-1, combo.SelectedIndex);
             Assert.Null(combo.Value);
+            combo.Value = 1;
+            Assert.Equal(0, combo.SelectedIndex);
+            Assert.Equal(1, combo.Value);
 
             combo.ProviderData = null;
             combo.DataSource = "a,b";
@@ -384,6 +395,8 @@ namespace RenleRix.Tests
                 Assert.Equal(3.14m, spin.DataProvider.Value);
                 Press(spin, 0);
                 Assert.Equal(4.14m, spin.Value);
+                // 整数也是完整的输入
+                Assert.Matches("^(?:" + spin.Properties.Mask.EditMask + ")$", "7");
                 spin.Properties.IsFloatValue = false;
                 spin.Decimals = 2;
                 Assert.Equal(DevExpress.XtraEditors.Mask.MaskType.Numeric, spin.Properties.Mask.MaskType);
@@ -411,10 +424,21 @@ namespace RenleRix.Tests
                 Key(radio, Keys.Left);
                 Assert.Equal("1", radio.Value);
 
-                radio.DataSource = null;
+                // 新数据源替换旧项
                 radio.ProviderData = new DataProviderData(DataSourceType.String);
                 radio.DataSource = "男,女";
                 Assert.Equal(new object[] { "男", "女" }, radio.Properties.Items.Select(i => i.Value).ToArray());
+
+                // 显示成员不是字符串时显示其文字
+                radio.ProviderData = new KeyValueDataProviderData { EnumDataType = DataSourceType.Collection, DisplayMember = "Name", ValueMember = "Id" };
+                radio.DataSource = new List<object> { new { Name = 1, Id = "a" } };
+                Assert.Equal("1", radio.Properties.Items.Single().Description);
+
+                // 外来的数据提供者有绑定规则而控件自身没有：不绑定
+                radio.DataProvider = new ExComboBoxEditDataProvider(new ComboBoxEdit()) { ProviderData = new DataProviderData(DataSourceType.String) };
+                radio.ProviderData = null;
+                radio.DataSource = "甲";
+                Assert.Empty(radio.Properties.Items);
             });
         }
 
@@ -474,7 +498,15 @@ namespace RenleRix.Tests
                 Assert.Equal("", edit.Text);
                 Assert.Equal(DateTime.MinValue, edit.DateTime);
 
+                // 掩码放过的不存在日期（4月31日）不是日期，也不沿用上一个
+                edit.DataProvider.Value = new DateTime(2024, 3, 12);
+                edit.Text = "";
+                Type(edit, "2024-04-31");
+                Assert.Equal("2024-04-31", edit.Text);
+                Assert.Equal(DateTime.MinValue, edit.DataProvider.Value);
+
                 // 掩码：月份 13 不被接受
+                edit.Text = "";
                 Type(edit, "2024-13");
                 Assert.Equal("2024-1", edit.Text);
             });
@@ -524,8 +556,7 @@ namespace RenleRix.Tests
         public void ExFileUploadPictureShowsThePickedPicture()
         {
             ExFileUploadPicture picture = new ExFileUploadPicture();
-            picture.ButtonEditEx.Properties.Buttons.Insert(0, new EditorButton(ButtonPredefines.Close));
-            string file = Png();
+            string file = Png(), bad = Path.Combine(Path.GetTempPath(), "ctl" + Guid.NewGuid().ToString("N") + ".jpg");
             OnForm(picture, () =>
             {
                 PickFileWhenAsked(file);
@@ -538,6 +569,14 @@ namespace RenleRix.Tests
                 Assert.Null(picture.Image);
                 Assert.Equal("", picture.ButtonEditEx.Text);
                 Assert.Null(picture.DataProvider.Value);
+
+                // 不是图片的文件：不留路径和文件流，并提示原因
+                File.WriteAllText(bad, "不是图片");
+                PickFileWhenAsked(bad);
+                Press(picture.ButtonEditEx, 0);
+                Assert.Equal("", picture.ButtonEditEx.Text);
+                Assert.Null(picture.DataProvider.Value);
+                Assert.NotEmpty(Field<DXErrorProvider>(picture, "dxErrorProvider").GetError(picture));
             });
         }
 

@@ -141,7 +141,8 @@ namespace RenleRix.Tests
                 Click(tl, Node(tl, "合同纠纷"), HitInfoType.NodeCheckBox);
                 Assert.Equal("盗窃罪,合同纠纷", tree.Text);
                 Assert.Equal(CheckState.Indeterminate, Node(tl, "刑事案件").CheckState);
-                Assert.Equal(new[] { "0101", "0201" }, ((List<object>)tree.Value).Select(r => ((DataRowView)r)["DM"]).ToArray());
+                List<object> held = (List<object>)tree.Value;
+                Assert.Equal(new[] { "0101", "0201" }, held.Select(r => ((DataRowView)r)["DM"]).ToArray());
                 Assert.Empty(tree.ValidateAll(false));
 
                 tree.txtSecrch.Text = "诈骗";
@@ -158,6 +159,9 @@ namespace RenleRix.Tests
                 Click(tl, Node(tl, "盗窃罪"), HitInfoType.NodeCheckBox);
                 Assert.Equal("合同纠纷", tree.Text);
                 Assert.Equal(CheckState.Unchecked, Node(tl, "刑事案件").CheckState);
+                // 先前取走的值不随之改变
+                Assert.Single((List<object>)tree.Value);
+                Assert.Equal(2, held.Count);
             });
         }
 
@@ -245,6 +249,14 @@ namespace RenleRix.Tests
                 Assert.True(Node(tl, "合同纠纷").Checked && Node(tl, "婚姻家庭纠纷").Checked);
                 Assert.Equal("民事案件,合同纠纷,婚姻家庭纠纷", tree.Text);
 
+                // 方向键移到部分勾选的父节点，不改动其子节点的勾选
+                Click(tl, Node(tl, "盗窃罪"), HitInfoType.NodeCheckBox);
+                Assert.Equal(CheckState.Indeterminate, Node(tl, "刑事案件").CheckState);
+                Assert.Same(Node(tl, "盗窃罪"), tl.FocusedNode);
+                Key(tl, Keys.Up);
+                Assert.Same(Node(tl, "刑事案件"), tl.FocusedNode);
+                Assert.True(Node(tl, "盗窃罪").Checked);
+
                 tl.CustomDrawNodeCell += (s, e) => drawn.Add(e.CellText);
                 Node(tl, "民事案件").Expanded = true;
                 tl.Refresh();
@@ -285,7 +297,8 @@ namespace RenleRix.Tests
                 Assert.Equal("合同纠纷", combo.Text);
                 combo.DataSourceIns("2,3");
                 Assert.Equal(new[] { "民事案件", "行政案件" }, tl.Nodes.Select(n => n.GetDisplayText(0)).ToArray());
-                combo.DataSourceIn("03");
+                // 只留编码列在其中的节点（"02" 只是 "0201" 的一部分）
+                combo.DataSourceIn("0201,03");
                 Assert.Equal("行政案件", tl.Nodes.Single().GetDisplayText(0));
             });
         }
@@ -304,11 +317,15 @@ namespace RenleRix.Tests
                 Assert.Equal("盗窃罪", tl.Nodes[0].Nodes.Single().GetDisplayText(0));
                 Assert.Equal("0101", combo.Code(tl.Nodes[0].Nodes[0]).Code);
                 Assert.Null(combo.Code(null));
-                Assert.Throws<InvalidOperationException>(() => combo.DataSourceIn("'99'"));
+                // 没有相符的行：空树
+                combo.DataSourceIn("'99'");
+                Assert.Empty(tl.Nodes);
 
                 combo.DataSource = Table();
                 combo.DataSourceIns("100,199|300,399");
                 Assert.Equal(new[] { "盗窃罪", "诈骗罪", "行政处罚" }, tl.Nodes.Select(n => n.GetDisplayText(0)).ToArray());
+                combo.DataSourceIns("900,999");
+                Assert.Empty(tl.Nodes);
             });
         }
 
@@ -460,6 +477,11 @@ namespace RenleRix.Tests
                 Press(RowEditor(list), "↓");
                 Assert.Equal("盗窃罪,行政处罚,合同纠纷", list.GetNewText());
 
+                // 改过的行移动后再改，仍只算一条待定
+                editor = RowEditor(list);
+                editor.Text = "劳动争议";
+                Press(editor, "↑");
+                Press(RowEditor(list), "↓");
                 editor = RowEditor(list);
                 editor.Text = "劳动合同纠纷";
                 Assert.Single(list.EditCodes);

@@ -154,7 +154,7 @@ namespace RenleRix.Common.ControlLibrary
 
             // Without ProviderData the source type is unknown, so nothing is bound, though
             // dataSource is still stored by the caller.
-            if (this.DataProvider.ProviderData == null)
+            if (this.ProviderData == null)
             {
                 return;
             }
@@ -170,10 +170,9 @@ namespace RenleRix.Common.ControlLibrary
             {
                 DataBingdByCollection(dataSource);
             }
-            else if (this.ProviderData.EnumDataType == DataSourceType.DataTable)
+            else if (this.ProviderData.EnumDataType == DataSourceType.DataTable && dataSource is DataTable)
             {
-                // A source that is not a DataTable becomes null here, and reading its Rows then
-                // throws.
+                // A source that is not a DataTable binds nothing, as for the other types.
                 DataBingdByDataTable(dataSource as DataTable);
             }
         }

@@ -206,7 +206,12 @@ namespace RenleRix.Common.ControlLibrary
                 else
                 {
                     // Clearing the text restores every item from itemList rather than leaving the
-                    // last filtered subset.
+                    // last filtered subset; with no snapshot yet, no filter has run, so the current
+                    // items are the whole list.
+                    if (!(itemList.Count > 0))
+                    {
+                        GetItemList();
+                    }
                     this.Properties.Items.Clear();
                     this.Properties.Items.AddRange(itemList);
                     this.ShowPopup();
@@ -419,9 +424,9 @@ namespace RenleRix.Common.ControlLibrary
             }
             set
             {
-                // Null, an empty string and any non-string value go straight to EditValue; only a
-                // non-empty string reaches SetSelectValue in key/value mode.
-                if (String.IsNullOrEmpty(value as string))
+                // Null and an empty value go straight to EditValue; any other value reaches
+                // SetSelectValue in key/value mode.
+                if (String.IsNullOrEmpty(Convert.ToString(value)))
                 {
                     this.EditValue = value;
                 }
@@ -497,7 +502,7 @@ namespace RenleRix.Common.ControlLibrary
             else
             {
                 // With no ProviderData nothing is bound and the items stay cleared.
-                if (DataProvider.ProviderData != null)
+                if (ProviderData != null)
                 {
                     switch (ProviderData.EnumDataType)
                     {
@@ -510,7 +515,9 @@ namespace RenleRix.Common.ControlLibrary
                             DataBingdByCollection(dataSource);
                             break;
                         case DataSourceType.DataTable:
-                            DataBingdByDataTable(dataSource as DataTable);
+                            // A source that is not a DataTable binds nothing.
+                            if (dataSource is DataTable)
+                                DataBingdByDataTable(dataSource as DataTable);
                             break;
                     }
                 }
@@ -529,14 +536,13 @@ namespace RenleRix.Common.ControlLibrary
         }
         protected override void Dispose(bool disposing)
         {
-            base.Dispose(disposing);
-
             //释放DataProvider
-            if (this.DataProvider != null)
+            if (disposing && this.DataProvider != null)
             {
                 this.DataSource = null;
                 this.DataBindings.Clear();
             }
+            base.Dispose(disposing);
         }
 
         #endregion

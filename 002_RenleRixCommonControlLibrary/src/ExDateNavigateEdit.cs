@@ -243,8 +243,8 @@ namespace RenleRix.Common.ControlLibrary
         {
             get
             {
-                // Empty text reads as MinValue. Text that fails to parse keeps the last good
-                // value, because _dateTime is not reset.
+                // Empty text reads as MinValue, and so does text that is no date, such as a day 31
+                // in a 30-day month that the mask lets through.
                 if (string.IsNullOrEmpty(this.Text))
                 {
                     _dateTime = DateTime.MinValue;
@@ -259,6 +259,10 @@ namespace RenleRix.Common.ControlLibrary
                     if (System.DateTime.TryParse(str, out dateTime))
                     {
                         _dateTime = dateTime;
+                    }
+                    else
+                    {
+                        _dateTime = DateTime.MinValue;
                     }
                 }
                 return _dateTime;

@@ -179,9 +179,10 @@ namespace RenleRix.Common.ControlLibrary
                             }
                             else
                             {
-                                // An oversize file is dropped the same way as the delete button,
-                                // which closes the stream just opened and resets the buttons and
-                                // preview.
+                                // An oversize file is dropped: the stream just opened is closed,
+                                // and the delete button's routine closes the kept one and resets
+                                // the buttons and preview.
+                                myStream.Close();
                                 this.DelFile();
                                 if (dxErrorProvider == null) { dxErrorProvider = new DXErrorProvider(); }
                                 dxErrorProvider.SetError(this, "文件不能超过" + LimitLength + "MB,请重新选择文件");
@@ -196,8 +197,18 @@ namespace RenleRix.Common.ControlLibrary
 
                     }
                 }
-                catch
+                catch (Exception ex)
                 {
+                    // A file that cannot be read, or a picture that cannot be decoded, is dropped
+                    // like an oversized one, and the reason is shown.
+                    if (myStream != null)
+                    {
+                        myStream.Close();
+                    }
+                    this.DelFile();
+                    if (dxErrorProvider == null) { dxErrorProvider = new DXErrorProvider(); }
+                    dxErrorProvider.SetError(this, ex.Message);
+                    dxErrorProvider.SetIconAlignment(this, ErrorIconAlignment.BottomRight);
                 }
             }
         }
@@ -237,6 +248,11 @@ namespace RenleRix.Common.ControlLibrary
                     this.Properties.Buttons.RemoveAt(2);
                     this.Properties.Buttons.RemoveAt(2);
                 }
+            }
+            // The stream of a file picked before is closed, as it is no longer the value.
+            if (fileStream != null)
+            {
+                fileStream.Close();
             }
             fileStream = myStream;
             pathUrl = url;
@@ -368,6 +384,10 @@ namespace RenleRix.Common.ControlLibrary
             // already been created, so this block almost always runs.
             if (DataProvider != null)
             {
+                if (fileStream != null)
+                {
+                    fileStream.Close();
+                }
                 DataSource = null;
                 fileStream = null;
 

@@ -30,7 +30,7 @@ namespace RenleRix.Common.ControlLibrary
 
         /// <summary>
         /// Builds a path box docked to the top and a preview filling the rest; the box starts with
-        /// one Right-kind button.
+        /// a Close-kind button that picks a file and a Right-kind button that clears it.
         /// </summary>
         public ExFileUploadPicture()
         {
@@ -38,6 +38,7 @@ namespace RenleRix.Common.ControlLibrary
             this.buttonEdit=new ButtonEdit(); 
             this.buttonEdit.Dock=DockStyle.Top;
             this.buttonEdit.Location = new System.Drawing.Point(0, 0);
+            this.buttonEdit.Properties.Buttons.Add(new EditorButton(ButtonPredefines.Close));
             this.buttonEdit.Properties.Buttons.Add(new EditorButton(ButtonPredefines.Right));
             this.pictureEdit= new PictureEdit();
             this.pictureEdit.Dock = DockStyle.Fill;
@@ -54,8 +55,6 @@ namespace RenleRix.Common.ControlLibrary
         void buttonEdit_ButtonClick(object sender, ButtonPressedEventArgs e)
         {
             // A Close-kind button opens the file picker; a Right-kind button clears the selection.
-            // The constructor only adds a Right button, so picking needs a Close button added
-            // elsewhere.
             if (e.Button.Kind == ButtonPredefines.Close)
             {
                 AddPicture();
@@ -94,6 +93,10 @@ namespace RenleRix.Common.ControlLibrary
         private void DelFile()
         {
             this.buttonEdit.Text = "";
+            if (this.imageStream != null)
+            {
+                this.imageStream.Close();
+            }
             this.DataSource = null;
             this.imageStream = null;
             this.pictureEdit.Image = null;
@@ -140,6 +143,7 @@ namespace RenleRix.Common.ControlLibrary
                             }
                             else
                             {
+                                stream.Close();
                                 this.DelFile();
                                 if (this.dxErrorProvider == null) { this.dxErrorProvider = new DevExpress.XtraEditors.DXErrorProvider.DXErrorProvider(); }
                                 this.dxErrorProvider.SetError(this, "文件不能超过" + LimitLength + "MB,请重新选择文件");
@@ -153,8 +157,18 @@ namespace RenleRix.Common.ControlLibrary
                         }
                     }
                 }
-                catch
+                catch (Exception ex)
                 {
+                    // A file that is no readable picture is dropped like an oversized one, and the
+                    // reason is shown.
+                    if (stream != null)
+                    {
+                        stream.Close();
+                    }
+                    this.DelFile();
+                    if (this.dxErrorProvider == null) { this.dxErrorProvider = new DevExpress.XtraEditors.DXErrorProvider.DXErrorProvider(); }
+                    this.dxErrorProvider.SetError(this, ex.Message);
+                    this.dxErrorProvider.SetIconAlignment(this, ErrorIconAlignment.BottomRight);
                 }
             }
         }
@@ -197,6 +211,11 @@ namespace RenleRix.Common.ControlLibrary
 
         private void GetStream(Stream myStream, string url)
         {
+            // The stream of a file picked before is closed, as it is no longer the value.
+            if (this.imageStream != null)
+            {
+                this.imageStream.Close();
+            }
             this.imageStream = myStream;
             // Image.FromStream needs the stream to stay open while the image is in use, which is
             // why the stream is kept in imageStream.

@@ -114,18 +114,16 @@ namespace RenleRix.Common.ControlLibrary
 
         private void DataBingd(object dataSource)
         {
-            // Setting the data source to null clears all items. A non-null source adds items
-            // without clearing the existing ones, so setting it twice appends.
+            // The items are cleared first, so a new source replaces the old items and a null
+            // source leaves none.
+            this.Properties.Items.Clear();
             if (dataSource == null)
             {
-                this.Properties.Items.Clear();
                 return;
             }
 
-            // Without ProviderData to say how to read the source, nothing is bound. This checks
-            // the DataProvider's ProviderData, but the branches below read this control's own
-            // ProviderData.
-            if (DataProvider.ProviderData != null)
+            // Without ProviderData to say how to read the source, nothing is bound.
+            if (ProviderData != null)
             {
                 if (ProviderData.EnumDataType == DataSourceType.String)
                 {
@@ -137,7 +135,7 @@ namespace RenleRix.Common.ControlLibrary
                 {
                     DataBingdByCollection(dataSource);
                 }
-                else if (ProviderData.EnumDataType == DataSourceType.DataTable)
+                else if (ProviderData.EnumDataType == DataSourceType.DataTable && dataSource is DataTable)
                 {
                     DataBingdByDataTable(dataSource as DataTable);
                 }
@@ -215,9 +213,8 @@ namespace RenleRix.Common.ControlLibrary
 
                             if (pInfo != null)
                             {
-                                // A display member that is not a string gives a null caption,
-                                // because of the "as" cast.
-                                display = pInfo.GetValue(obj, null) as string;
+                                // A display member that is not a string is shown as its text.
+                                display = Convert.ToString(pInfo.GetValue(obj, null));
                             }
                             if (pInfo2 != null)
                             {
@@ -254,9 +251,8 @@ namespace RenleRix.Common.ControlLibrary
                 {
                     foreach (DataRow row in dataSource.Rows)
                     {
-                        // A display column that is not a string gives a null caption, because of
-                        // the "as" cast.
-                        this.Properties.Items.Add(new RadioGroupItem(row[keyValueDataData.ValueMember], row[keyValueDataData.DisplayMember] as string));
+                        // A display column that is not a string is shown as its text.
+                        this.Properties.Items.Add(new RadioGroupItem(row[keyValueDataData.ValueMember], Convert.ToString(row[keyValueDataData.DisplayMember])));
                     }
                 }
                 else

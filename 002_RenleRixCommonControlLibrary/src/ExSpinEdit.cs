@@ -91,9 +91,9 @@ namespace RenleRix.Common.ControlLibrary
                 {
                     this.Properties.Mask.MaskType = MaskType.RegEx;
                     // Allows an optional minus sign, then either a single 0 or a number with no
-                    // leading zero, then a point and up to Decimals digits. For example, with
-                    // Decimals = 2 the mask accepts "-12.5" but rejects "12.345".
-                    this.Properties.Mask.EditMask = @"([-]{0,1}([1-9]{1,1}\d*|0{1,1})[.]\d{0," + _decimals + "})";
+                    // leading zero, then optionally a point and up to Decimals digits. For example,
+                    // with Decimals = 2 the mask accepts "12" and "-12.5" but rejects "12.345".
+                    this.Properties.Mask.EditMask = @"([-]{0,1}([1-9]{1,1}\d*|0{1,1})([.]\d{0," + _decimals + "})?)";
                 }
                 else
                 {

@@ -101,10 +101,10 @@ namespace RenleRix.Common.ControlLibrary
 
         void _treeListEx_KeyUp(object sender, KeyEventArgs e)
         {
-            if (IsCheckBoxes && IsTakeSpecialCheckStatus && _treeListEx.FocusedNode != null)
+            if (e.KeyCode == Keys.Space && IsCheckBoxes && IsTakeSpecialCheckStatus && _treeListEx.FocusedNode != null)
             {
                 // This repeats the box-click handling of the subtree and parent for keyboard
-                // toggling of the focused node.
+                // toggling of the focused node, which Space does.
                 SetChildNodeCheckedAndChangeText(_treeListEx.FocusedNode.Nodes, _treeListEx.FocusedNode.Checked);
                 if (_treeListEx.FocusedNode.ParentNode != null && IsAllCheckedAsCustom(_treeListEx.FocusedNode.ParentNode.Nodes, _treeListEx.FocusedNode.Checked))
                 {
@@ -687,7 +687,7 @@ namespace RenleRix.Common.ControlLibrary
         {
             if (_IsBrushNodeBackColor)
             {
-                Brush myBrush;
+                Brush myBrush = null;
                 //绘制检索到的节点背景色
                 if (e.Node != (sender as TreeList).FocusedNode && IsSearchNode(e.Node))
                 {
@@ -709,6 +709,8 @@ namespace RenleRix.Common.ControlLibrary
                         e.Graphics.FillRectangle(myBrush, e.Bounds);
                     }
                 }
+                if (myBrush != null)
+                    myBrush.Dispose();
             }
             ShowCodeAndText(e);
         }
@@ -1019,11 +1021,14 @@ namespace RenleRix.Common.ControlLibrary
                     // The language test is made on the search word, and not on the node text.
                     if (IsContainsChinese(searchWord))  //说明是汉字
                     {
-                        foreach (string word in searchWord.Split(','))
+                        // Empty terms, as from a trailing comma, are skipped, and a node is listed once
+                        // however many terms it holds.
+                        foreach (string word in searchWord.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
                         {
                             if (nodeText.Contains(word))
                             {
                                 matchList.Add(node);
+                                break;
                             }
                         }
                     }
@@ -1102,8 +1107,8 @@ namespace RenleRix.Common.ControlLibrary
                 if (IsChineseSearch)
                 {
                     // A Chinese search may hold several terms separated by commas, and a node
-                    // matches if its text contains any one of them.
-                    string[] words = searchPY.Split(',');
+                    // matches if its text contains any one of them; empty terms are skipped.
+                    string[] words = searchPY.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                     foreach (string word in words)
                     {
                         if (itemText.Contains(word))
@@ -1464,9 +1469,10 @@ namespace RenleRix.Common.ControlLibrary
             set
             {
                 object[] vaulesID = value as object[];
-                // A comma-separated string is split into IDs, so "3,7" selects the nodes whose key
-                // is "3" and "7". An empty string or null clears the selection.
-                if (vaulesID == null && !string.IsNullOrEmpty(value as string))
+                // A comma-separated string, or a single ID of another type, is split into IDs as
+                // text, so "3,7" selects the nodes whose key is "3" and "7", and 5 the one keyed
+                // "5". An empty string or null clears the selection.
+                if (vaulesID == null && !string.IsNullOrEmpty(Convert.ToString(value)))
                 {
                     vaulesID = value.ToString().Split(',');
                 }
@@ -1529,9 +1535,10 @@ namespace RenleRix.Common.ControlLibrary
             }
             if (this.EDataSourceType == DataSourceType.DataCollection || EDataSourceType == DataSourceType.DataTable)
             {
-                // For bound data, the chosen records are returned as a list of data records, or
-                // null when nothing is chosen. Other source types return Text instead.
-                return listObj.Count == 0 ? null : listObj;
+                // For bound data, the chosen records are returned as a new list of data records,
+                // which later reads leave as it is, or null when nothing is chosen. Other source
+                // types return Text instead.
+                return listObj.Count == 0 ? null : new List<object>(listObj);
             }
             return this.Text;
         }

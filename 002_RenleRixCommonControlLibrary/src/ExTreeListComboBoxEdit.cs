@@ -1039,10 +1039,10 @@ namespace RenleRix.Common.ControlLibrary
 
                             if (propInfo != null)
                             {
-                                // This is a substring test on the whole condition text, so a code
-                                // such as "1" also matches inside "10,11". A null key passed to
-                                // Contains throws.
-                                if (!condition.Contains(propInfo.GetValue(item, null) as string))
+                                // The key must equal one of the listed codes, which may be quoted
+                                // as in the table filter ("01,03" or "'01','03'"); a null key
+                                // matches none.
+                                if (!condition.Split(',').Select(code => code.Trim().Trim('\'')).Contains(propInfo.GetValue(item, null) as string))
                                 {
                                     node.Visible = false;
                                 }
@@ -1061,9 +1061,10 @@ namespace RenleRix.Common.ControlLibrary
                     {
                         // The condition is placed as-is inside an IN list on the DM column, so it
                         // must already be valid DataTable filter syntax, for example "'01','02'".
-                        // CopyToDataTable throws when no row matches.
-                        DataSource = (DataSource as DataTable).Select("DM in("
-                                                                      + condition + ")").CopyToDataTable();
+                        // When no row matches, the tree gets an empty table of the same columns.
+                        DataRow[] rows = (DataSource as DataTable).Select("DM in("
+                                                                      + condition + ")");
+                        DataSource = rows.Length > 0 ? rows.CopyToDataTable() : (DataSource as DataTable).Clone();
                     }
                     break;
             }
@@ -1144,7 +1145,8 @@ namespace RenleRix.Common.ControlLibrary
                             // can be joined with " or " and no special case is needed for the
                             // first one. For example, "100,199|300,399" gives "1=2 or (DM >=100
                             // and DM<=199) or (DM >=300 and DM<=399)".
-                            DataSource = (DataSource as DataTable).Select("1=2" + conditionD).CopyToDataTable();
+                            DataRow[] rows = (DataSource as DataTable).Select("1=2" + conditionD);
+                            DataSource = rows.Length > 0 ? rows.CopyToDataTable() : (DataSource as DataTable).Clone();
                         }
                     }
                     break;

@@ -226,6 +226,7 @@ System.Drawing.Color.White, System.Drawing.Color.White,
 LinearGradientMode.Horizontal);
                 e.Graphics.FillRectangle(brush, e.Bounds);
             }
+            brush.Dispose();
         }
 
         /// <summary>
@@ -268,9 +269,10 @@ LinearGradientMode.Horizontal);
                 ayCode.Content = edit.Text.Trim();
                 this.CheckText(ayCode,false);
 
-                // A record is listed once in EditCodes. Being listed marks the row as pending,
-                // which both drives the highlight and makes the getters return the original.
-                if (!this.EditCodes.Contains(ayCode))
+                // A code is listed once in EditCodes, also after a move has replaced its record by
+                // a copy. Being listed marks the row as pending, which both drives the highlight
+                // and makes the getters return the original.
+                if (!this.IsEditNode(ayCode))
                 {
                     this.EditCodes.Add(ayCode);
                 }
@@ -376,6 +378,8 @@ LinearGradientMode.Horizontal);
                             this.treeCodeList.FocusedNode.SetValue(0, tmp);
                             this.DataBind();
                             this.RemoveEditCode(ayCode);
+                            // The rows are checked again, so an error of the abandoned text goes.
+                            this.CheckAllText();
                             this.OnEditNewValueChangedEvent();
                         }
                     }
@@ -401,10 +405,10 @@ LinearGradientMode.Horizontal);
             bool returnValue = true;
             // Contents are compared untrimmed here, while the error list stores trimmed text. "A"
             // and "A " count as different contents.
-            IEnumerable<AYCode> codes = this.CheckCodes.Cast<AYCode>().Where(code => code.Content == aycode.Content);
+            // Undo checks a copy of the row, so the row itself, with the same code, is left out.
+            IEnumerable<AYCode> codes = this.CheckCodes.Cast<AYCode>().Where(code => code.Content == aycode.Content && (!isHF || code.Code != aycode.Code));
             // An edited row already sits in CheckCodes, so a single match is itself and
-            // duplication needs more than one. Undo checks a copy that is not in the list, so any
-            // one match is a clash.
+            // duplication needs more than one. For undo any one match is a clash.
             if ((!isHF && codes.Count() > 1) || (isHF && codes.Count() > 0))
             {
                 if (isHF)
