@@ -1,9 +1,9 @@
 namespace RenleRix.Common.ControlLibrary.Core
 {
-    using System. ComponentModel;
-    using System. Drawing;
-    using System. Reflection;
-    using System. Windows.Forms;
+    using System.ComponentModel;
+    using System.Drawing;
+    using System.Reflection;
+    using System.Windows.Forms;
 
     /// <summary>
     /// Reads and writes public properties of the wrapped control by name, using reflection on the
@@ -24,13 +24,13 @@ namespace RenleRix.Common.ControlLibrary.Core
             // with this name, such as one hidden by "new".
             PropertyInfo pi = ctrl.GetType().GetProperty(name);
             // An unknown name is silently ignored, so a misspelled name sets nothing.
-            if (pi !=null)
+            if (pi != null)
             {
                 pi.SetValue(ctrl, value, null);
             }
         }
 
-        public object GetPropertyValue (string name)
+        public object GetPropertyValue(string name)
         {
             PropertyInfo pi = ctrl.GetType().GetProperty(name);
             if (pi != null)

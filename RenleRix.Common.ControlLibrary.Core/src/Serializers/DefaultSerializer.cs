@@ -1,12 +1,12 @@
 namespace RenleRix.Common.ControlLibrary.Core.Serializers
 {
     using System;
-    using System. Collections.Generic;
-    using System. ComponentModel.Design.Serialization;
-    using System. IO;
-    using System. Linq;
-    using System. Text;
-    using System. Threading.Tasks;
+    using System.Collections.Generic;
+    using System.ComponentModel.Design.Serialization;
+    using System.IO;
+    using System.Linq;
+    using System.Text;
+    using System.Threading.Tasks;
 
     public class DefaultSerializer : ICustomSerializer
     {
