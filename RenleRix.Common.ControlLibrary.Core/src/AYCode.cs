@@ -27,11 +27,11 @@ namespace RenleRix.Common.ControlLibrary.Core {
         /// changed.
         /// </summary>
         public AYCode CopyData(string content) {
-            AYCode aYCode = new AYCode();
-            aYCode.Code = this.Code;
-            aYCode.Content = content;
-            aYCode.ParentCode = this.ParentCode;
-            return aYCode;
+            AYCode copy = new AYCode();
+            copy.Code = this.Code;
+            copy.Content = content;
+            copy.ParentCode = this.ParentCode;
+            return copy;
         }
 
         /// <summary>
@@ -39,11 +39,11 @@ namespace RenleRix.Common.ControlLibrary.Core {
         /// the other.
         /// </summary>
         public AYCode CopyData() {
-            AYCode aYCode = new AYCode();
-            aYCode.Code = this.Code;
-            aYCode.Content = this.Content;
-            aYCode.ParentCode = this.ParentCode;
-            return aYCode;
+            AYCode copy = new AYCode();
+            copy.Code = this.Code;
+            copy.Content = this.Content;
+            copy.ParentCode = this.ParentCode;
+            return copy;
         }
     }
 }

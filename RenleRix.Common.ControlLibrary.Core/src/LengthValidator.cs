@@ -147,12 +147,7 @@ namespace RenleRix.Common.ControlLibrary.Core
         {
             ISerializeObject so = SerializerCreator.CreateSerializer();
 
-            LengthValidator s = so.DeserializeObject<LengthValidator>(text, Encoding.UTF8);
-            if (s != null)
-            {
-                return s;
-            }
-            return null;
+            return so.DeserializeObject<LengthValidator>(text, Encoding.UTF8);
         }
 
         #endregion

@@ -71,12 +71,7 @@ namespace RenleRix.Common.ControlLibrary.Core
             ISerializeObject so = SerializerCreator.CreateSerializer();
 
             // Gives null when the serializer returns null.
-            NotNullValidator s = so.DeserializeObject<NotNullValidator>(text, Encoding.UTF8);
-            if (s != null)
-            {
-                return s;
-            }
-            return null;
+            return so.DeserializeObject<NotNullValidator>(text, Encoding.UTF8);
         }
 
         #endregion

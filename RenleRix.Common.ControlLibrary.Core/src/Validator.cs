@@ -180,20 +180,16 @@ namespace RenleRix.Common.ControlLibrary.Core {
         }
 
         public override string Serialize() {
-            var serializer = RenleRix.Common.Serialize.SerializerCreator.CreateSerializer();
-            return serializer.SerializeObject(this, System.Text.Encoding.UTF8);
+            var serializer = SerializerCreator.CreateSerializer();
+            return serializer.SerializeObject(this, Encoding.UTF8);
         }
 
         /// <summary>
         /// This returns a new instance or null. The current object is left unchanged.
         /// </summary>
         public override Validator Deserialize(string text) {
-            var serializer = RenleRix.Common.Serialize.SerializerCreator.CreateSerializer();
-            ExpressionValidator result = serializer.DeserializeObject<ExpressionValidator>(text, System.Text.Encoding.UTF8);
-            if (result != null) {
-                return result;
-            }
-            return null;
+            var serializer = SerializerCreator.CreateSerializer();
+            return serializer.DeserializeObject<ExpressionValidator>(text, Encoding.UTF8);
         }
     }
 }
