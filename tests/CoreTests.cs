@@ -13,7 +13,6 @@ namespace RenleRix.Tests
             return validator.Validate(new ValidateObjectInfo(value));
         }
 
-        // 45
         [Fact]
         public void ValidatorsPassAndFailWithTheirMessages()
         {
@@ -35,7 +34,6 @@ namespace RenleRix.Tests
             Assert.Equal("表达式验证未通过", letters.ErrorInfo);
         }
 
-        // 46
         [Fact]
         public void ValidatorsSurviveSerializeAndDeserialize()
         {
@@ -57,7 +55,6 @@ namespace RenleRix.Tests
             Assert.Equal("正则表达式验证", expressionBack.ValidatorName);
         }
 
-        // 47
         [Fact]
         public void PropertyOperatorSetsAndReadsByName()
         {
@@ -74,7 +71,6 @@ namespace RenleRix.Tests
             }
         }
 
-        // 48
         [Fact]
         public void AYCodeCopiesAreIndependent()
         {
