@@ -23,7 +23,7 @@ using Xunit;
 namespace RenleRix.Tests
 {
     /// <summary>
-    /// SCFBaseLib (001), jobs 14-25. Windows run under xvfb; modal boxes are answered from a timer.
+    /// Tests of SCFBaseLib. Windows run under xvfb; modal boxes are answered from a timer.
     /// </summary>
     [Collection("WinForms")]
     public class ScfTests
@@ -152,7 +152,6 @@ namespace RenleRix.Tests
 
         #endregion
 
-        // 14
         [Fact]
         public void ModuleBaseForm_ReportsLoadClosingAndClosedForTheWrappedControl()
         {
@@ -202,7 +201,6 @@ namespace RenleRix.Tests
             Assert.True(empty.IsDisposed);
         }
 
-        // 15
         [Fact]
         public void ModuleBaseUserControl_ToolbarItemsFollowActivationAndLeaveTheSiteOnClose()
         {
@@ -232,7 +230,6 @@ namespace RenleRix.Tests
             Assert.Empty(toolbar.Elements);
         }
 
-        // 16
         [Fact]
         public void MessageHelpers_AskThroughXtraMessageBoxWithTheCaller()
         {
@@ -273,7 +270,6 @@ namespace RenleRix.Tests
             }
         }
 
-        // 17
         [Fact]
         public void ProgressForm_ShowsOneSplashWithTitleAndMessageUntilClosed()
         {
@@ -302,7 +298,6 @@ namespace RenleRix.Tests
             }
         }
 
-        // 18
         [Fact]
         public void XtraWindowWorkspace_ShowsActivatesHidesAppliesInfoAndCloses()
         {
@@ -379,7 +374,6 @@ namespace RenleRix.Tests
             Assert.Throws<KeyNotFoundException>(() => workspace.Windows[part]);
         }
 
-        // 19
         [Fact]
         public void BarManagerHelper_AddsARightAlignedCloseButtonToTheMainMenuOnly()
         {
@@ -415,7 +409,6 @@ namespace RenleRix.Tests
             }
         }
 
-        // 20
         [Fact]
         public void BarButtonItemCommandAdapter_StatusDrivesTheItemAndClickExecutes()
         {
@@ -437,7 +430,6 @@ namespace RenleRix.Tests
             Assert.Equal(BarItemVisibility.Always, item.Visibility);
         }
 
-        // 21
         [Fact]
         public void GlobalEventService_PassesCommandTypeAndTextWithANullSender()
         {
@@ -448,7 +440,6 @@ namespace RenleRix.Tests
             new GlobalEventService(null).UpdateStatusText(StatuCmdEnum.SysInfo, "无人接收");
         }
 
-        // 22
         [Fact]
         public void InternalLogService_WritesTheLogFileConfiguredBesideTheAssembly()
         {
@@ -467,7 +458,6 @@ namespace RenleRix.Tests
             Assert.Contains("内部异常", text);
         }
 
-        // 23
         [Fact]
         public void LoadBackgroundService_RegistersOnceUnregistersStopsAndTerminates()
         {
@@ -506,7 +496,6 @@ namespace RenleRix.Tests
             Assert.False(LoadBackgroundService.UnRegistBackgroundService<BgThrowsOnStart>());
         }
 
-        // 24
         [Fact]
         public void LoadLocalService_LoadsByTypeNameOnceAndServesByExactType()
         {
@@ -522,7 +511,6 @@ namespace RenleRix.Tests
             Assert.Contains("类型配置不正确", e.Message);
         }
 
-        // 25
         [Fact]
         public void ShowAlertControl_OpensAnAlertOverTheViewsForm()
         {
