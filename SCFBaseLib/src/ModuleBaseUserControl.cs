@@ -60,8 +60,8 @@ namespace SCFBaseLib
         /// </summary>
         public void Close()
         {
-            CancelEventArgs cancelEventArg = this.OnClosing();
-            if (!cancelEventArg.Cancel)
+            CancelEventArgs closingArgs = this.OnClosing();
+            if (!closingArgs.Cancel)
             {
                 this.InActivate();
                 if (_rootWorkItem != null)
@@ -82,27 +82,27 @@ namespace SCFBaseLib
             // the field between the read and the write, so concurrent subscriptions are not lost.
             add
             {
-                EventHandler handler2;
-                EventHandler closed2 = this.closed;
+                EventHandler snapshot;
+                EventHandler current = this.closed;
                 do
                 {
-                    handler2 = closed2;
-                    EventHandler handler3 = (EventHandler)Delegate.Combine(handler2, value);
-                    closed2 = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.closed, handler3, handler2);
+                    snapshot = current;
+                    EventHandler updated = (EventHandler)Delegate.Combine(snapshot, value);
+                    current = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.closed, updated, snapshot);
                 }
-                while (closed2 != handler2);
+                while (current != snapshot);
             }
             remove
             {
-                EventHandler handler2;
-                EventHandler closed2 = this.closed;
+                EventHandler snapshot;
+                EventHandler current = this.closed;
                 do
                 {
-                    handler2 = closed2;
-                    EventHandler handler3 = (EventHandler)Delegate.Remove(handler2, value);
-                    closed2 = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.closed, handler3, handler2);
+                    snapshot = current;
+                    EventHandler updated = (EventHandler)Delegate.Remove(snapshot, value);
+                    current = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.closed, updated, snapshot);
                 }
-                while (closed2 != handler2);
+                while (current != snapshot);
             }
         }
         /// <summary>
@@ -139,27 +139,27 @@ namespace SCFBaseLib
         {
             add
             {
-                EventHandler<CancelEventArgs> handler2;
-                EventHandler<CancelEventArgs> closing = this.closing;
+                EventHandler<CancelEventArgs> snapshot;
+                EventHandler<CancelEventArgs> current = this.closing;
                 do
                 {
-                    handler2 = closing;
-                    EventHandler<CancelEventArgs> handler3 = (EventHandler<CancelEventArgs>)Delegate.Combine(handler2, value);
-                    closing = System.Threading.Interlocked.CompareExchange<EventHandler<CancelEventArgs>>(ref this.closing, handler3, handler2);
+                    snapshot = current;
+                    EventHandler<CancelEventArgs> updated = (EventHandler<CancelEventArgs>)Delegate.Combine(snapshot, value);
+                    current = System.Threading.Interlocked.CompareExchange<EventHandler<CancelEventArgs>>(ref this.closing, updated, snapshot);
                 }
-                while (closing != handler2);
+                while (current != snapshot);
             }
             remove
             {
-                EventHandler<CancelEventArgs> handler2;
-                EventHandler<CancelEventArgs> closing = this.closing;
+                EventHandler<CancelEventArgs> snapshot;
+                EventHandler<CancelEventArgs> current = this.closing;
                 do
                 {
-                    handler2 = closing;
-                    EventHandler<CancelEventArgs> handler3 = (EventHandler<CancelEventArgs>)Delegate.Remove(handler2, value);
-                    closing = System.Threading.Interlocked.CompareExchange<EventHandler<CancelEventArgs>>(ref this.closing, handler3, handler2);
+                    snapshot = current;
+                    EventHandler<CancelEventArgs> updated = (EventHandler<CancelEventArgs>)Delegate.Remove(snapshot, value);
+                    current = System.Threading.Interlocked.CompareExchange<EventHandler<CancelEventArgs>>(ref this.closing, updated, snapshot);
                 }
-                while (closing != handler2);
+                while (current != snapshot);
             }
         }
         /// <summary>
@@ -181,27 +181,27 @@ namespace SCFBaseLib
         {
             add
             {
-                EventHandler handler2;
-                EventHandler activated = this.activated;
+                EventHandler snapshot;
+                EventHandler current = this.activated;
                 do
                 {
-                    handler2 = activated;
-                    EventHandler handler3 = (EventHandler)Delegate.Combine(handler2, value);
-                    activated = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.activated, handler3, handler2);
+                    snapshot = current;
+                    EventHandler updated = (EventHandler)Delegate.Combine(snapshot, value);
+                    current = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.activated, updated, snapshot);
                 }
-                while (activated != handler2);
+                while (current != snapshot);
             }
             remove
             {
-                EventHandler handler2;
-                EventHandler activated = this.activated;
+                EventHandler snapshot;
+                EventHandler current = this.activated;
                 do
                 {
-                    handler2 = activated;
-                    EventHandler handler3 = (EventHandler)Delegate.Remove(handler2, value);
-                    activated = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.activated, handler3, handler2);
+                    snapshot = current;
+                    EventHandler updated = (EventHandler)Delegate.Remove(snapshot, value);
+                    current = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.activated, updated, snapshot);
                 }
-                while (activated != handler2);
+                while (current != snapshot);
             }
         }
 
@@ -248,27 +248,27 @@ namespace SCFBaseLib
         {
             add
             {
-                EventHandler handler2;
-                EventHandler inActivated = this.inActivated;
+                EventHandler snapshot;
+                EventHandler current = this.inActivated;
                 do
                 {
-                    handler2 = inActivated;
-                    EventHandler handler3 = (EventHandler)Delegate.Combine(handler2, value);
-                    inActivated = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.inActivated, handler3, handler2);
+                    snapshot = current;
+                    EventHandler updated = (EventHandler)Delegate.Combine(snapshot, value);
+                    current = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.inActivated, updated, snapshot);
                 }
-                while (inActivated != handler2);
+                while (current != snapshot);
             }
             remove
             {
-                EventHandler handler2;
-                EventHandler inActivated = this.inActivated;
+                EventHandler snapshot;
+                EventHandler current = this.inActivated;
                 do
                 {
-                    handler2 = inActivated;
-                    EventHandler handler3 = (EventHandler)Delegate.Remove(handler2, value);
-                    inActivated = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.inActivated, handler3, handler2);
+                    snapshot = current;
+                    EventHandler updated = (EventHandler)Delegate.Remove(snapshot, value);
+                    current = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.inActivated, updated, snapshot);
                 }
-                while (inActivated != handler2);
+                while (current != snapshot);
             }
         }
 
