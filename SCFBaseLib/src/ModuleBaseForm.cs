@@ -64,7 +64,7 @@ namespace SCFBaseLib
             base.OnActivated(e);
         }
 
-        protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
+        protected override void OnClosing(CancelEventArgs e)
         {
             // A close already cancelled by an earlier handler is not reported to subscribers.
             if (e.Cancel)

@@ -92,47 +92,47 @@ namespace SCFBaseLib.Services
         {
             // Passing this type as the stack boundary makes log4net's location info point at the
             // caller, not at this wrapper.
-            logger.Log(type, log4net.Core.Level.Info, message, null);
+            logger.Log(type, Level.Info, message, null);
         }
 
         public void Debug(string message, Exception e)
         {
-            logger.Log(type, log4net.Core.Level.Debug, message, e);
+            logger.Log(type, Level.Debug, message, e);
         }
 
         public void Debug(string message)
         {
-            logger.Log(type, log4net.Core.Level.Debug, message, null);
+            logger.Log(type, Level.Debug, message, null);
         }
 
         public void Warn(string message)
         {
-            logger.Log(type, log4net.Core.Level.Warn, message, null);
+            logger.Log(type, Level.Warn, message, null);
         }
 
         public void Warn(string message, Exception e)
         {
-            logger.Log(type, log4net.Core.Level.Warn, message, e);
+            logger.Log(type, Level.Warn, message, e);
         }
 
         public void Fatal(string message, Exception e)
         {
-            logger.Log(type, log4net.Core.Level.Fatal, message, e);
+            logger.Log(type, Level.Fatal, message, e);
         }
 
         public void Fatal(string message)
         {
-            logger.Log(type, log4net.Core.Level.Fatal, message, null);
+            logger.Log(type, Level.Fatal, message, null);
         }
 
         public void Error(string message, Exception e)
         {
-            logger.Log(type, log4net.Core.Level.Error, message, e);
+            logger.Log(type, Level.Error, message, e);
         }
 
         public void Error(string message)
         {
-            logger.Log(type, log4net.Core.Level.Error, message, null);
+            logger.Log(type, Level.Error, message, null);
         }
 
         public bool IsDebugEnabled

@@ -63,7 +63,7 @@ namespace SCFBaseLib.Services
 
                 return true;
             }
-            catch (System.Exception e)
+            catch (Exception e)
             {
                 if (backgroundServiceDict.ContainsKey(tType))
                 {
@@ -101,7 +101,7 @@ namespace SCFBaseLib.Services
                         backgroundServiceDict.Remove(typeof(T));
                         return true;
                     }
-                    catch (System.Exception e)
+                    catch (Exception e)
                     {
                         InternalLogService.InternalLog.Error(string.Format("后台服务“{0}”注销失败！", typeof(T).ToString()), e);
                         return false;
@@ -124,7 +124,7 @@ namespace SCFBaseLib.Services
                 {
                     o.Value.Stop();
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     InternalLogService.InternalLog.Error(string.Format("执行后台服务“{0}”的Stop方法出现异常！", o.Key.ToString()), ex);
                 }

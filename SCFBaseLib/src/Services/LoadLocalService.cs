@@ -62,7 +62,7 @@ namespace SCFBaseLib.Services
                 }
                 return localService;
             }
-            catch (System.Exception e)
+            catch (Exception e)
             {
                 InternalLogService.InternalLog.Error(string.Format("本地服务“{0}”加载失败！", serviceType), e);
                 return null;
