@@ -48,7 +48,7 @@ namespace SCFBaseLib.Services
 	    /// <summary>
 		/// 获取该类型的类型对象
 		/// </summary>
-		private Type type = typeof(InternalLogService);
+		private Type declaringType = typeof(InternalLogService);
 
         private ILogger logger;
 
@@ -76,7 +76,7 @@ namespace SCFBaseLib.Services
 
             // The logger is named after this type, so every message logs under InternalLogService
             // rather than under the caller's class.
-            this.logger = LoggerManager.GetLogger(Assembly.GetCallingAssembly(), type);
+            this.logger = LoggerManager.GetLogger(Assembly.GetCallingAssembly(), declaringType);
 
         }
 
@@ -92,47 +92,47 @@ namespace SCFBaseLib.Services
         {
             // Passing this type as the stack boundary makes log4net's location info point at the
             // caller, not at this wrapper.
-            logger.Log(type, Level.Info, message, null);
+            logger.Log(declaringType, Level.Info, message, null);
         }
 
         public void Debug(string message, Exception e)
         {
-            logger.Log(type, Level.Debug, message, e);
+            logger.Log(declaringType, Level.Debug, message, e);
         }
 
         public void Debug(string message)
         {
-            logger.Log(type, Level.Debug, message, null);
+            logger.Log(declaringType, Level.Debug, message, null);
         }
 
         public void Warn(string message)
         {
-            logger.Log(type, Level.Warn, message, null);
+            logger.Log(declaringType, Level.Warn, message, null);
         }
 
         public void Warn(string message, Exception e)
         {
-            logger.Log(type, Level.Warn, message, e);
+            logger.Log(declaringType, Level.Warn, message, e);
         }
 
         public void Fatal(string message, Exception e)
         {
-            logger.Log(type, Level.Fatal, message, e);
+            logger.Log(declaringType, Level.Fatal, message, e);
         }
 
         public void Fatal(string message)
         {
-            logger.Log(type, Level.Fatal, message, null);
+            logger.Log(declaringType, Level.Fatal, message, null);
         }
 
         public void Error(string message, Exception e)
         {
-            logger.Log(type, Level.Error, message, e);
+            logger.Log(declaringType, Level.Error, message, e);
         }
 
         public void Error(string message)
         {
-            logger.Log(type, Level.Error, message, null);
+            logger.Log(declaringType, Level.Error, message, null);
         }
 
         public bool IsDebugEnabled

@@ -29,17 +29,17 @@ namespace SCFBaseLib.Services
         {
             // serviceType must be assembly-qualified, such as "Ns.Svc, Lib". Type.GetType returns
             // null when it cannot be resolved.
-            Type tType = Type.GetType(serviceType);
+            Type resolvedType = Type.GetType(serviceType);
 
             //判断当前的后台服务是否配置成功
-            if (tType == null)
+            if (resolvedType == null)
             {
                 InternalLogService.InternalLog.Error(string.Format("后台服务“{0}”加载失败：程序集“{1}”中不包含类型“{2}”！", serviceType, serviceType.Contains(",") ? serviceType.Split(',')[1].Trim() : string.Empty, serviceType.Split(',')[0].Trim()));
                 return false;
             }
 
             //判断当前的后台服务是否已经被加载过
-            if (backgroundServiceDict.ContainsKey(tType))
+            if (backgroundServiceDict.ContainsKey(resolvedType))
             {
                 // Registering the same type again reports success without creating or starting
                 // another instance.
@@ -49,15 +49,15 @@ namespace SCFBaseLib.Services
             //创建后台服务，并加载(将当前后台服务加载到业务模块的单件区域)
             try
             {
-                IBackgroundService bg = (IBackgroundService)Activator.CreateInstance(tType);
+                IBackgroundService service = (IBackgroundService)Activator.CreateInstance(resolvedType);
 
-                bg.MyWorkItem = workItem;
+                service.MyWorkItem = workItem;
 
                 // Added before Start, so a Start that throws leaves an entry which the catch
                 // removes. The dictionary keeps only services whose Start returned.
-                backgroundServiceDict.Add(tType, bg);
+                backgroundServiceDict.Add(resolvedType, service);
 
-                bg.Start();
+                service.Start();
 
                 InternalLogService.InternalLog.Debug(string.Format("后台服务“{0}”加载成功！", serviceType));
 
@@ -65,9 +65,9 @@ namespace SCFBaseLib.Services
             }
             catch (Exception e)
             {
-                if (backgroundServiceDict.ContainsKey(tType))
+                if (backgroundServiceDict.ContainsKey(resolvedType))
                 {
-                    backgroundServiceDict.Remove(tType);
+                    backgroundServiceDict.Remove(resolvedType);
                 }
                 InternalLogService.InternalLog.Error(string.Format("后台服务“{0}”加载失败！", serviceType), e);
                 return false;
@@ -118,15 +118,15 @@ namespace SCFBaseLib.Services
         {
             // Stop failures are logged and the loop continues. Entries stay registered, so
             // TerminateAll can still abort their threads afterwards.
-            foreach (KeyValuePair<Type, IBackgroundService> o in backgroundServiceDict)
+            foreach (KeyValuePair<Type, IBackgroundService> entry in backgroundServiceDict)
             {
                 try
                 {
-                    o.Value.Stop();
+                    entry.Value.Stop();
                 }
                 catch (Exception ex)
                 {
-                    InternalLogService.InternalLog.Error(string.Format("执行后台服务“{0}”的Stop方法出现异常！", o.Key.ToString()), ex);
+                    InternalLogService.InternalLog.Error(string.Format("执行后台服务“{0}”的Stop方法出现异常！", entry.Key.ToString()), ex);
                 }
             }
         }
@@ -137,18 +137,18 @@ namespace SCFBaseLib.Services
         public static void TerminateAll()
         {
             //强行终止每个后台线程
-            foreach (KeyValuePair<Type, IBackgroundService> o in backgroundServiceDict)
+            foreach (KeyValuePair<Type, IBackgroundService> entry in backgroundServiceDict)
             {
-                if (o.Value.WorkThread != null)
+                if (entry.Value.WorkThread != null)
                 {
-                    lock (o.Value.WorkThread)//得到对象锁
+                    lock (entry.Value.WorkThread)//得到对象锁
                     {
                         // Any thread not in the Stopped state is aborted and logged as a forced
                         // stop. The dictionary is cleared afterwards either way.
-                        if (o.Value.WorkThread != null && o.Value.WorkThread.ThreadState != ThreadState.Stopped)
+                        if (entry.Value.WorkThread != null && entry.Value.WorkThread.ThreadState != ThreadState.Stopped)
                         {
-                            o.Value.WorkThread.Abort();
-                            InternalLogService.InternalLog.Error(string.Format("后台服务“{0}”没有正常退出，被强行终止！", o.Key.ToString()));
+                            entry.Value.WorkThread.Abort();
+                            InternalLogService.InternalLog.Error(string.Format("后台服务“{0}”没有正常退出，被强行终止！", entry.Key.ToString()));
                         }
                     }
                 }

@@ -29,10 +29,10 @@ namespace SCFBaseLib.Services
         {
             // The resolved type is the cache key. The instance is created from that type's
             // assembly using the text before the first comma, so "Ns.Svc, Lib" creates "Ns.Svc".
-            Type tType = Type.GetType(serviceType);
+            Type resolvedType = Type.GetType(serviceType);
 
             //判断服务类型是否配置成功
-            if (tType == null)
+            if (resolvedType == null)
             {
                 // A type name that does not resolve throws here, while creation failures below are
                 // logged and return null.
@@ -40,25 +40,25 @@ namespace SCFBaseLib.Services
             }
 
             //判断当前的服务是否已经被加载过
-            if (localServiceDict.ContainsKey(tType))
+            if (localServiceDict.ContainsKey(resolvedType))
             {
                 // The cached instance is returned as is, and the workItem passed now is not
                 // applied to it.
-                return localServiceDict[tType];
+                return localServiceDict[resolvedType];
             }
 
             //创建本地服务，并缓存
             try
             {
-                Assembly assembly = Assembly.GetAssembly(tType);
+                Assembly assembly = Assembly.GetAssembly(resolvedType);
                 //根据反射技术，实现对象
-                ILocalService localService = (ILocalService)assembly.CreateInstance(tType.FullName);
+                ILocalService localService = (ILocalService)assembly.CreateInstance(resolvedType.FullName);
 
                 localService.MyWorkItem = workItem;
                 InternalLogService.InternalLog.Debug(string.Format("本地服务“{0}”{1}！", serviceType, localService == null ? "加载失败" : "加载成功"));
                 if (localService != null)
                 {
-                    localServiceDict.Add(tType, localService);
+                    localServiceDict.Add(resolvedType, localService);
                 }
                 return localService;
             }
@@ -78,11 +78,11 @@ namespace SCFBaseLib.Services
             // Only returns services already loaded by name and never creates one. Lookup is by
             // exact type, so asking for an interface returns default even when an implementation
             // is loaded.
-            Type tType = typeof(T);
+            Type requestedType = typeof(T);
             //判断当前的服务是否已经被加载过
-            if (localServiceDict.ContainsKey(tType))
+            if (localServiceDict.ContainsKey(requestedType))
             {
-                return (T)localServiceDict[tType];
+                return (T)localServiceDict[requestedType];
             }
             return default(T);
         }
