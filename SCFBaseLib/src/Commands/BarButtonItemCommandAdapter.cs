@@ -20,8 +20,8 @@ namespace SCFBaseLib.Commands
             // and Unavailable items are hidden from the bar.
             foreach (var info in this.Invokers)
             {
-                (info.Key as BarItem).Enabled = (command.Status == CommandStatus.Enabled);
-                (info.Key as BarItem).Visibility = (command.Status != CommandStatus.Unavailable) ? BarItemVisibility.Always : BarItemVisibility.Never;
+                info.Key.Enabled = (command.Status == CommandStatus.Enabled);
+                info.Key.Visibility = (command.Status != CommandStatus.Unavailable) ? BarItemVisibility.Always : BarItemVisibility.Never;
             }
         }
     }
