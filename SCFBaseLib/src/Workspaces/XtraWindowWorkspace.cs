@@ -217,11 +217,11 @@ namespace SCFBaseLib.Workspaces
         {
             // Reads the private list from the direct base type; returns null when that field is
             // not found.
-            Type t = this.GetType().BaseType;
-            FieldInfo f = t.GetField("smartParts", BindingFlags.NonPublic | BindingFlags.Instance);
-            if (f != null)
+            Type baseType = this.GetType().BaseType;
+            FieldInfo field = baseType.GetField("smartParts", BindingFlags.NonPublic | BindingFlags.Instance);
+            if (field != null)
             {
-                return (List<Control>)f.GetValue(this);
+                return (List<Control>)field.GetValue(this);
             }
             else
             {
