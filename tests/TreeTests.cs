@@ -16,7 +16,7 @@ using static RenleRix.Tests.ControlTests;
 namespace RenleRix.Tests
 {
     /// <summary>
-    /// 树控件（jobs 38-42）：在窗体上通过控件本身操作，点击与按键走TreeList的鼠标和键盘处理
+    /// 树控件：在窗体上通过控件本身操作，点击与按键走TreeList的鼠标和键盘处理
     /// </summary>
     [Collection("WinForms")]
     public class TreeTests
@@ -126,7 +126,6 @@ namespace RenleRix.Tests
             return tree;
         }
 
-        // 38
         [Fact]
         public void ExTreeListChecksSearchesAndGivesTheCheckedRows()
         {
@@ -274,7 +273,6 @@ namespace RenleRix.Tests
             public AYCode Code(TreeListNode node) { return GetAYCodeByNode(node); }
         }
 
-        // 39
         [Fact]
         public void ExTreeListComboBoxEditPicksInItsPopup()
         {
@@ -361,7 +359,6 @@ namespace RenleRix.Tests
             public ButtonEdit Box { get { return _ucBtnEdit.TxtButton; } }
         }
 
-        // 40
         [Fact]
         public void ExCodeEditEditsThePickedCodesText()
         {
@@ -398,7 +395,6 @@ namespace RenleRix.Tests
             public ucCheakCodeList Side { get { return _ucCheakCodeList; } }
         }
 
-        // 41
         [Fact]
         public void ExCodeListEditKeepsTheCheckedCodesInItsSideList()
         {
@@ -448,7 +444,6 @@ namespace RenleRix.Tests
             editor.PerformClick(editor.Properties.Buttons.First(b => b.Caption == caption));
         }
 
-        // 42
         [Fact]
         public void UcCheakCodeListRowButtonsEditUndoDeleteAndMove()
         {
