@@ -23,7 +23,7 @@ namespace RenleRix.Common.ControlLibrary
     /// 树和查找
     /// </summary>
     [Serializable]
-    [global::System.Drawing.ToolboxBitmap(typeof(TreeList))]
+    [ToolboxBitmap(typeof(TreeList))]
     public class ExTreeList : PanelControl, IControl, IValidatorOperator, IDataProvider
     {
         protected DevExpress.XtraEditors.DXErrorProvider.DXErrorProvider dxErrorProvider;
@@ -49,7 +49,7 @@ namespace RenleRix.Common.ControlLibrary
         public ExTreeList()
             : base()
         {
-            this.Validators = new Core.ValidatorCollection();
+            this.Validators = new ValidatorCollection();
             dicSearchNodeInfo = new Dictionary<int, List<TreeListNode>>();
             CheckNodes = new List<TreeListNode>();
             columnList = new List<TreeListColumn>();
@@ -80,7 +80,7 @@ namespace RenleRix.Common.ControlLibrary
             ucTxtSecrch.ucCheckEdit.CheckedChanged += new EventHandler(ucCheck_Changed);
 
             _treeListEx.AfterCheckNode += new NodeEventHandler(_treeListEx_AfterCheckNode);
-            _treeListEx.BeforeCheckNode += new DevExpress.XtraTreeList.CheckNodeEventHandler(_treeListEx_BeforeCheckNode);
+            _treeListEx.BeforeCheckNode += new CheckNodeEventHandler(_treeListEx_BeforeCheckNode);
             _treeListEx.MouseClick += new MouseEventHandler(_treeListEx_MouseClick);
             _treeListEx.MouseDoubleClick += new MouseEventHandler(_treeListEx_MouseDoubleClick);
 
@@ -362,7 +362,7 @@ namespace RenleRix.Common.ControlLibrary
                                 {
                                     if (treeNode.Nodes.Count > 0)
                                     {
-                                        if (treeNode.CheckState != System.Windows.Forms.CheckState.Indeterminate)
+                                        if (treeNode.CheckState != CheckState.Indeterminate)
                                         {
                                             treeNode.Checked = false;
 
@@ -447,26 +447,26 @@ namespace RenleRix.Common.ControlLibrary
                 // When parents cannot be selected, a node with children keeps its previous state
                 // and only leaves toggle, so a click on a parent box never checks the parent
                 // itself.
-                e.State = e.Node.Nodes.Count > 0 ? e.PrevState : ((e.PrevState == System.Windows.Forms.CheckState.Checked) ? CheckState.Unchecked : CheckState.Checked);
+                e.State = e.Node.Nodes.Count > 0 ? e.PrevState : ((e.PrevState == CheckState.Checked) ? CheckState.Unchecked : CheckState.Checked);
             }
             else
             {
                 if (e.Node.Nodes.Count > 0)
                 {
-                    if (e.PrevState == System.Windows.Forms.CheckState.Indeterminate)
+                    if (e.PrevState == CheckState.Indeterminate)
                     {
                         // The limit is counted against CheckNodes, which holds every node already
                         // checked. Once it is full, an indeterminate parent stays indeterminate
                         // instead of becoming checked.
                         if (_maxCheckedNum > 0 && CheckNodes.Count >= _maxCheckedNum)
                         {
-                            e.State = System.Windows.Forms.CheckState.Indeterminate;
+                            e.State = CheckState.Indeterminate;
                             return;
                         }
-                        e.State = System.Windows.Forms.CheckState.Checked;
+                        e.State = CheckState.Checked;
                     }
                 }
-                e.State = ((e.PrevState == System.Windows.Forms.CheckState.Checked) ? CheckState.Unchecked : CheckState.Checked);
+                e.State = ((e.PrevState == CheckState.Checked) ? CheckState.Unchecked : CheckState.Checked);
             }
         }
 
@@ -519,7 +519,7 @@ namespace RenleRix.Common.ControlLibrary
                 // again, unless it is indeterminate.
                 if (node.Nodes.Count > 0)
                 {
-                    if (node.CheckState != System.Windows.Forms.CheckState.Indeterminate)
+                    if (node.CheckState != CheckState.Indeterminate)
                     {
                         node.Checked = false;
 
@@ -574,13 +574,13 @@ namespace RenleRix.Common.ControlLibrary
                 {
                     // Propagation stops at the first indeterminate ancestor, since everything
                     // above it was already marked on an earlier check.
-                    if (node.ParentNode.CheckState == System.Windows.Forms.CheckState.Indeterminate)
+                    if (node.ParentNode.CheckState == CheckState.Indeterminate)
                     {
                         return;
                     }
-                    if (node.ParentNode.Checked == false && node.ParentNode.CheckState != System.Windows.Forms.CheckState.Indeterminate)
+                    if (node.ParentNode.Checked == false && node.ParentNode.CheckState != CheckState.Indeterminate)
                     {
-                        node.ParentNode.CheckState = System.Windows.Forms.CheckState.Indeterminate;
+                        node.ParentNode.CheckState = CheckState.Indeterminate;
                     }
                 }
                 else
@@ -595,7 +595,7 @@ namespace RenleRix.Common.ControlLibrary
                         {
                             // An indeterminate parent drops to unchecked once no sibling is
                             // checked or indeterminate. A checked parent keeps its state.
-                            node.ParentNode.CheckState = node.ParentNode.CheckState == CheckState.Indeterminate ? System.Windows.Forms.CheckState.Unchecked : node.ParentNode.CheckState;
+                            node.ParentNode.CheckState = node.ParentNode.CheckState == CheckState.Indeterminate ? CheckState.Unchecked : node.ParentNode.CheckState;
                         }
                     }
                 }
@@ -960,7 +960,6 @@ namespace RenleRix.Common.ControlLibrary
 
         private void GetColumnNameList()
         {
-            TreeListColumn column = new TreeListColumn();
             if (columnList.Count <= 0)
             {
                 columnList = new List<TreeListColumn>();
@@ -1528,10 +1527,9 @@ namespace RenleRix.Common.ControlLibrary
                 this.EDataSourceType = DataProvider.ProviderData.EnumDataType;
             }
             listObj.Clear();//清空
-            foreach (TreeListNode nodes in CheckNodes)
+            foreach (TreeListNode node in CheckNodes)
             {
-                var vale = _treeListEx.GetDataRecordByNode(nodes);
-                listObj.Add(vale);
+                listObj.Add(_treeListEx.GetDataRecordByNode(node));
             }
             if (this.EDataSourceType == DataSourceType.DataCollection || EDataSourceType == DataSourceType.DataTable)
             {
