@@ -84,7 +84,7 @@ namespace RenleRix.Common.ControlLibrary
             _treeListEx.MouseClick += new MouseEventHandler(_treeListEx_MouseClick);
             _treeListEx.MouseDoubleClick += new MouseEventHandler(_treeListEx_MouseDoubleClick);
 
-            _treeListEx.CustomDrawNodeCell += new CustomDrawNodeCellEventHandler(MyTreeList_CustomDrawNodeCell);
+            _treeListEx.CustomDrawNodeCell += new CustomDrawNodeCellEventHandler(_treeListEx_CustomDrawNodeCell);
             _treeListEx.KeyDown += new KeyEventHandler(_treeListEx_KeyDown);
             txtSecrch.KeyDown += new KeyEventHandler(txtSecrch_KeyDown);
             _treeListEx.KeyUp += new KeyEventHandler(_treeListEx_KeyUp);
@@ -118,13 +118,13 @@ namespace RenleRix.Common.ControlLibrary
         /// 判断节点状态是否全和指定状态相同
         /// </summary>
         /// <param name="nodes"></param>
-        /// <param name="flag"></param>
+        /// <param name="isChecked"></param>
         /// <returns></returns>
-        private bool IsAllCheckedAsCustom(TreeListNodes nodes, bool flag)
+        private bool IsAllCheckedAsCustom(TreeListNodes nodes, bool isChecked)
         {
             foreach (TreeListNode node in nodes)
             {
-                if (node.Checked != flag)
+                if (node.Checked != isChecked)
                 {
                     return false;
                 }
@@ -195,7 +195,7 @@ namespace RenleRix.Common.ControlLibrary
             {
                 // Up arrow on the first visible root moves focus back to the search box with the
                 // caret at the end.
-                if (txtSecrch.Visible && isKeyUp())
+                if (txtSecrch.Visible && IsFirstVisibleRootFocused())
                 {
                     txtSecrch.Focus();
                     txtSecrch.SelectionStart = txtSecrch.Text.Length;
@@ -203,7 +203,7 @@ namespace RenleRix.Common.ControlLibrary
             }
         }
 
-        private bool isKeyUp()
+        private bool IsFirstVisibleRootFocused()
         {
             try
             {
@@ -615,10 +615,10 @@ namespace RenleRix.Common.ControlLibrary
             // children. A root node always counts as having a checked child.
             if (node.ParentNode != null)
             {
-                IEnumerable<int> id = from TreeListNode cNode in node.ParentNode.Nodes
-                                      where cNode.Checked || cNode.CheckState == CheckState.Indeterminate
-                                      select cNode.Id;
-                if (id.Count() > 0)
+                IEnumerable<int> checkedIds = from TreeListNode cNode in node.ParentNode.Nodes
+                                              where cNode.Checked || cNode.CheckState == CheckState.Indeterminate
+                                              select cNode.Id;
+                if (checkedIds.Count() > 0)
                 {
                     return true;
                 }
@@ -637,10 +637,10 @@ namespace RenleRix.Common.ControlLibrary
         /// <returns></returns>
         private bool isChildNodeHaveChecked(TreeListNode node)
         {
-            IEnumerable<int> id = from TreeListNode childNode in node.Nodes
-                                  where childNode.Checked || childNode.CheckState == CheckState.Indeterminate
-                                  select childNode.Id;
-            if (id.Count() > 0)
+            IEnumerable<int> checkedIds = from TreeListNode childNode in node.Nodes
+                                          where childNode.Checked || childNode.CheckState == CheckState.Indeterminate
+                                          select childNode.Id;
+            if (checkedIds.Count() > 0)
             {
                 return true;
             }
@@ -683,7 +683,7 @@ namespace RenleRix.Common.ControlLibrary
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        void MyTreeList_CustomDrawNodeCell(object sender, CustomDrawNodeCellEventArgs e)
+        void _treeListEx_CustomDrawNodeCell(object sender, CustomDrawNodeCellEventArgs e)
         {
             if (_IsBrushNodeBackColor)
             {
@@ -777,10 +777,10 @@ namespace RenleRix.Common.ControlLibrary
         /// <returns></returns>
         private bool IsSearchNode(TreeListNode node)
         {
-            IEnumerable<int> id = from List<TreeListNode> data in this.dicSearchNodeInfo.Values
-                                  where data.Contains(node)
-                                  select 1;
-            if (id.Count() > 0)
+            IEnumerable<int> hits = from List<TreeListNode> matches in this.dicSearchNodeInfo.Values
+                                    where matches.Contains(node)
+                                    select 1;
+            if (hits.Count() > 0)
             {
                 return true;
             }
@@ -964,10 +964,10 @@ namespace RenleRix.Common.ControlLibrary
             {
                 columnList = new List<TreeListColumn>();
 
-                IEnumerable<TreeListColumn> ids = from TreeListColumn col in _treeListEx.Columns
-                                                  where col.Visible
-                                                  select col;
-                columnList = ids.ToList();
+                IEnumerable<TreeListColumn> visibleColumns = from TreeListColumn col in _treeListEx.Columns
+                                                             where col.Visible
+                                                             select col;
+                columnList = visibleColumns.ToList();
             }
         }
 
@@ -979,17 +979,17 @@ namespace RenleRix.Common.ControlLibrary
             // Matches are grouped by the position of their root node. All hits under the n-th root
             // go into dicSearchNodeInfo[n], and ShowSearchRootNodes later relies on this same
             // index.
-            int flag = 0;
+            int rootIndex = 0;
             foreach (TreeListNode node in _treeListEx.Nodes)
             {
                 if (IsContain(node, searchPYStr))
                 {
-                    AddSearchNodeInfo(flag, node);
+                    AddSearchNodeInfo(rootIndex, node);
                 }
                 // Children are searched even when the root itself matches, so that descendants
                 // that also match are recorded under the same index.
-                SearchChildNodes(node, flag);
-                flag++;
+                SearchChildNodes(node, rootIndex);
+                rootIndex++;
             }
         }
 
@@ -1128,25 +1128,25 @@ namespace RenleRix.Common.ControlLibrary
             return false;
         }
 
-        private void AddSearchNodeInfo(int index, TreeListNode info)
+        private void AddSearchNodeInfo(int index, TreeListNode node)
         {
             // Keys are root positions from SearchNodes; each list keeps matches in depth-first
             // order.
             if (dicSearchNodeInfo.Keys.Contains(index))
             {
-                dicSearchNodeInfo[index].Add(info);
+                dicSearchNodeInfo[index].Add(node);
             }
             else
             {
-                List<TreeListNode> listInfo = new List<TreeListNode>();
-                if (info != null)
+                List<TreeListNode> matches = new List<TreeListNode>();
+                if (node != null)
                 {
-                    listInfo.Add(info);
-                    dicSearchNodeInfo.Add(index, listInfo);
+                    matches.Add(node);
+                    dicSearchNodeInfo.Add(index, matches);
                 }
                 else
                 {
-                    dicSearchNodeInfo.Add(index, listInfo);
+                    dicSearchNodeInfo.Add(index, matches);
                 }
             }
         }
@@ -1230,11 +1230,11 @@ namespace RenleRix.Common.ControlLibrary
         private bool CheckCurrNodes(TreeListNode node, int rootIndex)
         {
 
-            IEnumerable<TreeListNode> ids =
-                from TreeListNode data in dicSearchNodeInfo[rootIndex]
-                where data.Id == node.Id
-                select data;
-            if (ids.Count() > 0)
+            IEnumerable<TreeListNode> matches =
+                from TreeListNode match in dicSearchNodeInfo[rootIndex]
+                where match.Id == node.Id
+                select match;
+            if (matches.Count() > 0)
             {
                 return true;
             }
@@ -1248,11 +1248,11 @@ namespace RenleRix.Common.ControlLibrary
         {
             // The search only recurses further down when no match at this level has node as its
             // parent. One hit is enough to set isHave, and the flag is never reset.
-            IEnumerable<TreeListNode> ids =
-                from TreeListNode data in dicSearchNodeInfo[rootIndex]
-                where data.ParentNode != null && data.ParentNode.Id == node.Id
-                select data;
-            if (ids.Count() > 0)
+            IEnumerable<TreeListNode> childMatches =
+                from TreeListNode match in dicSearchNodeInfo[rootIndex]
+                where match.ParentNode != null && match.ParentNode.Id == node.Id
+                select match;
+            if (childMatches.Count() > 0)
             {
                 isHave = true;
             }
@@ -1449,10 +1449,10 @@ namespace RenleRix.Common.ControlLibrary
                 // column set that GetTreeListNodeText searches and that supplies the first column
                 // used for Text.
                 columnList.Clear();
-                IEnumerable<TreeListColumn> ids = from TreeListColumn col in _treeListEx.Columns
-                                                  where col.Visible
-                                                  select col;
-                columnList = ids.ToList();
+                IEnumerable<TreeListColumn> visibleColumns = from TreeListColumn col in _treeListEx.Columns
+                                                             where col.Visible
+                                                             select col;
+                columnList = visibleColumns.ToList();
             }
         }
 
