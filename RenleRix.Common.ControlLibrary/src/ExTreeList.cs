@@ -777,7 +777,7 @@ namespace RenleRix.Common.ControlLibrary
         /// <returns></returns>
         private bool IsSearchNode(TreeListNode node)
         {
-            IEnumerable<int> hits = from List<TreeListNode> matches in this.dicSearchNodeInfo.Values
+            IEnumerable<int> hits = from matches in this.dicSearchNodeInfo.Values
                                     where matches.Contains(node)
                                     select 1;
             if (hits.Count() > 0)
@@ -1231,7 +1231,7 @@ namespace RenleRix.Common.ControlLibrary
         {
 
             IEnumerable<TreeListNode> matches =
-                from TreeListNode match in dicSearchNodeInfo[rootIndex]
+                from match in dicSearchNodeInfo[rootIndex]
                 where match.Id == node.Id
                 select match;
             if (matches.Count() > 0)
@@ -1249,7 +1249,7 @@ namespace RenleRix.Common.ControlLibrary
             // The search only recurses further down when no match at this level has node as its
             // parent. One hit is enough to set isHave, and the flag is never reset.
             IEnumerable<TreeListNode> childMatches =
-                from TreeListNode match in dicSearchNodeInfo[rootIndex]
+                from match in dicSearchNodeInfo[rootIndex]
                 where match.ParentNode != null && match.ParentNode.Id == node.Id
                 select match;
             if (childMatches.Count() > 0)
