@@ -25,7 +25,7 @@ namespace RenleRix.Common.ControlLibrary
 {
     [Serializable]
     [ToolboxBitmap(typeof(PopupContainerEdit))]
-    public class ExTreeListComboBoxEdit : PopupContainerEdit, IControl,IDataProvider, IDisposable, IValidatorOperator,
+    public class ExTreeListComboBoxEdit : PopupContainerEdit, IControl, IDataProvider, IDisposable, IValidatorOperator,
                                           ICodeDom
     {
         #region Instance variables
@@ -86,7 +86,7 @@ namespace RenleRix.Common.ControlLibrary
             popupContainerControl.Width = this.Width;
 
             TextChanged += new EventHandler(ExTreeListComboBoxEdit_TextChanged);
-            (this.Properties as RepositoryItemButtonEdit).TextEditStyle = DevExpress.XtraEditors.Controls.TextEditStyles.Standard;
+            this.Properties.TextEditStyle = DevExpress.XtraEditors.Controls.TextEditStyles.Standard;
 
             this.Closed += new DevExpress.XtraEditors.Controls.ClosedEventHandler(ExTreeListComboBoxEdit_Closed);
             this.MouseUp += new MouseEventHandler(ExTreeListComboBoxEdit_MouseDown);
@@ -342,8 +342,6 @@ namespace RenleRix.Common.ControlLibrary
                 // the search box instead of the text box, and the popup is opened.
                 char[] ke = { '\b', '\r' };
 
-                Keys[] keys = new Keys[] { Keys.Left, Keys.Right, Keys.Down, Keys.Up, Keys.Enter, Keys.Back };
-
                 if (!ke.Contains(e.KeyChar))
                 {
                     e.Handled = true;
@@ -464,7 +462,6 @@ namespace RenleRix.Common.ControlLibrary
         {
             if (!string.IsNullOrEmpty(text))
             {
-                var vaules = text.Trim(',').Split(',');
                 SetVaules(text);
                 Refresh();
                 SetSelectText();
@@ -490,7 +487,7 @@ namespace RenleRix.Common.ControlLibrary
 
                 if (TreeListEx.Nodes.Count > 0 && IsCheckBoxes)
                 {
-                    string[] arrVaule = vaule.ToString().Split(',');
+                    string[] arrVaule = vaule.Split(',');
                     foreach (TreeListNode node in exTreeList.CheckNodes)
                     {
                         if (CheckIsDel(node, arrVaule))
@@ -548,7 +545,7 @@ namespace RenleRix.Common.ControlLibrary
         /// </summary>
         private bool CheckIsDel(TreeListNode node, string[] arrVaule)
         {
-            var selectedVaule = arrVaule.Cast<string>().Where(vaule => vaule == node.GetValue(0) as string);
+            var selectedVaule = arrVaule.Where(vaule => vaule == node.GetValue(0) as string);
             if (selectedVaule.Count() > 0)
             {
                 return false;
@@ -640,7 +637,7 @@ namespace RenleRix.Common.ControlLibrary
 
 
 
-        [System.ComponentModel.Browsable(false)]
+        [Browsable(false)]
         public TreeList TreeListEx
         {
             get
@@ -649,9 +646,9 @@ namespace RenleRix.Common.ControlLibrary
             }
         }
 
-        [System.ComponentModel.Browsable(true)]
-        [System.ComponentModel.Description("是否使用特殊选中状态")]
-        [System.ComponentModel.DisplayName("是否使用特殊选中状态")]
+        [Browsable(true)]
+        [Description("是否使用特殊选中状态")]
+        [DisplayName("是否使用特殊选中状态")]
         public virtual bool IsTakeSpecialCheckStatus
         {
             get
@@ -667,9 +664,9 @@ namespace RenleRix.Common.ControlLibrary
         /// <summary>
         /// 是否复选
         /// </summary>
-        [System.ComponentModel.Browsable(true)]
-        [System.ComponentModel.DisplayName("是否复选")]
-        [System.ComponentModel.Description("是否复选")]
+        [Browsable(true)]
+        [DisplayName("是否复选")]
+        [Description("是否复选")]
         public virtual bool IsCheckBoxes
         {
             get
@@ -685,9 +682,9 @@ namespace RenleRix.Common.ControlLibrary
         /// <summary>
         /// 是否拼音检索
         /// </summary>
-        [System.ComponentModel.Browsable(true)]
-        [System.ComponentModel.Description("是否拼音检索")]
-        [System.ComponentModel.DisplayName("是否检索")]
+        [Browsable(true)]
+        [Description("是否拼音检索")]
+        [DisplayName("是否检索")]
         public virtual bool IsPinyinSearch
         {
             get
@@ -699,9 +696,9 @@ namespace RenleRix.Common.ControlLibrary
                 exTreeList.IsPinyinSearch = value;
             }
         }
-        [System.ComponentModel.DisplayName("可选父节点")]
-        [System.ComponentModel.Browsable(true)]
-        [System.ComponentModel.Description("是否可以选择父节点")]
+        [DisplayName("可选父节点")]
+        [Browsable(true)]
+        [Description("是否可以选择父节点")]
         public virtual bool IsSelectedParentNode
         {
             get
@@ -716,9 +713,9 @@ namespace RenleRix.Common.ControlLibrary
         /// <summary>
         /// 最大可以选择的节点数
         /// </summary>
-        [System.ComponentModel.Browsable(true)]
-        [System.ComponentModel.Description("复选时最多可以选择多少个节点")]
-        [System.ComponentModel.DisplayName("最大选中节点")]
+        [Browsable(true)]
+        [Description("复选时最多可以选择多少个节点")]
+        [DisplayName("最大选中节点")]
         public virtual int MaxCheckedNum
         {
             get
@@ -855,7 +852,7 @@ namespace RenleRix.Common.ControlLibrary
         public ValidateResultCollection ValidateAll(bool IsShowErrIco)
         {
             ValidateAllOperator op = new ValidateAllOperator();
-            return op.ValidateAll(this, this, IsShowErrIco, ref  dxErrorProvider);
+            return op.ValidateAll(this, this, IsShowErrIco, ref dxErrorProvider);
         }
         /// <summary>
         /// 通过ID设置默认选中值,设置默认值的前提条件是IsSpecialSelected,false为选中状态，true为特殊选择状态
@@ -1031,7 +1028,7 @@ namespace RenleRix.Common.ControlLibrary
 
                         // The nodes are copied to a list first, because assigning DataSource below
                         // rebuilds the node collection.
-                        var nodes = exTreeList.TreeListEx.Nodes.Cast<TreeListNode>().Select(node => node).ToList();
+                        var nodes = exTreeList.TreeListEx.Nodes.Cast<TreeListNode>().ToList();
                         foreach (TreeListNode node in nodes)
                         {
                             var item = exTreeList.TreeListEx.GetDataRecordByNode(node);
@@ -1095,7 +1092,7 @@ namespace RenleRix.Common.ControlLibrary
                     {
                         List<object> vaules = new List<object>();
 
-                        var nodes = exTreeList.TreeListEx.Nodes.Cast<TreeListNode>().Select(node => node).ToList();
+                        var nodes = exTreeList.TreeListEx.Nodes.Cast<TreeListNode>().ToList();
                         foreach (TreeListNode node in nodes)
                         {
                             var item = exTreeList.TreeListEx.GetDataRecordByNode(node);
