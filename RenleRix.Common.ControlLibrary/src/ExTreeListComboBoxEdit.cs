@@ -60,8 +60,8 @@ namespace RenleRix.Common.ControlLibrary
 
         public bool IsUseCopySetting
         {
-            set { _ssUseCopySetting = value; }
-            get { return _ssUseCopySetting; }
+            set { _isUseCopySetting = value; }
+            get { return _isUseCopySetting; }
         }
         #endregion Instance variables
 
@@ -70,7 +70,7 @@ namespace RenleRix.Common.ControlLibrary
             : base()
         {
             focusFlag = false;
-            _ssUseCopySetting = false;
+            _isUseCopySetting = false;
             selectedIndex = 0;
             IsAY = false;
             IsAlreadySearch = false;
@@ -89,7 +89,7 @@ namespace RenleRix.Common.ControlLibrary
             this.Properties.TextEditStyle = DevExpress.XtraEditors.Controls.TextEditStyles.Standard;
 
             this.Closed += new DevExpress.XtraEditors.Controls.ClosedEventHandler(ExTreeListComboBoxEdit_Closed);
-            this.MouseUp += new MouseEventHandler(ExTreeListComboBoxEdit_MouseDown);
+            this.MouseUp += new MouseEventHandler(ExTreeListComboBoxEdit_MouseUp);
             this.KeyUp += new KeyEventHandler(ExTreeListComboBoxEdit_KeyUp);
             this.KeyPress += new KeyPressEventHandler(ExTreeListComboBoxEdit_KeyPress);
             this.GotFocus += new EventHandler(ExTreeListComboBoxEdit_GotFocus);
@@ -109,12 +109,12 @@ namespace RenleRix.Common.ControlLibrary
             this.Menu.Items[4].Visible = false;
             this.Menu.Items[2].Visible = false;
             this.Menu.Items[3].Visible = false;
-            this.Menu.Items.Insert(3, new DXMenuItem("粘贴", new EventHandler(ExTreeListComboBoxEdit_Click),
+            this.Menu.Items.Insert(3, new DXMenuItem("粘贴", new EventHandler(PasteMenuItem_Click),
                                                    this.Menu.Items[3].Image));
             this.Menu.Items.Insert(2, new DXMenuItem("复制", new EventHandler(ExTextEdit_Click),
                                                     this.Menu.Items[2].Image));
         }
-        private void ExTreeListComboBoxEdit_Click(object sender, EventArgs e)
+        private void PasteMenuItem_Click(object sender, EventArgs e)
         {
             // The flag makes the pasted text go straight into the tree search.
             IsAlreadySearch = true;
@@ -140,7 +140,7 @@ namespace RenleRix.Common.ControlLibrary
 
         private bool focusFlag;
 
-        private bool _ssUseCopySetting;
+        private bool _isUseCopySetting;
 
         private int selectedIndex;
 
@@ -155,7 +155,7 @@ namespace RenleRix.Common.ControlLibrary
         {
             if (e.KeyCode == Keys.Up)
             {
-                if (isKeyUp())
+                if (IsFirstVisibleRootFocused())
                 {
                     if (exTreeList.txtSecrch.Visible)
                     {
@@ -179,7 +179,7 @@ namespace RenleRix.Common.ControlLibrary
             DelText(this.Text);
         }
 
-        private bool isKeyUp()
+        private bool IsFirstVisibleRootFocused()
         {
             try
             {
@@ -340,9 +340,9 @@ namespace RenleRix.Common.ControlLibrary
 
                 // Backspace and Enter pass through to the editor. Every other character is sent to
                 // the search box instead of the text box, and the popup is opened.
-                char[] ke = { '\b', '\r' };
+                char[] passThroughChars = { '\b', '\r' };
 
-                if (!ke.Contains(e.KeyChar))
+                if (!passThroughChars.Contains(e.KeyChar))
                 {
                     e.Handled = true;
                     exTreeList.txtSecrch.Text = exTreeList.txtSecrch.Text + e.KeyChar.ToString();
@@ -359,27 +359,27 @@ namespace RenleRix.Common.ControlLibrary
             {
                 // Arrow keys move the selection between the comma-separated codes and wrap at both
                 // ends. For example, with "01,02,03", Right from index 2 selects index 0.
-                string[] arrStr = this.Text.Split(',');
+                string[] codes = this.Text.Split(',');
                 if (e.KeyCode == Keys.Right)
                 {
-                    if (arrStr.Length > selectedIndex + 1)
+                    if (codes.Length > selectedIndex + 1)
                     {
-                        SelectText(arrStr, selectedIndex + 1);
+                        SelectText(codes, selectedIndex + 1);
                     }
                     else
                     {
-                        SelectText(arrStr, 0);
+                        SelectText(codes, 0);
                     }
                 }
                 else if (e.KeyCode == Keys.Left)
                 {
-                    if ((selectedIndex - 1) >= 0 && arrStr.Length > (selectedIndex - 1))
+                    if ((selectedIndex - 1) >= 0 && codes.Length > (selectedIndex - 1))
                     {
-                        SelectText(arrStr, selectedIndex - 1);
+                        SelectText(codes, selectedIndex - 1);
                     }
                     else if ((selectedIndex - 1) < 0)
                     {
-                        SelectText(arrStr, arrStr.Length - 1);
+                        SelectText(codes, codes.Length - 1);
                     }
                 }
             }
@@ -402,30 +402,30 @@ namespace RenleRix.Common.ControlLibrary
         /// Each code's start offset is the sum of the earlier code lengths plus one for each comma.
         /// For "01,02,03", index 2 starts at 6.
         /// </summary>
-        private void SelectText(string[] arrStr, int index)
+        private void SelectText(string[] codes, int index)
         {
             int start = 0;
-            for (int i = 0; i < arrStr.Length; i++)
+            for (int i = 0; i < codes.Length; i++)
             {
                 if (index == i)
                 {
-                    this.Select(start, arrStr[i].Length);
+                    this.Select(start, codes[i].Length);
                     selectedIndex = i;
                     this.SelectionStart = start;
                     break;
                 }
-                else if (i != arrStr.Length - 1)
+                else if (i != codes.Length - 1)
                 {
-                    start += arrStr[i].Length + 1;
+                    start += codes[i].Length + 1;
                 }
                 else
                 {
-                    start += arrStr[i].Length;
+                    start += codes[i].Length;
                 }
             }
         }
 
-        private void ExTreeListComboBoxEdit_MouseDown(object sender, MouseEventArgs e)
+        private void ExTreeListComboBoxEdit_MouseUp(object sender, MouseEventArgs e)
         {
             if (e.Button == MouseButtons.Left)
             {
@@ -439,21 +439,21 @@ namespace RenleRix.Common.ControlLibrary
             int index = this.SelectionStart;
             if (!string.IsNullOrEmpty(this.Text))
             {
-                string[] arrStr = this.Text.Split(',');
-                int start = 0, totle = 0;
-                for (int i = 0; i < arrStr.Length; i++)
+                string[] codes = this.Text.Split(',');
+                int start = 0, end = 0;
+                for (int i = 0; i < codes.Length; i++)
                 {
-                    totle = start + arrStr[i].Length;
+                    end = start + codes[i].Length;
                     // The caret matches a code when it sits anywhere from the code's first
                     // character to just after its last one. A caret placed right on a comma
                     // therefore selects the code before it.
-                    if (start <= index && index <= totle)
+                    if (start <= index && index <= end)
                     {
-                        this.Select(start, arrStr[i].Length);
+                        this.Select(start, codes[i].Length);
                         selectedIndex = i;
                         break;
                     }
-                    start = totle + 1;
+                    start = end + 1;
                 }
             }
         }
@@ -920,8 +920,8 @@ namespace RenleRix.Common.ControlLibrary
             // This returns null unless the provider data is TreeDataProviderData with a table or
             // entity source. For a table source it also returns null when the node has no
             // DataRowView behind it.
-            TreeDataProviderData ftd = ProviderData as TreeDataProviderData;
-            if (ftd != null)
+            TreeDataProviderData treeData = ProviderData as TreeDataProviderData;
+            if (treeData != null)
             {
                 if (ProviderData.EnumDataType == DataSourceType.DataTableResource)
                 {
@@ -930,23 +930,23 @@ namespace RenleRix.Common.ControlLibrary
                     if (dataRecord != null)
                     {
                         ay = new AYCode();
-                        ay.Code = dataRecord[ftd.KeyFieldName] as string;
-                        if (ftd.ColumnNames.Length > 0)
+                        ay.Code = dataRecord[treeData.KeyFieldName] as string;
+                        if (treeData.ColumnNames.Length > 0)
                         {
-                            ay.Content = dataRecord[ftd.ColumnNames[0]] as string;
+                            ay.Content = dataRecord[treeData.ColumnNames[0]] as string;
                         }
-                        ay.ParentCode = dataRecord[ftd.ParentFieldName] as string;
+                        ay.ParentCode = dataRecord[treeData.ParentFieldName] as string;
                     }
                 }
                 else if (ProviderData.EnumDataType == DataSourceType.EntityResource)
                 {
                     ay = new AYCode();
-                    ay.Code = GetObjNodeValue(node, ftd.KeyFieldName) as string;
-                    if (ftd.ColumnNames.Length > 0)
+                    ay.Code = GetObjNodeValue(node, treeData.KeyFieldName) as string;
+                    if (treeData.ColumnNames.Length > 0)
                     {
-                        ay.Content = GetObjNodeValue(node, ftd.ColumnNames[0]) as string;
+                        ay.Content = GetObjNodeValue(node, treeData.ColumnNames[0]) as string;
                     }
-                    ay.ParentCode = GetObjNodeValue(node, ftd.ParentFieldName) as string;
+                    ay.ParentCode = GetObjNodeValue(node, treeData.ParentFieldName) as string;
                 }
             }
             return ay;
