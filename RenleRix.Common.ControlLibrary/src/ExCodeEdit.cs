@@ -47,7 +47,7 @@ namespace RenleRix.Common.ControlLibrary
             // Closes on double-click only when parent nodes may be chosen, or when something is
             // checked and the focused node is a leaf, so double-clicking a branch still expands
             // it.
-            if ((this.exTreeList.IsSelectedParentNode)||(this.exTreeList.CheckNodes.Count > 0 && this.exTreeList.TreeListEx.FocusedNode.HasChildren ==false))
+            if ((this.exTreeList.IsSelectedParentNode) || (this.exTreeList.CheckNodes.Count > 0 && this.exTreeList.TreeListEx.FocusedNode.HasChildren == false))
             {
                 base.ClosePopup();
             }
@@ -95,7 +95,7 @@ namespace RenleRix.Common.ControlLibrary
             {
                 if (exTreeList.CheckNodes.Count > 0)
                 {
-                    RenleRix.Common.ControlLibrary.Core.AYCode nowAYCode =GetAYCodeByNode(exTreeList.CheckNodes[0]);
+                    RenleRix.Common.ControlLibrary.Core.AYCode nowAYCode = GetAYCodeByNode(exTreeList.CheckNodes[0]);
                     // Reselecting the same code keeps any wording the user has already edited,
                     // instead of resetting it to the tree text.
                     if (nowAYCode.Code != _vauleCode.Code)

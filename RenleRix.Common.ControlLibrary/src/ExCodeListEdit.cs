@@ -57,7 +57,7 @@ namespace RenleRix.Common.ControlLibrary
 
         private void _ucCheakCodeList_CloseBasePopup()
         {
-            ((PopupBaseEdit)this).ClosePopup();
+            this.ClosePopup();
         }
 
         private void _ucCheakCodeList_DelAYCodeEvent(string code)
@@ -74,9 +74,9 @@ namespace RenleRix.Common.ControlLibrary
         {
             // A null node means no single node changed, so the list and the text are left as they
             // are.
-            if (checkNode!=null) 
+            if (checkNode != null)
             {
-                AYCode aycode=GetAYCodeByNode(checkNode);
+                AYCode aycode = GetAYCodeByNode(checkNode);
                 if (checkNode.Checked)
                 {
                     _ucCheakCodeList.AddAYCode(aycode);
@@ -128,11 +128,11 @@ namespace RenleRix.Common.ControlLibrary
                 {
                     foreach (string txt in token)
                     {
-                        List<AYCode> linq = _ucCheakCodeList.OldCodes.Cast<AYCode>().Where(ayCode => ayCode.Content == txt).ToList();
+                        List<AYCode> linq = _ucCheakCodeList.OldCodes.Where(ayCode => ayCode.Content == txt).ToList();
                         if (linq.Count > 0)
                         {
-                            List<AYCode> linqCheck = _ucCheakCodeList.CheckCodes.Cast<AYCode>().Where(ayCode => ayCode.Code == linq[0].Code).ToList();
-                            List<AYCode> linqEdit = _ucCheakCodeList.EditCodes.Cast<AYCode>().Where(ayCode => ayCode.Code == linq[0].Code).ToList();
+                            List<AYCode> linqCheck = _ucCheakCodeList.CheckCodes.Where(ayCode => ayCode.Code == linq[0].Code).ToList();
+                            List<AYCode> linqEdit = _ucCheakCodeList.EditCodes.Where(ayCode => ayCode.Code == linq[0].Code).ToList();
                             if (linqCheck.Count > 0 && linqEdit.Count == 0)
                             {
                                 linqStrs.Add(linqCheck[0].Content);
@@ -152,7 +152,7 @@ namespace RenleRix.Common.ControlLibrary
                 {
                     foreach (string txt in token)
                     {
-                        List<AYCode> linqOld = _ucCheakCodeList.OldCodes.Cast<AYCode>().Where(ayCode => ayCode.Content == txt).ToList();
+                        List<AYCode> linqOld = _ucCheakCodeList.OldCodes.Where(ayCode => ayCode.Content == txt).ToList();
                         if (linqOld.Count > 0)
                         {
                             linqStrs.Add(txt);
@@ -160,10 +160,10 @@ namespace RenleRix.Common.ControlLibrary
                         }
                         else
                         {
-                            List<AYCode> linqCheck = _ucCheakCodeList.CheckCodes.Cast<AYCode>().Where(ayCode => ayCode.Content == txt).ToList();
+                            List<AYCode> linqCheck = _ucCheakCodeList.CheckCodes.Where(ayCode => ayCode.Content == txt).ToList();
                             if (linqCheck.Count > 0)
                             {
-                                List<AYCode> linqOld1 = _ucCheakCodeList.OldCodes.Cast<AYCode>().Where(ayCode => ayCode.Code == linqCheck[0].Code).ToList();
+                                List<AYCode> linqOld1 = _ucCheakCodeList.OldCodes.Where(ayCode => ayCode.Code == linqCheck[0].Code).ToList();
                                 if (linqOld1.Count > 0)
                                 {
                                     linqStrs.Add(linqOld1[0].Content);
@@ -248,7 +248,7 @@ namespace RenleRix.Common.ControlLibrary
                 }
                 else
                 {
-                    exTreeList.Value=objs;
+                    exTreeList.Value = objs;
                     _vaulesID = objs;
                     isShowDefVaule = true;
                     this.Text = exTreeList.Text;
