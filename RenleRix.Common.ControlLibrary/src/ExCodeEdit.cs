@@ -172,26 +172,26 @@ namespace RenleRix.Common.ControlLibrary
             set
             {
        
-                object[] objs = value as object[];
+                object[] ids = value as object[];
                 // A non-empty string is taken as a comma-separated list of IDs, for example
                 // "01,02" becomes two entries.
-                if (objs == null && !string.IsNullOrEmpty(value as string))
+                if (ids == null && !string.IsNullOrEmpty(value as string))
                 {
-                    objs = value.ToString().Split(new char[] { ',' });
+                    ids = value.ToString().Split(new char[] { ',' });
                 }
            
                 // Null, a non-array object or an empty string clears every checked node and passes
                 // the raw value on to EditValue.
-                if(objs==null)
+                if(ids==null)
                 {
-                    _vaulesID = objs;
+                    _vaulesID = ids;
                     exTreeList.DelAllValues();
                     this.EditValue = value;
                 }
                 else
                 {
-                    exTreeList.Value = objs;
-                    _vaulesID = objs;
+                    exTreeList.Value = ids;
+                    _vaulesID = ids;
                     isShowDefVaule = true;
               
                     this.Text = exTreeList.Text;
@@ -241,11 +241,11 @@ namespace RenleRix.Common.ControlLibrary
         /// </summary>
         private object GetObjNodeValue(TreeListNode node, string name)
         {
-            object obj = TreeListEx.GetDataRecordByNode(node);
-            PropertyInfo pInfo = obj.GetType().GetProperty(name);
+            object record = TreeListEx.GetDataRecordByNode(node);
+            PropertyInfo pInfo = record.GetType().GetProperty(name);
             if (pInfo != null)
             {
-                return pInfo.GetValue(obj, null);
+                return pInfo.GetValue(record, null);
             }
             return "";
         }
@@ -255,8 +255,8 @@ namespace RenleRix.Common.ControlLibrary
         /// </summary>
         private object GetRowNodeValue(TreeListNode node, string name)
         {
-            object obj = TreeListEx.GetDataRecordByNode(node);
-            DataRowView dr = obj as DataRowView;
+            object record = TreeListEx.GetDataRecordByNode(node);
+            DataRowView dr = record as DataRowView;
             if (dr != null)
             {
                 return dr[name];

@@ -119,66 +119,66 @@ namespace RenleRix.Common.ControlLibrary
         {
             if (!string.IsNullOrEmpty(text))
             {
-                List<string> linqStrs = new List<string>();
+                List<string> parts = new List<string>();
 
                 // Leading and trailing commas are stripped first, so ",a,b," gives the tokens "a"
                 // and "b".
-                string[] token = text.Trim(',').Split(',');
+                string[] tokens = text.Trim(',').Split(',');
                 if (isGetNewText)
                 {
-                    foreach (string txt in token)
+                    foreach (string txt in tokens)
                     {
-                        List<AYCode> linq = _ucCheakCodeList.OldCodes.Where(ayCode => ayCode.Content == txt).ToList();
-                        if (linq.Count > 0)
+                        List<AYCode> oldMatches = _ucCheakCodeList.OldCodes.Where(ayCode => ayCode.Content == txt).ToList();
+                        if (oldMatches.Count > 0)
                         {
-                            List<AYCode> linqCheck = _ucCheakCodeList.CheckCodes.Where(ayCode => ayCode.Code == linq[0].Code).ToList();
-                            List<AYCode> linqEdit = _ucCheakCodeList.EditCodes.Where(ayCode => ayCode.Code == linq[0].Code).ToList();
-                            if (linqCheck.Count > 0 && linqEdit.Count == 0)
+                            List<AYCode> checkMatches = _ucCheakCodeList.CheckCodes.Where(ayCode => ayCode.Code == oldMatches[0].Code).ToList();
+                            List<AYCode> editMatches = _ucCheakCodeList.EditCodes.Where(ayCode => ayCode.Code == oldMatches[0].Code).ToList();
+                            if (checkMatches.Count > 0 && editMatches.Count == 0)
                             {
-                                linqStrs.Add(linqCheck[0].Content);
+                                parts.Add(checkMatches[0].Content);
                             }
                             else
                             {
-                                linqStrs.Add(txt);
+                                parts.Add(txt);
                             }
                         }
                         else
                         {
-                            linqStrs.Add(txt);
+                            parts.Add(txt);
                         }
                     }
                 }
                 else
                 {
-                    foreach (string txt in token)
+                    foreach (string txt in tokens)
                     {
-                        List<AYCode> linqOld = _ucCheakCodeList.OldCodes.Where(ayCode => ayCode.Content == txt).ToList();
-                        if (linqOld.Count > 0)
+                        List<AYCode> oldMatches = _ucCheakCodeList.OldCodes.Where(ayCode => ayCode.Content == txt).ToList();
+                        if (oldMatches.Count > 0)
                         {
-                            linqStrs.Add(txt);
+                            parts.Add(txt);
                             continue;
                         }
                         else
                         {
-                            List<AYCode> linqCheck = _ucCheakCodeList.CheckCodes.Where(ayCode => ayCode.Content == txt).ToList();
-                            if (linqCheck.Count > 0)
+                            List<AYCode> checkMatches = _ucCheakCodeList.CheckCodes.Where(ayCode => ayCode.Content == txt).ToList();
+                            if (checkMatches.Count > 0)
                             {
-                                List<AYCode> linqOld1 = _ucCheakCodeList.OldCodes.Where(ayCode => ayCode.Code == linqCheck[0].Code).ToList();
-                                if (linqOld1.Count > 0)
+                                List<AYCode> oldByCode = _ucCheakCodeList.OldCodes.Where(ayCode => ayCode.Code == checkMatches[0].Code).ToList();
+                                if (oldByCode.Count > 0)
                                 {
-                                    linqStrs.Add(linqOld1[0].Content);
+                                    parts.Add(oldByCode[0].Content);
                                     continue;
                                 }
                             }
                         }
-                        linqStrs.Add(txt);
+                        parts.Add(txt);
 
                     }
                 }
                 string allText = "";
-                foreach (string linq in linqStrs)
+                foreach (string part in parts)
                 {
-                    allText += ',' + linq;
+                    allText += ',' + part;
                 }
                 return allText.Trim(',');
             }
@@ -234,22 +234,22 @@ namespace RenleRix.Common.ControlLibrary
             }
             set
             {
-                object[] objs = value as object[];
-                if (objs == null && !string.IsNullOrEmpty(value as string))
+                object[] ids = value as object[];
+                if (ids == null && !string.IsNullOrEmpty(value as string))
                 {
-                    objs = value.ToString().Split(new char[] { ',' });
+                    ids = value.ToString().Split(new char[] { ',' });
                 }
 
-                if (objs == null)
+                if (ids == null)
                 {
-                    _vaulesID = objs;
+                    _vaulesID = ids;
                     exTreeList.DelAllValues();
                     this.EditValue = value;
                 }
                 else
                 {
-                    exTreeList.Value = objs;
-                    _vaulesID = objs;
+                    exTreeList.Value = ids;
+                    _vaulesID = ids;
                     isShowDefVaule = true;
                     this.Text = exTreeList.Text;
                 }
@@ -261,17 +261,17 @@ namespace RenleRix.Common.ControlLibrary
             _valueCodeList = list;
             if (_valueCodeList != null)
             {
-                object[] objs = new object[_valueCodeList.Count];
+                object[] ids = new object[_valueCodeList.Count];
                 int i = 0;
                 foreach (AYCode ayCode in _valueCodeList)
                 {
-                    objs[i] = ayCode.Code;
+                    ids[i] = ayCode.Code;
                     i++;
                 }
                 // The check list is emptied before the tree values are set, so check events raised
                 // by that step do not add duplicates.
                 this._ucCheakCodeList.CheckCodes.Clear();
-                base.Value = objs;
+                base.Value = ids;
                 this._ucCheakCodeList.CheckCodes = _valueCodeList;
                 this._ucCheakCodeList.EditCodes.Clear();
                 this._ucCheakCodeList.OldCodes.Clear();
@@ -280,8 +280,7 @@ namespace RenleRix.Common.ControlLibrary
                 // codes whose IDs are not found get no OldCodes entry.
                 foreach (TreeListNode node in exTreeList.CheckNodes)
                 {
-                    AYCode ayCode = GetAYCodeByNode(node);
-                    this._ucCheakCodeList.OldCodes.Add(ayCode);
+                    this._ucCheakCodeList.OldCodes.Add(GetAYCodeByNode(node));
                 }
                 this._ucCheakCodeList.DataBind();
 
