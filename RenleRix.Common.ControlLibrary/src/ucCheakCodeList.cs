@@ -35,28 +35,28 @@ namespace RenleRix.Common.ControlLibrary
 
             this.CheckCodes = new AYCodeList();
             this.AYCodeErrlist = new List<string>();
-            this.oldCodes = new AYCodeList ();
+            this.oldCodes = new AYCodeList();
             this.EditCodes = new AYCodeList();
 
             // The designer adds a default button. It is removed here so the row shows only OK,
             // Undo, Delete, Up and Down.
             this.repositoryItemButtonEdit1.Buttons.Clear();
-            DevExpress.XtraEditors.Controls.EditorButton edButton = new DevExpress.XtraEditors.Controls.EditorButton()
+            EditorButton edButton = new EditorButton()
             { Caption = "修改", Kind = ButtonPredefines.OK, ToolTip = "确定修改的内容" };
-            DevExpress.XtraEditors.Controls.EditorButton reButton = new DevExpress.XtraEditors.Controls.EditorButton()
+            EditorButton reButton = new EditorButton()
             { Caption = "恢复", Kind = ButtonPredefines.Redo, ToolTip = "恢复修改前的内容" };
-            DevExpress.XtraEditors.Controls.EditorButton delButton = new DevExpress.XtraEditors.Controls.EditorButton()
+            EditorButton delButton = new EditorButton()
             { Caption = "删除", Kind = ButtonPredefines.Delete, ToolTip = "删除此项" };
-            DevExpress.XtraEditors.Controls.EditorButton upButton = new DevExpress.XtraEditors.Controls.EditorButton()
-            { Caption = "↑", Kind = ButtonPredefines.Glyph, ToolTip = "向上移动顺序",Tag="Up" };
-            DevExpress.XtraEditors.Controls.EditorButton downButton = new DevExpress.XtraEditors.Controls.EditorButton()
+            EditorButton upButton = new EditorButton()
+            { Caption = "↑", Kind = ButtonPredefines.Glyph, ToolTip = "向上移动顺序", Tag = "Up" };
+            EditorButton downButton = new EditorButton()
             { Caption = "↓", Kind = ButtonPredefines.Glyph, ToolTip = "向下移动顺序", Tag = "Down" };
             this.repositoryItemButtonEdit1.Buttons.Add(edButton);
             this.repositoryItemButtonEdit1.Buttons.Add(reButton);
             this.repositoryItemButtonEdit1.Buttons.Add(delButton);
             this.repositoryItemButtonEdit1.Buttons.Add(upButton);
             this.repositoryItemButtonEdit1.Buttons.Add(downButton);
-            this.repositoryItemButtonEdit1.ButtonClick+=new ButtonPressedEventHandler(repositoryItemButtonEdit1_ButtonClick);
+            this.repositoryItemButtonEdit1.ButtonClick += new ButtonPressedEventHandler(repositoryItemButtonEdit1_ButtonClick);
             this.repositoryItemButtonEdit1.EditValueChanged += new EventHandler(repositoryItemButtonEdit1_EditValueChanged);
             this.treeCodeList.CustomDrawNodeCell += new CustomDrawNodeCellEventHandler(treeCodeList_CustomDrawNodeCell);
         }
@@ -144,7 +144,7 @@ namespace RenleRix.Common.ControlLibrary
         {
             // Codes are matched after trimming, so a code differing only by spaces is not added.
             // The stored original is a copy, so later edits to the row leave it unchanged.
-            IEnumerable<AYCode> codes = this.CheckCodes.Cast<AYCode>().Where(data => data .Code.Trim() == ayCode.Code.Trim());
+            IEnumerable<AYCode> codes = this.CheckCodes.Where(data => data.Code.Trim() == ayCode.Code.Trim());
 
             if (codes.Count() <= 0)
             {
@@ -160,9 +160,9 @@ namespace RenleRix.Common.ControlLibrary
         /// <param name="id">codeID</param>
         public void DelAYCode(string id)
         {
-            List<AYCode> codes = this.CheckCodes.Cast<AYCode>().Where(code => code.Code == id).ToList();
-            List<AYCode> oldcodes = this.oldCodes.Cast<AYCode>().Where(code => code.Code == id).ToList();
-            List<AYCode> editcodes = this.EditCodes.Cast<AYCode>().Where(code => code.Code == id).ToList();
+            List<AYCode> codes = this.CheckCodes.Where(code => code.Code == id).ToList();
+            List<AYCode> oldcodes = this.oldCodes.Where(code => code.Code == id).ToList();
+            List<AYCode> editcodes = this.EditCodes.Where(code => code.Code == id).ToList();
             // Only the first match is removed from each list. The remaining rows are checked again
             // so that errors tied to the removed row are cleared.
             if (codes.Count > 0)
@@ -195,7 +195,7 @@ namespace RenleRix.Common.ControlLibrary
         {
             // A row is pending when any EditCodes entry has the same Code, even if it is a
             // different object.
-            IEnumerable<AYCode> editCodes = this.EditCodes.Cast<AYCode>().Where(code => code.Code == ayCode.Code);
+            IEnumerable<AYCode> editCodes = this.EditCodes.Where(code => code.Code == ayCode.Code);
             if (editCodes.Count() > 0)
             {
                 return true;
@@ -222,7 +222,7 @@ LinearGradientMode.Horizontal);
             else
             {
                 brush = new LinearGradientBrush(e.Bounds,
-System.Drawing.Color.White, System.Drawing.Color.White,
+Color.White, Color.White,
 LinearGradientMode.Horizontal);
                 e.Graphics.FillRectangle(brush, e.Bounds);
             }
@@ -336,7 +336,7 @@ LinearGradientMode.Horizontal);
         /// <summary>
         /// 修改案由
         /// </summary>
-        private void repositoryItemButtonEdit1_ButtonClick(object sender, DevExpress.XtraEditors.Controls.ButtonPressedEventArgs e)
+        private void repositoryItemButtonEdit1_ButtonClick(object sender, ButtonPressedEventArgs e)
         {
             AYCode ayCode = treeCodeList.GetDataRecordByNode(this.treeCodeList.FocusedNode) as AYCode;
 
@@ -364,7 +364,7 @@ LinearGradientMode.Horizontal);
             {
                 if (ayCode != null)
                 {
-                    IEnumerable<string> oldcodes = this.oldCodes.Cast<AYCode>().Where(code => code.Code == ayCode.Code).Select (code=>code .Content );
+                    IEnumerable<string> oldcodes = this.oldCodes.Where(code => code.Code == ayCode.Code).Select(code => code.Content);
                     // Each matching original is checked as a copy with that text. The row takes
                     // the text back only when no current row already holds it.
                     foreach (string tmp in oldcodes)
@@ -402,22 +402,21 @@ LinearGradientMode.Horizontal);
         /// <Method name="CheckText" param="">相关表</Method>
         private bool CheckText(AYCode aycode, bool isHF)
         {
-            bool returnValue = true;
             // Contents are compared untrimmed here, while the error list stores trimmed text. "A"
             // and "A " count as different contents.
             // Undo checks a copy of the row, so the row itself, with the same code, is left out.
-            IEnumerable<AYCode> codes = this.CheckCodes.Cast<AYCode>().Where(code => code.Content == aycode.Content && (!isHF || code.Code != aycode.Code));
+            IEnumerable<AYCode> codes = this.CheckCodes.Where(code => code.Content == aycode.Content && (!isHF || code.Code != aycode.Code));
             // An edited row already sits in CheckCodes, so a single match is itself and
             // duplication needs more than one. For undo any one match is a clash.
             if ((!isHF && codes.Count() > 1) || (isHF && codes.Count() > 0))
             {
                 if (isHF)
                 {
-                    this.lblErr.Text = "提示:恢复内容[" + aycode.Content .Trim() + "]已存在";
+                    this.lblErr.Text = "提示:恢复内容[" + aycode.Content.Trim() + "]已存在";
                 }
                 else
                 {
-                    this.lblErr.Text = "提示:内容[" + aycode.Content .Trim() + "]已存在";
+                    this.lblErr.Text = "提示:内容[" + aycode.Content.Trim() + "]已存在";
                 }
                 // AYCodeErrlist holds each duplicate content once. The OK button confirms only
                 // while it is empty.
@@ -443,7 +442,7 @@ LinearGradientMode.Horizontal);
                 {
                     this.lblErr.Text = "";
                 }
-                return returnValue;
+                return true;
             }
         }
 
@@ -454,7 +453,7 @@ LinearGradientMode.Horizontal);
         /// <Method name="RemoveEditCode" param="">相关表</Method>
         private void RemoveEditCode(AYCode ayCode)
         {
-            List<AYCode> editCodes = this.EditCodes.Cast<AYCode>().Where(code => code.Code == ayCode.Code).ToList();
+            List<AYCode> editCodes = this.EditCodes.Where(code => code.Code == ayCode.Code).ToList();
             if (editCodes.Count > 0)
             {
                 this.EditCodes.Remove(editCodes[0]);
@@ -478,10 +477,10 @@ LinearGradientMode.Horizontal);
                 // A row still pending shows its original content when one exists, so unconfirmed
                 // edits never reach the joined text. New rows with no original fall through to
                 // their current content.
-                aylist = this.EditCodes.Cast<AYCode>().Where(code => code.Code == ayCode.Code).ToList();
+                aylist = this.EditCodes.Where(code => code.Code == ayCode.Code).ToList();
                 if (aylist.Count > 0)
                 {
-                    oldaylist = this.OldCodes.Cast<AYCode>().Where(code => code.Code == ayCode.Code).ToList();
+                    oldaylist = this.OldCodes.Where(code => code.Code == ayCode.Code).ToList();
                     if (oldaylist.Count > 0)
                     {
                         retuenStr = retuenStr + "," + oldaylist[0].Content;
@@ -511,10 +510,10 @@ LinearGradientMode.Horizontal);
             {
                 // This mirrors GetNewText. Pending rows are returned as their stored original
                 // object rather than as the edited record.
-                aylist = this.EditCodes.Cast<AYCode>().Where(code => code.Code == ayCode.Code).ToList();
+                aylist = this.EditCodes.Where(code => code.Code == ayCode.Code).ToList();
                 if (aylist.Count > 0)
                 {
-                    oldaylist = this.OldCodes.Cast<AYCode>().Where(code => code.Code == ayCode.Code).ToList();
+                    oldaylist = this.OldCodes.Where(code => code.Code == ayCode.Code).ToList();
                     if (oldaylist.Count > 0)
                     {
                         retrunList.Add(oldaylist[0]);
