@@ -364,18 +364,18 @@ LinearGradientMode.Horizontal);
             {
                 if (ayCode != null)
                 {
-                    IEnumerable<string> oldcodes = this.oldCodes.Where(code => code.Code == ayCode.Code).Select(code => code.Content);
+                    IEnumerable<string> oldContents = this.oldCodes.Where(code => code.Code == ayCode.Code).Select(code => code.Content);
                     // Each matching original is checked as a copy with that text. The row takes
                     // the text back only when no current row already holds it.
-                    foreach (string tmp in oldcodes)
+                    foreach (string oldContent in oldContents)
                     {
-                        AYCode newCode = ayCode.CopyData(tmp);
+                        AYCode newCode = ayCode.CopyData(oldContent);
                         if (this.CheckText(newCode, true))
                         {
                             // The cell value is written before rebinding so the grid shows the
                             // restored text. The pending mark is then dropped so the highlight
                             // goes.
-                            this.treeCodeList.FocusedNode.SetValue(0, tmp);
+                            this.treeCodeList.FocusedNode.SetValue(0, oldContent);
                             this.DataBind();
                             this.RemoveEditCode(ayCode);
                             // The rows are checked again, so an error of the abandoned text goes.
@@ -400,17 +400,17 @@ LinearGradientMode.Horizontal);
         /// <param name="aycode">aycode</param>
         /// <returns>True / False</returns>
         /// <Method name="CheckText" param="">相关表</Method>
-        private bool CheckText(AYCode aycode, bool isHF)
+        private bool CheckText(AYCode aycode, bool isRestore)
         {
             // Contents are compared untrimmed here, while the error list stores trimmed text. "A"
             // and "A " count as different contents.
             // Undo checks a copy of the row, so the row itself, with the same code, is left out.
-            IEnumerable<AYCode> codes = this.CheckCodes.Where(code => code.Content == aycode.Content && (!isHF || code.Code != aycode.Code));
+            IEnumerable<AYCode> codes = this.CheckCodes.Where(code => code.Content == aycode.Content && (!isRestore || code.Code != aycode.Code));
             // An edited row already sits in CheckCodes, so a single match is itself and
             // duplication needs more than one. For undo any one match is a clash.
-            if ((!isHF && codes.Count() > 1) || (isHF && codes.Count() > 0))
+            if ((!isRestore && codes.Count() > 1) || (isRestore && codes.Count() > 0))
             {
-                if (isHF)
+                if (isRestore)
                 {
                     this.lblErr.Text = "提示:恢复内容[" + aycode.Content.Trim() + "]已存在";
                 }
@@ -467,9 +467,9 @@ LinearGradientMode.Horizontal);
         /// <Method name="GetNewText" param="">相关表</Method>
         public string GetNewText()
         {
-            string retuenStr = "";
+            string result = "";
 
-            List<AYCode> aylist,oldaylist;
+            List<AYCode> editMatches, oldMatches;
 
 
             foreach (AYCode ayCode in CheckCodes)
@@ -477,22 +477,22 @@ LinearGradientMode.Horizontal);
                 // A row still pending shows its original content when one exists, so unconfirmed
                 // edits never reach the joined text. New rows with no original fall through to
                 // their current content.
-                aylist = this.EditCodes.Where(code => code.Code == ayCode.Code).ToList();
-                if (aylist.Count > 0)
+                editMatches = this.EditCodes.Where(code => code.Code == ayCode.Code).ToList();
+                if (editMatches.Count > 0)
                 {
-                    oldaylist = this.OldCodes.Where(code => code.Code == ayCode.Code).ToList();
-                    if (oldaylist.Count > 0)
+                    oldMatches = this.OldCodes.Where(code => code.Code == ayCode.Code).ToList();
+                    if (oldMatches.Count > 0)
                     {
-                        retuenStr = retuenStr + "," + oldaylist[0].Content;
+                        result = result + "," + oldMatches[0].Content;
                         continue;
                     }
                 }
-                retuenStr = retuenStr + "," + ayCode.Content;
+                result = result + "," + ayCode.Content;
 
             }
             // Every entry is written with a leading comma, and the outer commas are trimmed here.
             // Example: "a" and "b" build ",a,b" and return "a,b". An empty list returns "".
-            return retuenStr.Trim(new char[] { ','});
+            return result.Trim(new char[] { ','});
 
         }
 
@@ -503,27 +503,27 @@ LinearGradientMode.Horizontal);
         /// <returns></returns>
         public AYCodeList GetNewAYCodes()
         {
-            AYCodeList retrunList = new AYCodeList();
-            List<AYCode> aylist, oldaylist;
+            AYCodeList result = new AYCodeList();
+            List<AYCode> editMatches, oldMatches;
 
             foreach (AYCode ayCode in CheckCodes)
             {
                 // This mirrors GetNewText. Pending rows are returned as their stored original
                 // object rather than as the edited record.
-                aylist = this.EditCodes.Where(code => code.Code == ayCode.Code).ToList();
-                if (aylist.Count > 0)
+                editMatches = this.EditCodes.Where(code => code.Code == ayCode.Code).ToList();
+                if (editMatches.Count > 0)
                 {
-                    oldaylist = this.OldCodes.Where(code => code.Code == ayCode.Code).ToList();
-                    if (oldaylist.Count > 0)
+                    oldMatches = this.OldCodes.Where(code => code.Code == ayCode.Code).ToList();
+                    if (oldMatches.Count > 0)
                     {
-                        retrunList.Add(oldaylist[0]);
+                        result.Add(oldMatches[0]);
                         continue;
                     }
                 }
-                retrunList.Add(ayCode);
+                result.Add(ayCode);
 
             }
-            return retrunList;
+            return result;
         }
 
         /// <summary>
