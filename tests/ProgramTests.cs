@@ -26,7 +26,7 @@ using Program = RenleRix.LawyerReadDigitalDossier.Client.Program;
 namespace RenleRix.Tests
 {
     /// <summary>
-    /// The program (004): jobs 1-13 of PLAN.md. The packages are made here, unexpired and expired.
+    /// The program. The packages are made here, unexpired and expired.
     /// </summary>
     [Collection("WinForms")]
     public class ProgramTests : IDisposable
@@ -35,7 +35,7 @@ namespace RenleRix.Tests
 
         public ProgramTests()
         {
-            _work = Path.Combine(Path.GetTempPath(), "h5-" + Guid.NewGuid().ToString("N"));
+            _work = Path.Combine(Path.GetTempPath(), "dossier-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(_work);
             ClearStore();
         }
@@ -185,7 +185,6 @@ namespace RenleRix.Tests
             return tree.Nodes.Select(n => Convert.ToString(fieldName == null ? n.GetValue(0) : n.GetValue(fieldName))).ToArray();
         }
 
-        // 1
         [Fact]
         public void StartOpensTheBorderlessLoginWindowAndCleansUpInTheBackground()
         {
@@ -224,7 +223,6 @@ namespace RenleRix.Tests
             WaitUntil(() => !File.Exists(expired));
         }
 
-        // 2
         [Fact]
         public void CaseListShowsTheLoginsCasesAndClosingItEndsTheProgram()
         {
@@ -263,7 +261,6 @@ namespace RenleRix.Tests
             FrmUnzipFileWorkLst.GetInstance().Dispose();
         }
 
-        // 6, 7
         [Fact]
         public void ChosenCasesAreUnpackedInTheBackgroundAndABrokenOneShowsItsError()
         {
@@ -297,7 +294,6 @@ namespace RenleRix.Tests
             }
         }
 
-        // 3
         [Fact]
         public void ImportStoresUnexpiredPackagesByGuidAndAsksBeforeOverwriting()
         {
@@ -356,7 +352,6 @@ namespace RenleRix.Tests
             Assert.Equal("not a zip, 20 bytes.", File.ReadAllText(damaged));
         }
 
-        // 5
         [Fact]
         public void ClearUnvalidDossierRemovesExpiredPackagesAndOrphanFolders()
         {
@@ -372,7 +367,6 @@ namespace RenleRix.Tests
             Assert.Equal(new[] { "CC33" }, Directory.GetDirectories(DataSource.DossierFilePath).Select(Path.GetFileName).ToArray());
         }
 
-        // 8
         [Fact]
         public void UiThreadExceptionAsksWhetherToExit()
         {
@@ -382,7 +376,6 @@ namespace RenleRix.Tests
             Assert.StartsWith("系统出现无法处理的线程异常，是否退出？" + Environment.NewLine + "界面异常", box.Result);
         }
 
-        // 9
         [Fact]
         public void ZipFolderAndUnzipBackWithPassword()
         {
@@ -477,7 +470,6 @@ namespace RenleRix.Tests
             Assert.False(File.Exists(Path.Combine(_work, "evil.txt")));
         }
 
-        // 10
         [Fact]
         public void WatermarkStampsEveryPageAndKeepsThePageCount()
         {
@@ -532,7 +524,6 @@ namespace RenleRix.Tests
             }
         }
 
-        // 11
         [Fact]
         public void SplashShowsOnceAndCloses()
         {
@@ -546,7 +537,6 @@ namespace RenleRix.Tests
             StaticHelper.CloseSplashForm();
         }
 
-        // 12
         [Fact]
         public void PipelineRunsTwoStagesWithinTheirLimits()
         {
@@ -640,13 +630,13 @@ namespace RenleRix.Tests
             worker.AddWork(9);
         }
 
-        // 2: the login's first rule
+        // the login's first rule
         [Fact]
         public void AdobeReaderIsDetectedFromTheInstallerProductKey()
         {
             const string products = @"SOFTWARE\Classes\Installer\Products";
             const string code = products + @"\68AB67CA250200007706000000000040";
-            const string other = products + @"\H5TESTREADER";
+            const string other = products + @"\TESTREADER";
             try
             {
                 Assert.False(EnvironmentDetection.DetectionAdobeInstall());
@@ -667,7 +657,6 @@ namespace RenleRix.Tests
             }
         }
 
-        // 13
         [Fact]
         public void TreeListNodeLoopExtendFindsLastDescendantAndPreviousNode()
         {
