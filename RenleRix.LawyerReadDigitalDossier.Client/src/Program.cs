@@ -12,7 +12,6 @@ namespace RenleRix.LawyerReadDigitalDossier.Client
     /// </summary>
     static class Program
     {
-        static Action aa;
         /// <summary>
         /// 应用程序的主入口点。
         /// </summary>
@@ -33,13 +32,13 @@ namespace RenleRix.LawyerReadDigitalDossier.Client
             new Action(() => {
                 // Runs on a thread-pool thread while the login window opens; its result and any
                 // exception are never collected, because EndInvoke is not called.
-                CommonLib.DataSource.ClearUnvalidDossier();
+                DataSource.ClearUnvalidDossier();
             }).BeginInvoke(null,null);
             Application.Run(new FrmWebBrowerLogin());
 
 
         }
-        private static void Application_ThreadException(object sender, System.Threading.ThreadExceptionEventArgs e)//捕获线程异常
+        private static void Application_ThreadException(object sender, ThreadExceptionEventArgs e)//捕获线程异常
         {
             // Yes exits the application; No keeps it running after the unhandled exception.
             if (ModuleBaseUserControl.ShowQuestion("系统出现无法处理的线程异常，是否退出？" + Environment.NewLine + e.Exception.Message + Environment.NewLine + e.Exception.StackTrace, "错误") == DialogResult.Yes)
