@@ -25,7 +25,7 @@ namespace RenleRix.LawyerReadDigitalDossier.Client {
             var htmlDoc = webBrowser1.Document;
             var login = htmlDoc.GetElementById("btnLogin");
             if (login != null)
-                login.Click += btn_Click;
+                login.Click += btnLogin_Click;
 
             var btnExit = htmlDoc.GetElementById("btnExit");
             if (btnExit != null)
@@ -138,15 +138,15 @@ namespace RenleRix.LawyerReadDigitalDossier.Client {
         /// Login is refused until a PDF reader is detected, and user name and password must each be
         /// non-blank; the user name is trimmed but the password is passed as typed.
         /// </summary>
-        private void btn_Click(object sender, HtmlElementEventArgs e) {
+        private void btnLogin_Click(object sender, HtmlElementEventArgs e) {
             if (!EnvironmentDetection.DetectionAdobeInstall()) {
                 ModuleBaseUserControl.ShowError("缺少必要的Adobe软件，请安装后重试。");
             } else {
                 var htmlDoc = webBrowser1.Document;
-                dynamic dynamicUname = htmlDoc.GetElementById("userName_Login").DomElement;
-                dynamic pwdDynamic = htmlDoc.GetElementById("password_Login").DomElement;
-                string uname = dynamicUname.value,
-                        upwd = pwdDynamic.value;
+                dynamic userNameInput = htmlDoc.GetElementById("userName_Login").DomElement;
+                dynamic passwordInput = htmlDoc.GetElementById("password_Login").DomElement;
+                string uname = userNameInput.value,
+                        upwd = passwordInput.value;
 
                 if (string.IsNullOrWhiteSpace(uname)) {
                     ModuleBaseUserControl.ShowError("用户名不能为空。");
