@@ -8,7 +8,7 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.CommonLib
         /// </summary>
         public static bool DetectionAdobeInstall()
         {
-            var bl = false;
+            var installed = false;
 
             // First tries a fixed product code key under Classes\Installer\Products, which needs
             // both ProductName and Version values to count.
@@ -28,12 +28,12 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.CommonLib
                     {
                         if (key != null)
                         {
-                            var subKeyNames = key.GetValueNames();
+                            var valueNames = key.GetValueNames();
 
-                            if (System.Array.IndexOf(subKeyNames, "ProductName") >= 0 &&
-                                System.Array.IndexOf(subKeyNames, "Version") >= 0)
+                            if (System.Array.IndexOf(valueNames, "ProductName") >= 0 &&
+                                System.Array.IndexOf(valueNames, "Version") >= 0)
                             {
-                                bl = true;
+                                installed = true;
                                 break;
                             }
                         }
@@ -43,7 +43,7 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.CommonLib
             }
             // As a fallback, scans every installed product for a ProductName containing "Adobe
             // Reader" and a Version value.
-            if (!bl)
+            if (!installed)
             {
                 try
                 {
@@ -62,9 +62,9 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.CommonLib
                                 {
                                     if (codeKey == null) continue;
 
-                                    var subKeyNames = codeKey.GetValueNames();
+                                    var valueNames = codeKey.GetValueNames();
 
-                                    if (System.Array.IndexOf(subKeyNames, "ProductName") < 0)
+                                    if (System.Array.IndexOf(valueNames, "ProductName") < 0)
                                         continue;
 
                                     var productName = (string)codeKey.GetValue("ProductName", "") ?? string.Empty;
@@ -73,10 +73,10 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.CommonLib
                                     if (productName.IndexOf("Adobe Reader") < 0)
                                         continue;
 
-                                    if (System.Array.IndexOf(subKeyNames, "Version") < 0)
+                                    if (System.Array.IndexOf(valueNames, "Version") < 0)
                                         continue;
 
-                                    bl = true;
+                                    installed = true;
                                     break;
                                 }
                             }
@@ -85,7 +85,7 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.CommonLib
                 }
                 catch { }
             }
-            return bl;
+            return installed;
         }
     }
 }
