@@ -32,7 +32,7 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.CommonLib
             if (!File.Exists(zipFilePath))
             {
                 zipFileStream = File.Open(zipFilePath, FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite);
-                zipFile = ZipFile.Create((Stream)zipFileStream);
+                zipFile = ZipFile.Create(zipFileStream);
             }
             else
             {
@@ -49,7 +49,7 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.CommonLib
                     zipFileStream.Dispose();
                     File.Delete(zipFilePath);
                     zipFileStream = File.Open(zipFilePath, FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite);
-                    zipFile = ZipFile.Create((Stream)zipFileStream);
+                    zipFile = ZipFile.Create(zipFileStream);
                 }
             }
 
@@ -90,14 +90,14 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.CommonLib
                 strError = string.Empty;
                 // Disposing this wrapper disposes the caller's stream too, so the stream cannot be
                 // reused after the call.
-                using (var ms = new StreamStaticDataSource(stream))
+                using (var source = new StreamStaticDataSource(stream))
                 {
                     try
                     {
                         zipFile.BeginUpdate();
                         // With an empty innerPath the entry name is just the file name, for
                         // example "a.pdf"; with innerPath "docs" it becomes "docs\a.pdf".
-                        zipFile.Add(ms, Path.Combine(innerPath, fileNameWithExtend));
+                        zipFile.Add(source, Path.Combine(innerPath, fileNameWithExtend));
                         zipFile.CommitUpdate();
                     }
                     catch
@@ -116,11 +116,11 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.CommonLib
             }
         }
 
-        public bool ZipAddFile(byte[] bs, out string strError, string fileNameWithExtend = "", string innerPath = "")
+        public bool ZipAddFile(byte[] bytes, out string strError, string fileNameWithExtend = "", string innerPath = "")
         {
-            using (MemoryStream fileStreamIn = new MemoryStream(bs))
+            using (MemoryStream stream = new MemoryStream(bytes))
             {
-                return ZipAddFile(fileStreamIn, out strError, fileNameWithExtend, innerPath);
+                return ZipAddFile(stream, out strError, fileNameWithExtend, innerPath);
             }
         }
 
@@ -208,9 +208,9 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.CommonLib
                 // Cutting dirRootPath from the front of the full subfolder path leaves the relative
                 // part, for example "C:\d" and "C:\d\sub" give "\sub", which is trimmed of its
                 // backslash above.
-                string x = directory.Substring(dirRootPath.Length);
+                string subfolderPath = directory.Substring(dirRootPath.Length);
                 // A failure or cancel inside a subfolder stops the whole walk.
-                if (!zipDir(dirRootPath, out strError, proCallBack, args, x, innerPath))
+                if (!zipDir(dirRootPath, out strError, proCallBack, args, subfolderPath, innerPath))
                     return false;
             }
 
@@ -311,11 +311,11 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.CommonLib
         {
             // Reads the whole current entry into memory, sized from the stream's reported length;
             // Read may return fewer bytes than asked, so it is called until the entry is read.
-            byte[] bs = new byte[inputStream.Length];
+            byte[] buffer = new byte[inputStream.Length];
             int read = 0, size;
-            while (read < bs.Length && (size = inputStream.Read(bs, read, bs.Length - read)) > 0)
+            while (read < buffer.Length && (size = inputStream.Read(buffer, read, buffer.Length - read)) > 0)
                 read += size;
-            output.Write(bs, 0, read);
+            output.Write(buffer, 0, read);
         }
 
         /// <summary>
