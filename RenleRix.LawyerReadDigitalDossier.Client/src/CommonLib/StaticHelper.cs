@@ -47,8 +47,8 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.CommonLib
             try
             {
                 File.WriteAllBytes(path, inputfiledata);
-                if (System.IO.File.Exists(pathNew))
-                    System.IO.File.Delete(pathNew);
+                if (File.Exists(pathNew))
+                    File.Delete(pathNew);
                 pdfReader = new PdfReader(path);
                 using (FileStream fs = new FileStream(pathNew, FileMode.OpenOrCreate, FileAccess.ReadWrite))
                 {//直接生成新文件
@@ -108,10 +108,10 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.CommonLib
                     pdfReader.Close();
                 // Both temporary files are removed on success and on failure, so only the returned
                 // bytes survive.
-                if (System.IO.File.Exists(path))
-                    System.IO.File.Delete(path);
-                if (System.IO.File.Exists(pathNew))
-                    System.IO.File.Delete(pathNew);
+                if (File.Exists(path))
+                    File.Delete(path);
+                if (File.Exists(pathNew))
+                    File.Delete(pathNew);
             }
         }
        
@@ -176,10 +176,10 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.CommonLib
             }
             // Replaces the input with the stamped copy only after reader and stamper are closed
             // and their file handles released.
-            if (System.IO.File.Exists(inputfilepath))
-                System.IO.File.Delete(inputfilepath);
-            if (System.IO.File.Exists(outfile))
-                System.IO.File.Move(outfile, inputfilepath);
+            if (File.Exists(inputfilepath))
+                File.Delete(inputfilepath);
+            if (File.Exists(outfile))
+                File.Move(outfile, inputfilepath);
             return true;
 
         }
