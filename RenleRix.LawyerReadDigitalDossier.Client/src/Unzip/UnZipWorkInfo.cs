@@ -60,11 +60,11 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.Unzip
                 // With no files the division would give NaN or infinity, so zero is returned
                 // instead. The result truncates, so Position 2 of FileCount 3 gives 66. Position
                 // is not clamped, so the result can exceed 100.
-                if ((float)FileCount == 0) return 0;
-                float f = (float)FileCount;
-                float c = Position;
-                float q = (c / f) * 100;
-                return (int)q;
+                if (FileCount == 0) return 0;
+                float fileCount = FileCount;
+                float position = Position;
+                float percent = (position / fileCount) * 100;
+                return (int)percent;
             }
             // Assigned values are discarded; the value always comes from Position and FileCount.
             set
