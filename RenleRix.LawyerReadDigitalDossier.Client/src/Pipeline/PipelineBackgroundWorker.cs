@@ -356,21 +356,21 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.Pipeline {
 
                 // Only the concrete args type carries the failure flag, so other implementations
                 // cannot be restarted.
-                var act = args as PipelineExceptionDelegateArgs<T>;
-                if(act == null)
+                var exceptionArgs = args as PipelineExceptionDelegateArgs<T>;
+                if(exceptionArgs == null)
                     throw new ArgumentException("错误的类型。", "args");
 
-                if(!act.HasException)
+                if(!exceptionArgs.HasException)
                     throw new ArgumentException("没有错误的任务，无法执行重启，请检查调用逻辑。", "args");
 
                 // The flag is cleared before requeuing so the restarted task is not treated as
                 // still failed. The collected errors are kept.
-                act.OperateException();
+                exceptionArgs.OperateException();
                 // A restart begins again at the first stage. With no stages at all, the task is
                 // reported as completed at once.
-                var works = this.PopelineWorkLinkedList.PopelineWorkLinkedListItemCollection.FirstOrDefault();
-                if(works != null) {
-                    works.AddWork(args);
+                var first = this.PopelineWorkLinkedList.PopelineWorkLinkedListItemCollection.FirstOrDefault();
+                if(first != null) {
+                    first.AddWork(args);
                 }
                 else {
                     this.NotificationSuccess(null, args);

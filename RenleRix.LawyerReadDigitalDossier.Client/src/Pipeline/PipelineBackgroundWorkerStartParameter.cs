@@ -22,10 +22,10 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.Pipeline
                 int count = _limit - _workList.Count >= _waitQueue.Length ? _waitQueue.Length : _limit - _workList.Count;
                 for (int i = 0; i < count; i++)
                 {
-                    var tempParameter = _waitQueue.Pull();
+                    var parameter = _waitQueue.Pull();
                     _workStartDelegate.BeginInvoke(PopelineWorkLinkedList.PipelineBackgroundWorker,
-                        tempParameter, OneWorkCallback, tempParameter);
-                    _workList.Add(tempParameter);
+                        parameter, OneWorkCallback, parameter);
+                    _workList.Add(parameter);
                 }
             }
         }

@@ -44,10 +44,10 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.Pipeline
                 {
                     // Each parameter is recorded in the work list inside the same lock as its
                     // pull, so later counts see it as running.
-                    var tempParameter = _waitQueue.Pull();
+                    var parameter = _waitQueue.Pull();
                     _workStartDelegate.BeginInvoke(PopelineWorkLinkedList.PipelineBackgroundWorker,
-                        tempParameter, OneWorkCallback, tempParameter);
-                    _workList.Add(tempParameter);
+                        parameter, OneWorkCallback, parameter);
+                    _workList.Add(parameter);
                 }
             }
         }
