@@ -21,12 +21,10 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.Pipeline
         {
             get
             {
-                var isDispose = false;
                 lock (SyncRoot)
                 {
-                    isDispose = this._isDisposed;
+                    return this._isDisposed;
                 }
-                return isDispose;
             }
         }
 
@@ -49,14 +47,12 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.Pipeline
             // complete.
             get
             {
-                bool bl;
                 lock (SyncRoot)
                 {
                     if (this._isDisposed)
                         return true;
-                    bl = PopelineWorkLinkedListItemCollection.All(item => item.IsComplete);
+                    return PopelineWorkLinkedListItemCollection.All(item => item.IsComplete);
                 }
-                return bl;
             }
         }
 
@@ -187,11 +183,9 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.Pipeline
             {
                 this.AbstractPipelineBackgroundWorkerStartParameter = new PipelineBackgroundWorkerStartWaitParameter<T, TParameter>(this, pipelines.First().Key == 0 ? start.Key : pipelines.First().Key, start.Value);
             }
-            PipelineWorkLinkedListItem<T, TParameter> i;
             foreach (var pipeline in pipelines)
             {
-                i = new PipelineWorkLinkedListItem<T, TParameter>(this, pipeline.Key, pipeline.Value);
-                this.PopelineWorkLinkedListItemCollection.Add(i);
+                this.PopelineWorkLinkedListItemCollection.Add(new PipelineWorkLinkedListItem<T, TParameter>(this, pipeline.Key, pipeline.Value));
             }
             // The start parameter is initialized before the steps, and the steps in list order.
             if (this.AbstractPipelineBackgroundWorkerStartParameter != null)
