@@ -159,7 +159,7 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.Pipeline {
                     if(value < 1)
                         throw new ArgumentOutOfRangeException("value", "开始线程控制不能小于1。（默认为1）");
 
-                    if(!(this._startInitWork.Key == value))
+                    if(this._startInitWork.Key != value)
                         this._startInitWork.Key = value;
                 }
             }
@@ -201,7 +201,7 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.Pipeline {
         /// </summary>
         public PipelineBackgroundWorker()
             : this(PipelineWorkCompleteMode.DisorderBeginInvoke, 1, null,
-                    null,null ) {
+                    null, null) {
         }
 
         /// <summary>
@@ -216,7 +216,7 @@ namespace RenleRix.LawyerReadDigitalDossier.Client.Pipeline {
                                         Func<PipelineBackgroundWorker<T, TParameter>, TParameter, T> startInitDelegate,
                                         PipelineWorkDelegate<T, TParameter> completeCallback, PipelineWorkExceptionDelegate<T, TParameter> exceptionDelegate)
             : this(pipelineWorkCompleteMode, startInitLimit, startInitDelegate, completeCallback, exceptionDelegate,
-                        new KeyValueItem<int, PipelineWorkDelegate<T, TParameter>>[ 0 ]) {
+                        new KeyValueItem<int, PipelineWorkDelegate<T, TParameter>>[0]) {
         }
 
         /// <summary>
