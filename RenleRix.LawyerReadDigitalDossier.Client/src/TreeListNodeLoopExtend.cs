@@ -55,7 +55,7 @@ namespace RenleRix.LawyerReadDigitalDossier.Client {
                     return null;
                 }
                 else {
-                    return node.TreeList.Nodes[node.TreeList.Nodes.IndexOf(node) - 1 ];
+                    return node.TreeList.Nodes[node.TreeList.Nodes.IndexOf(node) - 1];
                 }
             }
             else {
@@ -65,7 +65,7 @@ namespace RenleRix.LawyerReadDigitalDossier.Client {
                     return node.ParentNode.CurrentLevelBeforeNode();
                 }
                 else {
-                    return node.ParentNode.Nodes[node.ParentNode.Nodes.IndexOf(node) - 1 ];
+                    return node.ParentNode.Nodes[node.ParentNode.Nodes.IndexOf(node) - 1];
                 }
             }
         }
