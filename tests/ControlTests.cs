@@ -18,7 +18,7 @@ using Xunit;
 namespace RenleRix.Tests
 {
     /// <summary>
-    /// 编辑控件（jobs 26-37, 43, 44）：在窗体上经控件自身的鼠标、按键和按钮处理操作
+    /// 编辑控件：在窗体上经控件自身的鼠标、按键和按钮处理操作
     /// </summary>
     [Collection("WinForms")]
     public class ControlTests
@@ -171,7 +171,6 @@ namespace RenleRix.Tests
             return file;
         }
 
-        // 26
         [Fact]
         public void ExTextEditCopyItemCopiesTheTextAndRulesShowTheIcon()
         {
@@ -199,7 +198,6 @@ namespace RenleRix.Tests
             });
         }
 
-        // 27
         [Fact]
         public void ExCheckEditTogglesByClickAndSpace()
         {
@@ -221,7 +219,6 @@ namespace RenleRix.Tests
             });
         }
 
-        // 28
         [Fact]
         public void ExCheckedComboBoxEditTakesTheChecksMadeInItsPopup()
         {
@@ -259,7 +256,6 @@ namespace RenleRix.Tests
             Assert.Empty(edit.Properties.Items);
         }
 
-        // 29
         [Fact]
         public void ExComboBoxEditBindsEachSourceAndSearchesByPinyin()
         {
@@ -332,7 +328,6 @@ namespace RenleRix.Tests
             Assert.Empty(combo.Properties.Items);
         }
 
-        // 30
         [Fact]
         public void ExDateEditTakesTheDayPickedInTheCalendar()
         {
@@ -358,7 +353,6 @@ namespace RenleRix.Tests
             });
         }
 
-        // 31
         [Fact]
         public void ExTimeEditTakesTypedTimesAndSpins()
         {
@@ -381,7 +375,6 @@ namespace RenleRix.Tests
             });
         }
 
-        // 32
         [Fact]
         public void ExSpinEditMaskAndSpin()
         {
@@ -406,7 +399,6 @@ namespace RenleRix.Tests
             });
         }
 
-        // 33
         [Fact]
         public void ExRadioGroupChoosesTheClickedItem()
         {
@@ -442,7 +434,6 @@ namespace RenleRix.Tests
             });
         }
 
-        // 34
         [Fact]
         public void ExPictureEditHoldsTheImageAndItsMenuDeletesIt()
         {
@@ -473,7 +464,6 @@ namespace RenleRix.Tests
             });
         }
 
-        // 35
         [Fact]
         public void ExDateNavigateEditPicksFromItsCalendarPopup()
         {
@@ -512,7 +502,6 @@ namespace RenleRix.Tests
             });
         }
 
-        // 36
         [Fact]
         public void ExFileUploadAddsShowsAndDeletesFiles()
         {
@@ -551,7 +540,6 @@ namespace RenleRix.Tests
             });
         }
 
-        // 37
         [Fact]
         public void ExFileUploadPictureShowsThePickedPicture()
         {
@@ -580,7 +568,6 @@ namespace RenleRix.Tests
             });
         }
 
-        // 43
         [Fact]
         public void UcLabelButtonEidtRaisesTheButtonOfItsEdit()
         {
@@ -601,7 +588,6 @@ namespace RenleRix.Tests
             });
         }
 
-        // 44
         [Fact]
         public void ValidateAllOperatorShowsFailingRulesAndClearsPassingOnes()
         {
