@@ -86,10 +86,10 @@ namespace RenleRix.Common.ControlLibrary
             Menu.Items[2].Visible = false;
             // The copy item is inserted at index 2 after hiding the existing item at that index,
             // so it takes that item's place in the menu and reuses its image.
-            Menu.Items.Insert(2, new DXMenuItem("复制", new EventHandler(ExTextEdit_Click), Menu.Items[2].Image));
+            Menu.Items.Insert(2, new DXMenuItem("复制", new EventHandler(CopyMenuItem_Click), Menu.Items[2].Image));
         }
 
-        private void ExTextEdit_Click(object sender, EventArgs e)
+        private void CopyMenuItem_Click(object sender, EventArgs e)
         {
             if (!String.IsNullOrEmpty(this.Text))
             {

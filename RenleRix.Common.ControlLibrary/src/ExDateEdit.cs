@@ -49,10 +49,10 @@ namespace RenleRix.Common.ControlLibrary
             AllowAutoPopup = false;
             // Focus events keep focusFlag up to date, and the button press handler uses it to
             // decide whether to open the popup.
-            this.GotFocus += new EventHandler(ExDateNavigateEdit_GotFocus);
-            this.LostFocus += new EventHandler(ExDateNavigateEdit_LostFocus);
+            this.GotFocus += new EventHandler(ExDateEdit_GotFocus);
+            this.LostFocus += new EventHandler(ExDateEdit_LostFocus);
             ((DXSubMenuItem)Menu).Items[2].Visible = false;
-            ((DXSubMenuItem)Menu).Items.Insert(2, new DXMenuItem("复制", new EventHandler(ExTextEdit_Click), ((DXSubMenuItem)Menu).Items[2].Image));
+            ((DXSubMenuItem)Menu).Items.Insert(2, new DXMenuItem("复制", new EventHandler(CopyMenuItem_Click), ((DXSubMenuItem)Menu).Items[2].Image));
         }
 
 
@@ -61,7 +61,7 @@ namespace RenleRix.Common.ControlLibrary
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        void ExTextEdit_Click(object sender, EventArgs e)
+        void CopyMenuItem_Click(object sender, EventArgs e)
         {
             if (!string.IsNullOrEmpty(this.Text))
             {
@@ -99,12 +99,12 @@ namespace RenleRix.Common.ControlLibrary
             // avoid reshowing DateTimePicker's Calendar again
         }
 
-        private void ExDateNavigateEdit_LostFocus(object sender, EventArgs e)
+        private void ExDateEdit_LostFocus(object sender, EventArgs e)
         {
             focusFlag = false;
         }
 
-        private void ExDateNavigateEdit_GotFocus(object sender, EventArgs e)
+        private void ExDateEdit_GotFocus(object sender, EventArgs e)
         {
             focusFlag = true;
             // When the popup is already visible, it is not shown again.

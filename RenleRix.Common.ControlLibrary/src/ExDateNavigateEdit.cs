@@ -75,14 +75,14 @@ namespace RenleRix.Common.ControlLibrary
             // Item 2 is hidden and a copy item is put at index 2 with the same image. This depends
             // on the base editor's menu order.
             this.Menu.Items[2].Visible = false;
-            this.Menu.Items.Insert(2, new DevExpress.Utils.Menu.DXMenuItem("复制", new EventHandler(ExTextEdit_Click), this.Menu.Items[2].Image));  
+            this.Menu.Items.Insert(2, new DevExpress.Utils.Menu.DXMenuItem("复制", new EventHandler(CopyMenuItem_Click), this.Menu.Items[2].Image));  
         }
 
         #region 菜单
 
         private bool focusFlag;
 
-        private void ExTextEdit_Click(object sender, EventArgs e)
+        private void CopyMenuItem_Click(object sender, EventArgs e)
         {
             if (!string.IsNullOrEmpty(this.Text))
             {

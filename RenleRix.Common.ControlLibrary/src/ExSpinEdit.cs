@@ -40,7 +40,7 @@ namespace RenleRix.Common.ControlLibrary
 
             //添加菜单复制项
             ((DXSubMenuItem)Menu).Items[2].Visible = false;
-            ((DXSubMenuItem)Menu).Items.Insert(2, new DXMenuItem("复制", new EventHandler(ExTextEdit_Click), ((DXSubMenuItem)Menu).Items[2].Image));
+            ((DXSubMenuItem)Menu).Items.Insert(2, new DXMenuItem("复制", new EventHandler(CopyMenuItem_Click), ((DXSubMenuItem)Menu).Items[2].Image));
         }
 
         /// <summary>
@@ -48,7 +48,7 @@ namespace RenleRix.Common.ControlLibrary
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        void ExTextEdit_Click(object sender, EventArgs e)
+        void CopyMenuItem_Click(object sender, EventArgs e)
         {
             // Copying an empty box does nothing, so the clipboard keeps whatever it already held.
             if (!string.IsNullOrEmpty(this.Text))
