@@ -101,8 +101,7 @@ namespace RenleRix.Common.ControlLibrary
         {
             get
             {
-                DXPopupMenu popupMenu = base.Menu;
-                return popupMenu;
+                return base.Menu;
             }
         }
         protected override void OnPressButton(EditorButtonObjectInfoArgs buttonInfo)

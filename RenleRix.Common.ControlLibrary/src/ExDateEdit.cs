@@ -51,8 +51,8 @@ namespace RenleRix.Common.ControlLibrary
             // decide whether to open the popup.
             this.GotFocus += new EventHandler(ExDateEdit_GotFocus);
             this.LostFocus += new EventHandler(ExDateEdit_LostFocus);
-            ((DXSubMenuItem)Menu).Items[2].Visible = false;
-            ((DXSubMenuItem)Menu).Items.Insert(2, new DXMenuItem("复制", new EventHandler(CopyMenuItem_Click), ((DXSubMenuItem)Menu).Items[2].Image));
+            Menu.Items[2].Visible = false;
+            Menu.Items.Insert(2, new DXMenuItem("复制", new EventHandler(CopyMenuItem_Click), Menu.Items[2].Image));
         }
 
 

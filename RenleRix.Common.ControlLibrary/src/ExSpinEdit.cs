@@ -39,8 +39,8 @@ namespace RenleRix.Common.ControlLibrary
             Validators = new ValidatorCollection();
 
             //添加菜单复制项
-            ((DXSubMenuItem)Menu).Items[2].Visible = false;
-            ((DXSubMenuItem)Menu).Items.Insert(2, new DXMenuItem("复制", new EventHandler(CopyMenuItem_Click), ((DXSubMenuItem)Menu).Items[2].Image));
+            Menu.Items[2].Visible = false;
+            Menu.Items.Insert(2, new DXMenuItem("复制", new EventHandler(CopyMenuItem_Click), Menu.Items[2].Image));
         }
 
         /// <summary>

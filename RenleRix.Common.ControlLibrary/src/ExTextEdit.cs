@@ -46,8 +46,7 @@ namespace RenleRix.Common.ControlLibrary
         {
             get
             {
-                DXPopupMenu popupMenu = base.Menu;
-                return popupMenu;
+                return base.Menu;
             }
         }
         #endregion
