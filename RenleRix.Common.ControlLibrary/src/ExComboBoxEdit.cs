@@ -75,7 +75,7 @@ namespace RenleRix.Common.ControlLibrary
             // handler is attached by the IsPinyinSearch setter instead.
             if (this.IsPinyinSearch)
             {
-                this.Properties.TextEditStyle = DevExpress.XtraEditors.Controls.TextEditStyles.Standard;
+                this.Properties.TextEditStyle = TextEditStyles.Standard;
                 this.TextChanged += new EventHandler(ExComboBoxEdit_TextChanged);
             }
             GotFocus += new EventHandler(ExComboBoxEdit_GotFocus);
@@ -261,8 +261,7 @@ namespace RenleRix.Common.ControlLibrary
         /// </summary>
         private void SearchItem()
         {
-            IEnumerable<object> result = itemList.Cast<object>().Where(item => IsContainItem(item));
-            searchList = result.ToList();
+            searchList = itemList.Where(item => IsContainItem(item)).ToList();
             this.Properties.Items.Clear();
             this.Properties.Items.AddRange(searchList);
 
@@ -276,19 +275,19 @@ namespace RenleRix.Common.ControlLibrary
         {
             // Matching is a case-sensitive substring test; items whose text is null or empty never
             // match.
-            string cjsStr = item.ToString();
+            string itemText = item.ToString();
 
-            if (!string.IsNullOrEmpty(cjsStr))
+            if (!string.IsNullOrEmpty(itemText))
             {
                 if (IsChineseSearch)
                 {
-                    return cjsStr.Contains(searchPYStr);
+                    return itemText.Contains(searchPYStr);
 
                 }
                 else
                 {
-                    string cjsPYStr = SpellTable.FormatToChineseSpell(cjsStr.Trim());
-                    return cjsPYStr.Contains(searchPYStr);
+                    string itemSpell = SpellTable.FormatToChineseSpell(itemText.Trim());
+                    return itemSpell.Contains(searchPYStr);
                 }
             }
             return false;
@@ -318,7 +317,7 @@ namespace RenleRix.Common.ControlLibrary
                 this.TextChanged -= new EventHandler(ExComboBoxEdit_TextChanged);
                 if (this.IsPinyinSearch)
                 {
-                    this.Properties.TextEditStyle = DevExpress.XtraEditors.Controls.TextEditStyles.Standard;
+                    this.Properties.TextEditStyle = TextEditStyles.Standard;
                     this.TextChanged += new EventHandler(ExComboBoxEdit_TextChanged);
                 }
             }
@@ -460,25 +459,25 @@ namespace RenleRix.Common.ControlLibrary
         /// <summary>
         /// 根据value设置选中项
         /// </summary>
-        /// <param name="v"></param>
-        private void SetSelectValue(object v)
+        /// <param name="value"></param>
+        private void SetSelectValue(object value)
         {
-            if (v is String)
+            if (value is String)
             {
                 // Surrounding single quotes are stripped from a string value before comparing.
                 // Equals is type-sensitive, so the string "1" does not match a value stored as the
                 // integer 1.
-                v = v.ToString().Trim('\'');
+                value = value.ToString().Trim('\'');
             }
-            int controlIndex = 0;
+            int itemIndex = 0;
             foreach (KeyValueItem keyValueItem in Properties.Items)
             {
-                if (keyValueItem.Value.Equals(v))
+                if (keyValueItem.Value.Equals(value))
                 {
-                    SelectedIndex = controlIndex;
+                    SelectedIndex = itemIndex;
                     break;
                 }
-                controlIndex++;
+                itemIndex++;
             }
         }
 
@@ -556,16 +555,16 @@ namespace RenleRix.Common.ControlLibrary
         /// <summary>
         /// 根据String绑定
         /// </summary>
-        /// <param name="str"></param>
+        /// <param name="text"></param>
         /// <param name="SeparatorChar"></param>
-        private void DataBindingByString(string str, char SeparatorChar)
+        private void DataBindingByString(string text, char SeparatorChar)
         {
-            if (!string.IsNullOrEmpty(str))
+            if (!string.IsNullOrEmpty(text))
             {
-                string[] collection = str.Split(SeparatorChar);
-                if (collection != null && collection.Length > 0)
+                string[] parts = text.Split(SeparatorChar);
+                if (parts != null && parts.Length > 0)
                 {
-                    this.Properties.Items.AddRange(collection);
+                    this.Properties.Items.AddRange(parts);
                 }
             }
         }
@@ -595,22 +594,22 @@ namespace RenleRix.Common.ControlLibrary
                     PropertyInfo valueMemberProperty = ProviderData.GetType().GetProperty("ValueMember");
                     if (valueMemberProperty != null)
                     {
-                        object valueMemberObj = valueMemberProperty.GetValue(ProviderData, null);
+                        object valueMember = valueMemberProperty.GetValue(ProviderData, null);
 
                         //绑定某个属性的值
-                        if (valueMemberObj != null)
+                        if (valueMember != null)
                         {
-                            foreach (object obj in items)
+                            foreach (object item in items)
                             {
                                 // Items lacking the named property or holding a null value are
                                 // skipped silently.
-                                PropertyInfo valueProperty = obj.GetType().GetProperty(valueMemberObj.ToString());
+                                PropertyInfo valueProperty = item.GetType().GetProperty(valueMember.ToString());
                                 if (valueProperty != null)
                                 {
-                                    object valueObj = valueProperty.GetValue(obj, null);
-                                    if (valueObj != null)
+                                    object value = valueProperty.GetValue(item, null);
+                                    if (value != null)
                                     {
-                                        this.Properties.Items.Add(valueObj);
+                                        this.Properties.Items.Add(value);
                                     }
                                 }
                             }
@@ -635,19 +634,19 @@ namespace RenleRix.Common.ControlLibrary
         private void BingdKeyValueByCollection(ICollection items, KeyValueDataProviderData keyValueProviderData)
         {
             isKeyValue = true;
-            foreach (object obj in items)
+            foreach (object item in items)
             {
-                PropertyInfo keyProperty = obj.GetType().GetProperty(keyValueProviderData.DisplayMember);
-                PropertyInfo valueProperty = obj.GetType().GetProperty(keyValueProviderData.ValueMember);
+                PropertyInfo keyProperty = item.GetType().GetProperty(keyValueProviderData.DisplayMember);
+                PropertyInfo valueProperty = item.GetType().GetProperty(keyValueProviderData.ValueMember);
                 if (keyProperty != null && valueProperty != null)
                 {
-                    object keyObj = keyProperty.GetValue(obj, null);
-                    object valueObj = valueProperty.GetValue(obj, null);
+                    object key = keyProperty.GetValue(item, null);
+                    object value = valueProperty.GetValue(item, null);
                     // Items with a null key or value are skipped, so the list can be shorter than
                     // the source.
-                    if (keyObj != null && valueObj != null)
+                    if (key != null && value != null)
                     {
-                        KeyValueItem keyValueItem = new KeyValueItem(keyObj.ToString(), valueObj);
+                        KeyValueItem keyValueItem = new KeyValueItem(key.ToString(), value);
                         this.Properties.Items.Add(keyValueItem);
                     }
                 }
@@ -677,25 +676,23 @@ namespace RenleRix.Common.ControlLibrary
                 if (valueMemberProperty != null)
                 {
                     //绑定某个列的值
-                    object valueMemberObj = valueMemberProperty.GetValue(ProviderData, null);
-                    if (valueMemberObj != null)
+                    object valueMember = valueMemberProperty.GetValue(ProviderData, null);
+                    if (valueMember != null)
                     {
-                        foreach (object obj in dataSource.Rows)
+                        foreach (DataRow row in dataSource.Rows)
                         {
-                            DataRow dr = (DataRow)obj;
                             // Each row adds the cell for the named column; a missing column name
                             // makes the DataRow indexer throw.
-                            this.Properties.Items.Add(dr[valueMemberObj.ToString()]);
+                            this.Properties.Items.Add(row[valueMember.ToString()]);
                         }
                     }
                 }
                 else
                 {
                     //绑定整行数据
-                    foreach (object obj in dataSource.Rows)
+                    foreach (DataRow row in dataSource.Rows)
                     {
-                        DataRow dr = (DataRow)obj;
-                        this.Properties.Items.Add(dr);
+                        this.Properties.Items.Add(row);
                     }
                 }
 
@@ -710,11 +707,11 @@ namespace RenleRix.Common.ControlLibrary
         private void BingdKeyValueByDataTable(DataTable dataSource, KeyValueDataProviderData keyValueProviderData)
         {
             isKeyValue = true;
-            foreach (DataRow dr in dataSource.Rows)
+            foreach (DataRow row in dataSource.Rows)
             {
                 // Unlike the collection binder, null or DBNull cells are not skipped here, and a
                 // missing column throws.
-                KeyValueItem keyValueItem = new KeyValueItem(dr[keyValueProviderData.DisplayMember].ToString(), dr[keyValueProviderData.ValueMember]);
+                KeyValueItem keyValueItem = new KeyValueItem(row[keyValueProviderData.DisplayMember].ToString(), row[keyValueProviderData.ValueMember]);
                 this.Properties.Items.Add(keyValueItem);
             }
         }
