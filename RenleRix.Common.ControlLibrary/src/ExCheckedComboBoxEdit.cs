@@ -63,17 +63,17 @@ namespace RenleRix.Common.ControlLibrary
                 this.dataProvider = value;
             }
         }
-        private ExDataObject dataObj;
+        private ExDataObject dataTag;
         [Browsable(false)]
         public ExDataObject DataTag
         {
             get
             {
-                return this.dataObj;
+                return this.dataTag;
             }
             set
             {
-                this.dataObj = value;
+                this.dataTag = value;
             }
         }
 
@@ -209,17 +209,17 @@ namespace RenleRix.Common.ControlLibrary
         /// <summary>
         /// 将字符串作为初始化数据源
         /// </summary>
-        /// <param name="str"></param>
+        /// <param name="text"></param>
         /// <param name="SeparatorChar"></param>
-        private void DataBindingByString(string str, char SeparatorChar)
+        private void DataBindingByString(string text, char SeparatorChar)
         {
             // A null or empty string adds no items.
-            if (!string.IsNullOrEmpty(str))
+            if (!string.IsNullOrEmpty(text))
             {
-                string[] strs = str.Split(SeparatorChar);
-                if (strs != null && strs.Length > 0)
+                string[] parts = text.Split(SeparatorChar);
+                if (parts != null && parts.Length > 0)
                 {
-                    this.Properties.Items.AddRange(strs);
+                    this.Properties.Items.AddRange(parts);
                 }
             }
         }
@@ -231,24 +231,23 @@ namespace RenleRix.Common.ControlLibrary
             {
                 // ValueMember is found by reflection, so any ProviderData type with that property
                 // selects which member of each element becomes the item.
-                System.Reflection.PropertyInfo SelectValueMemberProperty = this.ProviderData.GetType().GetProperty("ValueMember");
-                if (SelectValueMemberProperty != null)
+                System.Reflection.PropertyInfo valueMemberProperty = this.ProviderData.GetType().GetProperty("ValueMember");
+                if (valueMemberProperty != null)
                 {
-                    object selectValue = SelectValueMemberProperty.GetValue(this.ProviderData, null);
-                    if (selectValue != null)
+                    object valueMember = valueMemberProperty.GetValue(this.ProviderData, null);
+                    if (valueMember != null)
                     {
-                        foreach (object temp in list)
+                        foreach (object item in list)
                         {
-                            var tempObj = temp as object;
                             // Each element is looked up by the ValueMember name; elements without
                             // that property, or whose value is null, are skipped.
-                            var selectProperty = tempObj.GetType().GetProperty(selectValue.ToString());
-                            if (selectProperty != null)
+                            var valueProperty = item.GetType().GetProperty(valueMember.ToString());
+                            if (valueProperty != null)
                             {
-                                object text = selectProperty.GetValue(tempObj, null);
-                                if (text != null)
+                                object value = valueProperty.GetValue(item, null);
+                                if (value != null)
                                 {
-                                    this.Properties.Items.Add(text);
+                                    this.Properties.Items.Add(value);
                                 }
                             }
 
@@ -258,38 +257,35 @@ namespace RenleRix.Common.ControlLibrary
                 else
                 {
                     // With no ValueMember property, the elements themselves become items.
-                    foreach (object temp in list)
+                    foreach (object item in list)
                     {
-                        var tempObj = temp as object;
-                        this.Properties.Items.Add(tempObj);
+                        this.Properties.Items.Add(item);
                     }
                 }
             }
         }
         private void DataBingdByDataTable(DataTable dataSource)
         {
-            System.Reflection.PropertyInfo SelectValueMemberProperty = this.ProviderData.GetType().GetProperty("ValueMember");
-            if (SelectValueMemberProperty != null)
+            System.Reflection.PropertyInfo valueMemberProperty = this.ProviderData.GetType().GetProperty("ValueMember");
+            if (valueMemberProperty != null)
             {
-                object selectValue = SelectValueMemberProperty.GetValue(this.ProviderData, null);
-                if (selectValue != null)
+                object valueMember = valueMemberProperty.GetValue(this.ProviderData, null);
+                if (valueMember != null)
                 {
-                    foreach (object dr in dataSource.Rows)
+                    foreach (DataRow row in dataSource.Rows)
                     {
-                        DataRow tempDr = (DataRow)dr as DataRow;
                         // Adds the named column value per row; a missing column name throws from
                         // the indexer.
-                        this.Properties.Items.Add(tempDr[selectValue.ToString()]);
+                        this.Properties.Items.Add(row[valueMember.ToString()]);
                     }
                 }
             }
             else
             {
-                foreach (object dr in dataSource.Rows)
+                foreach (DataRow row in dataSource.Rows)
                 {
-                    DataRow tempDr = (DataRow)dr as DataRow;
                     // With no ValueMember property, whole DataRow objects become items.
-                    this.Properties.Items.Add(tempDr);
+                    this.Properties.Items.Add(row);
                 }
             }
         }
