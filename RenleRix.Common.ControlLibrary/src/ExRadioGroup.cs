@@ -172,17 +172,17 @@ namespace RenleRix.Common.ControlLibrary
             }
         }
 
-        private void DataBindingByString(string str, char SeparatorChar)
+        private void DataBindingByString(string text, char SeparatorChar)
         {
-            if (!string.IsNullOrEmpty(str))
+            if (!string.IsNullOrEmpty(text))
             {
                 // Split never returns null or an empty array, so this guard always passes.
-                string[] conditions = str.Split(SeparatorChar);
-                if (conditions != null && conditions.Length > 0)
+                string[] parts = text.Split(SeparatorChar);
+                if (parts != null && parts.Length > 0)
                 {
-                    foreach (string cond in conditions)
+                    foreach (string part in parts)
                     {
-                        this.Properties.Items.Add(new RadioGroupItem(cond, cond));
+                        this.Properties.Items.Add(new RadioGroupItem(part, part));
                     }
                 }
             }
@@ -193,44 +193,44 @@ namespace RenleRix.Common.ControlLibrary
             try
             {
                 // A source that does not implement ICollection adds no items and raises no error.
-                System.Collections.ICollection collection = dataSource as System.Collections.ICollection;
+                ICollection collection = dataSource as ICollection;
                 if (collection != null)
                 {
                     if (ProviderData is KeyValueDataProviderData)
                     {
-                        KeyValueDataProviderData keyValueDataData = (KeyValueDataProviderData)ProviderData;
+                        KeyValueDataProviderData keyValueProviderData = (KeyValueDataProviderData)ProviderData;
 
-                        foreach (object obj in collection)
+                        foreach (object item in collection)
                         {
                             string display = null;
-                            object val = null;
+                            object value = null;
 
                             // A member that does not exist leaves its caption or value null
                             // instead of throwing.
-                            System.Reflection.PropertyInfo pInfo = obj.GetType().GetProperty(keyValueDataData.DisplayMember);
+                            PropertyInfo displayProperty = item.GetType().GetProperty(keyValueProviderData.DisplayMember);
 
-                            System.Reflection.PropertyInfo pInfo2 = obj.GetType().GetProperty(keyValueDataData.ValueMember);
+                            PropertyInfo valueProperty = item.GetType().GetProperty(keyValueProviderData.ValueMember);
 
-                            if (pInfo != null)
+                            if (displayProperty != null)
                             {
                                 // A display member that is not a string is shown as its text.
-                                display = Convert.ToString(pInfo.GetValue(obj, null));
+                                display = Convert.ToString(displayProperty.GetValue(item, null));
                             }
-                            if (pInfo2 != null)
+                            if (valueProperty != null)
                             {
-                                val = pInfo2.GetValue(obj, null);
+                                value = valueProperty.GetValue(item, null);
                             }
 
-                            this.Properties.Items.Add(new RadioGroupItem(val, display));
+                            this.Properties.Items.Add(new RadioGroupItem(value, display));
                         }
                     }
                     else
                     {
-                        foreach (object obj in collection)
+                        foreach (object item in collection)
                         {
                             // Without a key/value mapping, each element serves as its own value,
                             // and its ToString() becomes the caption.
-                            this.Properties.Items.Add(new RadioGroupItem(obj, obj.ToString()));
+                            this.Properties.Items.Add(new RadioGroupItem(item, item.ToString()));
                         }
                     }
                 }
@@ -246,13 +246,13 @@ namespace RenleRix.Common.ControlLibrary
         {
             try
             {
-                KeyValueDataProviderData keyValueDataData = ProviderData as KeyValueDataProviderData;
-                if (keyValueDataData != null)
+                KeyValueDataProviderData keyValueProviderData = ProviderData as KeyValueDataProviderData;
+                if (keyValueProviderData != null)
                 {
                     foreach (DataRow row in dataSource.Rows)
                     {
                         // A display column that is not a string is shown as its text.
-                        this.Properties.Items.Add(new RadioGroupItem(row[keyValueDataData.ValueMember], Convert.ToString(row[keyValueDataData.DisplayMember])));
+                        this.Properties.Items.Add(new RadioGroupItem(row[keyValueProviderData.ValueMember], Convert.ToString(row[keyValueProviderData.DisplayMember])));
                     }
                 }
                 else
