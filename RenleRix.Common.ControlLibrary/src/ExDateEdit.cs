@@ -144,14 +144,12 @@ namespace RenleRix.Common.ControlLibrary
                     _dateTime = DateTime.MinValue;
                 else
                 {
-                    DateTime dt;
-                    dt = new DateTime();
-                    string str = this.Text;
+                    DateTime parsed;
                     // Text that cannot be parsed leaves the last cached value unchanged, so the
                     // getter can return a stale date.
-                    if (DateTime.TryParse(str, out dt))
+                    if (DateTime.TryParse(this.Text, out parsed))
                     {
-                        _dateTime = dt;
+                        _dateTime = parsed;
                     }
                 }
                 return _dateTime;

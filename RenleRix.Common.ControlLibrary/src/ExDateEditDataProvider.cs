@@ -15,7 +15,7 @@ namespace RenleRix.Common.ControlLibrary
         /// </summary>
         private ExDateNavigateEdit ctrl;
 
-        private DataProviderData dc;
+        private DataProviderData providerData;
 
         #region  构造函数
 
@@ -73,10 +73,10 @@ namespace RenleRix.Common.ControlLibrary
                 }
                 else
                 {
-                    DateTime dataTime = DateTime.MinValue;
-                    if (DateTime.TryParse(value as string, out dataTime))
+                    DateTime dateTime = DateTime.MinValue;
+                    if (DateTime.TryParse(value as string, out dateTime))
                     {
-                        ctrl.DateTime = dataTime;
+                        ctrl.DateTime = dateTime;
                     }
                     else
                     {
@@ -100,11 +100,11 @@ namespace RenleRix.Common.ControlLibrary
         {
             get
             {
-                return dc;
+                return providerData;
             }
             set
             {
-                dc = value;
+                providerData = value;
             }
         }
 

@@ -24,8 +24,8 @@ namespace RenleRix.Common.ControlLibrary
 
         public bool AllowAutoPopup
         {
-            get { return _boolIsPopupShow; }
-            set { _boolIsPopupShow = value; }
+            get { return _allowAutoPopup; }
+            set { _allowAutoPopup = value; }
         }
 
         
@@ -37,7 +37,7 @@ namespace RenleRix.Common.ControlLibrary
         private PopupContainerControl popupContainerControl;
         private ucDateNavigate dateNavigate;
         private DateTime _dateTime;
-        private bool _boolIsPopupShow;
+        private bool _allowAutoPopup;
 
         /// <summary>
         /// 构造函数
@@ -46,7 +46,7 @@ namespace RenleRix.Common.ControlLibrary
             : base()
         {
             focusFlag = false;
-            _boolIsShowClear = true;
+            _allowClearButtonShow = true;
             this.Validators = new ValidatorCollection();
             this.popupContainerControl = new PopupContainerControl();
             this.popupContainerControl.Height = 190;
@@ -151,14 +151,14 @@ namespace RenleRix.Common.ControlLibrary
             // The height is set again after base.ShowPopup because showing the popup may resize
             // it.
             this.popupContainerControl.Height = 190;
-            DateTime dt = DateTime;
+            DateTime date = DateTime;
             // An empty field reads as MinValue, so the calendar opens on today instead of year 1.
-            if (dt == DateTime.MinValue)
+            if (date == DateTime.MinValue)
             {
-                dt = System.DateTime.Now;
+                date = DateTime.Now;
             }
-            this.dateNavigate.SetYearMoth(dt.Year, dt.Month);
-            this.dateNavigate.DateTime = dt;
+            this.dateNavigate.SetYearMoth(date.Year, date.Month);
+            this.dateNavigate.DateTime = date;
         }
 
         #region IControl 成员
@@ -180,15 +180,15 @@ namespace RenleRix.Common.ControlLibrary
         }
 
 
-        private ExDataObject tagBase;
+        private ExDataObject dataTag;
         /// <summary>
         /// 相关信息记录,xml的外设备
         /// </summary>
         [Browsable(false)]
         public ExDataObject DataTag
         {
-            get { return tagBase; }
-            set { tagBase = value; }
+            get { return dataTag; }
+            set { dataTag = value; }
         }
 
 
@@ -252,11 +252,9 @@ namespace RenleRix.Common.ControlLibrary
                 else
                 {
                     DateTime dateTime;
-                    dateTime = new DateTime();
-                    string str = this.Text;
                     // TryParse uses the current culture, so text the mask allows might parse
                     // differently on other regional settings.
-                    if (System.DateTime.TryParse(str, out dateTime))
+                    if (DateTime.TryParse(this.Text, out dateTime))
                     {
                         _dateTime = dateTime;
                     }
@@ -309,8 +307,8 @@ namespace RenleRix.Common.ControlLibrary
         /// <returns></returns>
         public ValidateResultCollection ValidateAll(bool IsShowErrIco)
         {
-            ValidateAllOperator v = new ValidateAllOperator();
-            return v.ValidateAll(this, this, IsShowErrIco, ref dxErrorProvider);
+            ValidateAllOperator validateAllOperator = new ValidateAllOperator();
+            return validateAllOperator.ValidateAll(this, this, IsShowErrIco, ref dxErrorProvider);
         }
 
         [Browsable(false)]
@@ -324,7 +322,7 @@ namespace RenleRix.Common.ControlLibrary
 
         #endregion
 
-        private bool _boolIsShowClear;
+        private bool _allowClearButtonShow;
         /// <summary>
         /// 是否显示清除按钮
         /// </summary>
@@ -333,19 +331,19 @@ namespace RenleRix.Common.ControlLibrary
         {
             get
             {
-                return _boolIsShowClear;
+                return _allowClearButtonShow;
             }
             set
             {
-                _boolIsShowClear = value;
+                _allowClearButtonShow = value;
                 // Passed straight to the calendar inside the popup, so the setting takes effect
                 // even while the popup is closed.
-                SetClearButtonShow(_boolIsShowClear);
+                SetClearButtonShow(_allowClearButtonShow);
             }
         }
-        private void SetClearButtonShow(bool flag)
+        private void SetClearButtonShow(bool show)
         {
-            this.dateNavigate.SetClearButtonDispaly(flag);
+            this.dateNavigate.SetClearButtonDispaly(show);
         }
     }
 }

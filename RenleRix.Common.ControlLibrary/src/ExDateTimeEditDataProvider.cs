@@ -14,11 +14,11 @@ namespace RenleRix.Common.ControlLibrary
         {
 
         }
-        private DataProviderData s;
+        private DataProviderData providerData;
         public DataProviderData ProviderData
         {
-            get => s;
-            set => s = value;
+            get => providerData;
+            set => providerData = value;
         }
 
         #region Provider
@@ -48,12 +48,12 @@ namespace RenleRix.Common.ControlLibrary
                 }
                 else
                 {
-                    DateTime d = DateTime.MinValue;
+                    DateTime dateTime = DateTime.MinValue;
                     // A non-string value makes the cast yield null, and TryParse fails on null, so
                     // such values also land on MinValue.
-                    if (System.DateTime.TryParse(value as string, out d))
+                    if (DateTime.TryParse(value as string, out dateTime))
                     {
-                        ctrl.DateTime = d;
+                        ctrl.DateTime = dateTime;
                     }
                     else
                     {

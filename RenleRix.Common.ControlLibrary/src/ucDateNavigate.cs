@@ -62,9 +62,9 @@ namespace RenleRix.Common.ControlLibrary
         /// <summary>
         /// 是否显示清除按钮
         /// </summary>
-        public void SetClearButtonDispaly(bool flag)
+        public void SetClearButtonDispaly(bool show)
         {
-            this.btnClear.Visible = flag;
+            this.btnClear.Visible = show;
         }
 
         private void dateNavigator1_DateSelected(object sender, DateRangeEventArgs e)
