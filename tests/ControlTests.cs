@@ -526,7 +526,7 @@ namespace RenleRix.Tests
                 // 只有盘符或 UNC 路径的图片才算图片（代码自己的规则），这里以这种路径交给它
                 using (Stream png = File.OpenRead(Png()))
                 {
-                    Call(upload, "GetStream", png, @"C:\案卷\照片.png");
+                    Call(upload, "SetStream", png, @"C:\案卷\照片.png");
                     Assert.Equal(4, upload.Properties.Buttons.Count);
                     Press(upload, 2);
                     Assert.NotNull(Find<PictureEdit>(Popup(upload)).Image);

@@ -78,7 +78,7 @@ namespace RenleRix.Common.ControlLibrary
             };
             btnText.Appearance.Font = new Font("Tahoma", 9f, FontStyle.Bold);
 
-            this.ButtonClick += new DevExpress.XtraEditors.Controls.ButtonPressedEventHandler(popupContainerEdit_ButtonClick);
+            this.ButtonClick += new DevExpress.XtraEditors.Controls.ButtonPressedEventHandler(ExFileUpload_ButtonClick);
             pictureEdit = new PictureEdit();
             pictureEdit.Dock = DockStyle.Fill;
             pictureEdit.Properties.SizeMode = DevExpress.XtraEditors.Controls.PictureSizeMode.Squeeze;
@@ -87,7 +87,7 @@ namespace RenleRix.Common.ControlLibrary
 
         }
 
-        void popupContainerEdit_ButtonClick(object sender, DevExpress.XtraEditors.Controls.ButtonPressedEventArgs e)
+        void ExFileUpload_ButtonClick(object sender, DevExpress.XtraEditors.Controls.ButtonPressedEventArgs e)
         {
             if (e.Button.Kind == DevExpress.XtraEditors.Controls.ButtonPredefines.Ellipsis)
             {
@@ -141,48 +141,48 @@ namespace RenleRix.Common.ControlLibrary
         #endregion
         void AddFile()
         {
-            Stream myStream = null;
-            OpenFileDialog openFileDialog1 = new OpenFileDialog();
+            Stream stream = null;
+            OpenFileDialog openFileDialog = new OpenFileDialog();
             string filter = this.GetFilter();
             if (string.IsNullOrEmpty(filter))
             {
 
                 // With no extensions set, the dialog falls back to showing all files.
-                openFileDialog1.Filter = "All  Files(*.*)|*.*";
+                openFileDialog.Filter = "All  Files(*.*)|*.*";
             }
             else
             {
-                openFileDialog1.Filter = filter;
+                openFileDialog.Filter = filter;
             }
-            openFileDialog1.FilterIndex = 1;
-            openFileDialog1.RestoreDirectory = true;
-            if (openFileDialog1.ShowDialog() == DialogResult.OK)
+            openFileDialog.FilterIndex = 1;
+            openFileDialog.RestoreDirectory = true;
+            if (openFileDialog.ShowDialog() == DialogResult.OK)
             {
                 try
                 {
-                    string url = openFileDialog1.FileName;
+                    string url = openFileDialog.FileName;
                     this.Text = url;
-                    myStream = openFileDialog1.OpenFile();
+                    stream = openFileDialog.OpenFile();
                     // Errors from an earlier choice are cleared before the new file is checked, so
                     // a stale size error does not stay after a valid pick.
                     if (dxErrorProvider != null) { dxErrorProvider.ClearErrors(); }
-                    if (myStream != null)
+                    if (stream != null)
                     {
 
                         if (this.LimitLength > 0)
                         {
                             // LimitLength is in megabytes, so 2.5 gives 2.5 * 1024 * 1024 =
                             // 2621440 bytes; a file of exactly that size is still accepted.
-                            if (myStream.Length <= (this.LimitLength * 1024 * 1024))
+                            if (stream.Length <= (this.LimitLength * 1024 * 1024))
                             {
-                                this.GetStream(myStream, url);
+                                this.SetStream(stream, url);
                             }
                             else
                             {
                                 // An oversize file is dropped: the stream just opened is closed,
                                 // and the delete button's routine closes the kept one and resets
                                 // the buttons and preview.
-                                myStream.Close();
+                                stream.Close();
                                 this.DelFile();
                                 if (dxErrorProvider == null) { dxErrorProvider = new DXErrorProvider(); }
                                 dxErrorProvider.SetError(this, "文件不能超过" + LimitLength + "MB,请重新选择文件");
@@ -191,7 +191,7 @@ namespace RenleRix.Common.ControlLibrary
                         }
                         else
                         {
-                            this.GetStream(myStream, url);
+                            this.SetStream(stream, url);
                         }
 
 
@@ -201,9 +201,9 @@ namespace RenleRix.Common.ControlLibrary
                 {
                     // A file that cannot be read, or a picture that cannot be decoded, is dropped
                     // like an oversized one, and the reason is shown.
-                    if (myStream != null)
+                    if (stream != null)
                     {
-                        myStream.Close();
+                        stream.Close();
                     }
                     this.DelFile();
                     if (dxErrorProvider == null) { dxErrorProvider = new DXErrorProvider(); }
@@ -213,7 +213,7 @@ namespace RenleRix.Common.ControlLibrary
             }
         }
 
-        private void GetStream(Stream myStream, string url)
+        private void SetStream(Stream stream, string url)
         {
             // The delete button is added only when the add button is the only one present, so
             // picking a second file does not duplicate it.
@@ -234,7 +234,7 @@ namespace RenleRix.Common.ControlLibrary
                 }
                 // The image is read from the same stream that is kept as the value, so the stream
                 // position may be at the end after this call.
-                pictureEdit.Image = Image.FromStream(myStream);
+                pictureEdit.Image = Image.FromStream(stream);
             }
             else
             {
@@ -254,7 +254,7 @@ namespace RenleRix.Common.ControlLibrary
             {
                 fileStream.Close();
             }
-            fileStream = myStream;
+            fileStream = stream;
             pathUrl = url;
             this.Text = url;
         }
@@ -262,14 +262,14 @@ namespace RenleRix.Common.ControlLibrary
         bool CheckIsPicture(string url)
         {
             string ext = Path.GetExtension(url);
-            string reg = @"^(([a-zA-Z]:)|(\\{2}\w+)\$?)(\\(\w[\w].*))+(.Jpeg|.jpeg|.Jpg|.jpg|.Gif|.gif|.Bmp|.bmp|.Png|.png|.Ico|.ico)$";
-            System.Text.RegularExpressions.Regex r = new System.Text.RegularExpressions.Regex(reg);
-            if (r != null)
+            string pattern = @"^(([a-zA-Z]:)|(\\{2}\w+)\$?)(\\(\w[\w].*))+(.Jpeg|.jpeg|.Jpg|.jpg|.Gif|.gif|.Bmp|.bmp|.Png|.png|.Ico|.ico)$";
+            Regex regex = new Regex(pattern);
+            if (regex != null)
             {
                 // The path is lowercased before matching, so only the lowercase extension
                 // alternatives can match; it must be a drive or UNC path ending in a listed image
                 // extension.
-                if (r.IsMatch(url.ToLower()))
+                if (regex.IsMatch(url.ToLower()))
                 {
                     return true;
                 }
@@ -290,9 +290,9 @@ namespace RenleRix.Common.ControlLibrary
             {
                 // Splitting ".txt.pdf" on '.' yields a leading empty string, which the empty check
                 // below skips.
-                string[] strs = this.Extensions.Split('.');
+                string[] parts = this.Extensions.Split('.');
                 string fileType = "";
-                foreach (string item in strs)
+                foreach (string item in parts)
                 {
                     if (!string.IsNullOrEmpty(item))
                     {
@@ -318,8 +318,8 @@ namespace RenleRix.Common.ControlLibrary
         {
             if (!string.IsNullOrEmpty(fileName))
             {
-                string[] strs = fileName.Split('\\');
-                if (strs.Length > 0) { return strs[strs.Length - 1]; }
+                string[] parts = fileName.Split('\\');
+                if (parts.Length > 0) { return parts[parts.Length - 1]; }
             }
             return string.Empty;
          

@@ -37,12 +37,12 @@ namespace RenleRix.Common.ControlLibrary
             this.Validators = new ValidatorCollection();
             this.buttonEdit=new ButtonEdit(); 
             this.buttonEdit.Dock=DockStyle.Top;
-            this.buttonEdit.Location = new System.Drawing.Point(0, 0);
+            this.buttonEdit.Location = new Point(0, 0);
             this.buttonEdit.Properties.Buttons.Add(new EditorButton(ButtonPredefines.Close));
             this.buttonEdit.Properties.Buttons.Add(new EditorButton(ButtonPredefines.Right));
             this.pictureEdit= new PictureEdit();
             this.pictureEdit.Dock = DockStyle.Fill;
-            this.pictureEdit.Location = new System.Drawing.Point(0, 21);
+            this.pictureEdit.Location = new Point(0, 21);
             this.pictureEdit.Properties.SizeMode = PictureSizeMode.Squeeze;
             this.pictureEdit.Properties.ShowMenu = false;
             // Added before the button box so the top-docked box is docked first and the
@@ -106,29 +106,29 @@ namespace RenleRix.Common.ControlLibrary
         private void AddPicture()
         {
             Stream stream = null;
-            var openFileDialog1 = new OpenFileDialog();
+            var openFileDialog = new OpenFileDialog();
             // Extensions, when set, replace the built-in picture filter.
-            string filterStr = GetFilter();
-            if (string.IsNullOrEmpty(filterStr))
+            string filter = GetFilter();
+            if (string.IsNullOrEmpty(filter))
             {
-                openFileDialog1.Filter = "All Picture Files|*.JPEG;*.jpeg;*.JPG;*.jpg;*.BMP;bmp;*.GIF;gif;*.PNG;png;*.ICO;*.ico|(*.JPEG)|*.JPEG;*.jpeg|(*.JPG)|*.JPG;*.jpg|(*.BMP)|*.BMP;bmp|(*.GIF)|*.GIF;gif|(*.PNG)|*.PNG;png|(*.ICO)|*.ICO;*.ico";
+                openFileDialog.Filter = "All Picture Files|*.JPEG;*.jpeg;*.JPG;*.jpg;*.BMP;bmp;*.GIF;gif;*.PNG;png;*.ICO;*.ico|(*.JPEG)|*.JPEG;*.jpeg|(*.JPG)|*.JPG;*.jpg|(*.BMP)|*.BMP;bmp|(*.GIF)|*.GIF;gif|(*.PNG)|*.PNG;png|(*.ICO)|*.ICO;*.ico";
             }
             else
             {
-                openFileDialog1.Filter = filterStr;
+                openFileDialog.Filter = filter;
             }
             // Index 1 selects the first filter entry, the combined list of all allowed types.
-            openFileDialog1.FilterIndex = 1;
-            openFileDialog1.RestoreDirectory = true;
+            openFileDialog.FilterIndex = 1;
+            openFileDialog.RestoreDirectory = true;
 
-            if (openFileDialog1.ShowDialog() == DialogResult.OK)
+            if (openFileDialog.ShowDialog() == DialogResult.OK)
             {
                 try
                 {
-                    string url = openFileDialog1.FileName;
-                    // The opened stream is kept by GetStream as the control's value, so it is not
+                    string url = openFileDialog.FileName;
+                    // The opened stream is kept by SetStream as the control's value, so it is not
                     // closed here.
-                    if ((stream = openFileDialog1.OpenFile()) != null)
+                    if ((stream = openFileDialog.OpenFile()) != null)
                     {
                         this.buttonEdit.Text = url;
                         
@@ -139,7 +139,7 @@ namespace RenleRix.Common.ControlLibrary
                             // 1024 = 2097152 bytes. Zero or below means no limit.
                             if (stream.Length <= this.LimitLength * 1024 * 1024)
                             {
-                                GetStream(stream, url);
+                                SetStream(stream, url);
                             }
                             else
                             {
@@ -153,7 +153,7 @@ namespace RenleRix.Common.ControlLibrary
                         }
                         else
                         {
-                            GetStream(stream, url);
+                            SetStream(stream, url);
                         }
                     }
                 }
@@ -183,43 +183,43 @@ namespace RenleRix.Common.ControlLibrary
         /// </summary>
         private string GetFilter()
         {
-            string str="";
+            string filter="";
             if (!string.IsNullOrEmpty(this.Extensions))
             {
                 // Splitting on '.' yields an empty first part for the leading dot, which is
                 // skipped below.
-                string[] extArr = this.Extensions.Split('.');
-                string tempStr = "";
-                foreach (string ext in extArr)
+                string[] parts = this.Extensions.Split('.');
+                string fileType = "";
+                foreach (string ext in parts)
                 {
                     if (!string.IsNullOrEmpty(ext))
                     {
-                        str = str + "(*." + ext.ToUpper() + ")|*." + ext.ToUpper()+";*."+ext.ToLower()+ "|";
-                        tempStr = tempStr + "*." + ext.ToLower() + ";";
+                        filter = filter + "(*." + ext.ToUpper() + ")|*." + ext.ToUpper()+";*."+ext.ToLower()+ "|";
+                        fileType = fileType + "*." + ext.ToLower() + ";";
                     }
                 }
 
-                if (!string.IsNullOrEmpty(str))
+                if (!string.IsNullOrEmpty(filter))
                 {
-                    tempStr = tempStr.Trim(';');
+                    fileType = fileType.Trim(';');
                     // The combined entry goes first so FilterIndex 1 selects all allowed types.
-                    str = "(" + tempStr + ")|" + tempStr + "|" + str.Trim('|')+"";
+                    filter = "(" + fileType + ")|" + fileType + "|" + filter.Trim('|');
                 }
             }
-            return str;
+            return filter;
         }
 
-        private void GetStream(Stream myStream, string url)
+        private void SetStream(Stream stream, string url)
         {
             // The stream of a file picked before is closed, as it is no longer the value.
             if (this.imageStream != null)
             {
                 this.imageStream.Close();
             }
-            this.imageStream = myStream;
+            this.imageStream = stream;
             // Image.FromStream needs the stream to stay open while the image is in use, which is
             // why the stream is kept in imageStream.
-            this.pictureEdit.Image = Image.FromStream(myStream);
+            this.pictureEdit.Image = Image.FromStream(stream);
             this.pathUrl = url;
             this.buttonEdit.Text = url;
         }
@@ -230,10 +230,10 @@ namespace RenleRix.Common.ControlLibrary
             {
                 // Returns the text after the last backslash, such as "a.png" for "C:\\x\\a.png";
                 // an empty string for null or empty input.
-                string[] tempFile = fileName.Split('\\');
-                if (tempFile.Length > 0)
+                string[] parts = fileName.Split('\\');
+                if (parts.Length > 0)
                 {
-                    return tempFile[tempFile.Length - 1];
+                    return parts[parts.Length - 1];
                 }
             }
             return "";
@@ -263,7 +263,7 @@ namespace RenleRix.Common.ControlLibrary
             {
                 // Setting a stream also decodes it into the preview; a null value clears the
                 // preview.
-                this.imageStream = value as System.IO.Stream;
+                this.imageStream = value as Stream;
 
                 if (this.imageStream != null)
                 {
@@ -343,17 +343,17 @@ namespace RenleRix.Common.ControlLibrary
                 this.dataSourceProvider = value;
             }
         }
-        private ExDataObject dataObj;
+        private ExDataObject dataTag;
         [Browsable(false)]
         public ExDataObject DataTag
         {
             get
             {
-                return this.dataObj;
+                return this.dataTag;
             }
             set
             {
-                this.dataObj = value;
+                this.dataTag = value;
             }
         }
 
@@ -429,7 +429,7 @@ namespace RenleRix.Common.ControlLibrary
 
 
                 // Anything that is not a Stream becomes null and clears the preview.
-                this.FileStream = value as System.IO.Stream;
+                this.FileStream = value as Stream;
 
             }
         }
