@@ -37,18 +37,18 @@ namespace RenleRix.Common.ControlLibrary
                 this.dataSourceProvider = value;
             }
         }
-        private ExDataObject dataObj;
+        private ExDataObject dataTag;
 
         [Browsable(false)]
         public ExDataObject DataTag
         {
             get
             {
-                return this.dataObj;
+                return this.dataTag;
             }
             set
             {
-                this.dataObj = value;
+                this.dataTag = value;
             }
         }
 
