@@ -12,20 +12,20 @@ namespace RenleRix.Common.ControlLibrary
         /// <summary>
         /// 验证自身
         /// </summary>
-        /// <param name="ictr"></param>
-        /// <param name="ctr"></param>
+        /// <param name="control"></param>
+        /// <param name="iconControl"></param>
         /// <returns></returns>
-        public ValidateResultCollection ValidateAll(IControl ictr, Control ctr, bool IsShowErrIco, ref DXErrorProvider dxErrorProvider)
+        public ValidateResultCollection ValidateAll(IControl control, Control iconControl, bool IsShowErrIco, ref DXErrorProvider dxErrorProvider)
         {
             // An empty collection means every rule passed, and the caller can check Count without
             // a null test.
             ValidateResultCollection collection = new ValidateResultCollection();
-            if (ictr.ValidatorOperator.Validators == null)
+            if (control.ValidatorOperator.Validators == null)
             {
                 return collection;
             }
-            var objValidateInfo = new ValidateObjectInfo(ictr.DataProvider.Value);
-            foreach (Validator itemValidator in ictr.ValidatorOperator.Validators)
+            var validateInfo = new ValidateObjectInfo(control.DataProvider.Value);
+            foreach (Validator itemValidator in control.ValidatorOperator.Validators)
             {
                 if (itemValidator == null)
                 {
@@ -34,21 +34,21 @@ namespace RenleRix.Common.ControlLibrary
 
                 // Every rule gets the same value object, built once before the loop from
                 // DataProvider.Value.
-                var vr = itemValidator.Validate(objValidateInfo);
+                var result = itemValidator.Validate(validateInfo);
 
-                if (!vr.IsValid)
+                if (!result.IsValid)
                 {
-                    collection.Add(vr);
+                    collection.Add(result);
                 }
             }
             //显示图标
             if (IsShowErrIco)
             {
-                string str = "";
+                string errorText = "";
                 foreach (ValidateResult item in collection)
                 {
                     // Each message ends with CRLF, so the tooltip shows one rule per line.
-                    str += item.ErrorInfo + "\r\n";
+                    errorText += item.ErrorInfo + "\r\n";
                 }
                 // A provider is created only on the first call that shows icons; through ref it
                 // stays with the caller and is reused.
@@ -58,10 +58,10 @@ namespace RenleRix.Common.ControlLibrary
                 }
                 // Errors are cleared first, so a control that now passes loses its old icon.
                 dxErrorProvider.ClearErrors();
-                if (!string.IsNullOrEmpty(str))
+                if (!string.IsNullOrEmpty(errorText))
                 {
-                    dxErrorProvider.SetError(ctr, str);
-                    dxErrorProvider.SetIconAlignment(ctr, ErrorIconAlignment.BottomRight);
+                    dxErrorProvider.SetError(iconControl, errorText);
+                    dxErrorProvider.SetIconAlignment(iconControl, ErrorIconAlignment.BottomRight);
                 }
             }
             else
