@@ -444,7 +444,7 @@ namespace RenleRix.Common.ControlLibrary
         public ValidateResultCollection ValidateAll(Boolean IsShowErrIco)
         {
             ValidateAllOperator validateAllOperator = new ValidateAllOperator();
-            return validateAllOperator.ValidateAll(this, this, IsShowErrIco,ref dxErrorProvider);
+            return validateAllOperator.ValidateAll(this, this, IsShowErrIco, ref dxErrorProvider);
         }
 
         [Browsable(false)]

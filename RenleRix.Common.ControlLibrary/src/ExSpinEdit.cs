@@ -183,7 +183,7 @@ namespace RenleRix.Common.ControlLibrary
             ValidateAllOperator vOperator = new ValidateAllOperator();
             // The error provider is passed by ref so that ValidateAll can create it on first use
             // and keep it in this field for later calls.
-            return vOperator.ValidateAll(this, this, IsShowErrIco,ref this.dxErrorProvider);
+            return vOperator.ValidateAll(this, this, IsShowErrIco, ref this.dxErrorProvider);
         }
 
 
