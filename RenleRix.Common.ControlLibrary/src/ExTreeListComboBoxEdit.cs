@@ -111,7 +111,7 @@ namespace RenleRix.Common.ControlLibrary
             this.Menu.Items[3].Visible = false;
             this.Menu.Items.Insert(3, new DXMenuItem("粘贴", new EventHandler(PasteMenuItem_Click),
                                                    this.Menu.Items[3].Image));
-            this.Menu.Items.Insert(2, new DXMenuItem("复制", new EventHandler(ExTextEdit_Click),
+            this.Menu.Items.Insert(2, new DXMenuItem("复制", new EventHandler(CopyMenuItem_Click),
                                                     this.Menu.Items[2].Image));
         }
         private void PasteMenuItem_Click(object sender, EventArgs e)
@@ -121,7 +121,7 @@ namespace RenleRix.Common.ControlLibrary
             base.Paste();
         }
 
-        private void ExTextEdit_Click(object sender, EventArgs e)
+        private void CopyMenuItem_Click(object sender, EventArgs e)
         {
             if (!string.IsNullOrEmpty(this.Text))
             {
